@@ -1,0 +1,113 @@
+using System;
+using System.Net;
+using System.IO;
+using System.ComponentModel;
+using SimpleJson;
+using GOLib;
+
+public class DownloadManager
+{
+	static DownloadManager instance = null;
+	public static DownloadManager Instance{
+		get{
+			if(instance == null) instance = new DownloadManager();
+			return instance;
+		}
+	}
+	
+	public static UnityEngine.WWW downloadDataWWW;
+	public static UnityEngine.WWW downloadVerifyWWW;
+	
+	string dataVerifyFile = "verifyClient.json";
+	string dataFile = "achieve.zip";
+	
+	bool verifyFileDownloaded;
+	bool fileDownloaded;
+	
+	Action<JsonObject> verifyFileDownloadCallback;
+	Action<string> fileDownloadCallback;
+	JsonObject verifyFileObject;
+	
+	/// <summary>
+	/// Callbacks are raised here, from the caller's update loop, rather than from the download code
+	/// that sets the flags.
+	/// </summary>
+	public void Update()
+	{
+		if(verifyFileDownloaded)
+		{
+			verifyFileDownloaded = false;
+			if(verifyFileDownloadCallback!=null) verifyFileDownloadCallback(verifyFileObject);
+		}
+		if(fileDownloaded)
+		{
+			fileDownloaded = false;
+			if(fileDownloadCallback!=null) fileDownloadCallback(dataFile);
+		}
+	}
+	
+	public void DownloadDataVerifyFile(Action<JsonObject> callback)
+	{
+		verifyFileDownloadCallback = callback;
+		
+		string version = "android";
+		
+		string address = string.Format(NetworkManager.Instance.dataServerAddress, AssetManager.SERVER_DATA_VERSION, version, dataVerifyFile);
+		
+		// Blocking read; the JSON is parsed on the calling thread and, if it fails to parse, no
+		// callback is raised.
+		WebClient client = new WebClient();
+		System.IO.Stream s = client.OpenRead(address);
+		StreamReader reader = new StreamReader(s);
+		string result = reader.ReadToEnd();
+		UnityEngine.Debug.Log(result);
+		
+		try{
+			verifyFileObject = SimpleJson.SimpleJson.DeserializeObject<JsonObject>(result);
+			verifyFileDownloaded = true;				
+		}catch{
+			UnityEngine.Debug.LogWarning("Parse verify data error : " + result);
+		}
+
+		s.Close();
+		reader.Close();
+	}
+
+	public void DownloadDataFile(Action<string> callback)
+	{
+		fileDownloadCallback = callback;
+		
+		// Counts attempts; every call after the first only shows an error dialog, the wording
+		// changing from the seventh attempt.
+		AssetManager.DOWNLOAD_SERVER_DATA_COUNT ++;
+		if(AssetManager.DOWNLOAD_SERVER_DATA_COUNT > 1)
+		{
+			if(AssetManager.DOWNLOAD_SERVER_DATA_COUNT < 7)
+			{
+				UISystem.ShowDialog(TextManager.GetText("verify_server_data_failed"));
+			}
+			else
+			{
+				UISystem.ShowDialog(TextManager.GetText("sync_server_data_error"));
+			}
+			return;
+		}
+        GameManager.Phase = GamePhase.DownloadServerData;
+		
+		string version = "android";
+				
+		string address = string.Format(NetworkManager.Instance.dataServerAddress, AssetManager.SERVER_DATA_VERSION, version, dataFile);
+		
+		WebClient client = new WebClient();
+		// Completion arrives off the main thread, so only a flag is set and Update raises the
+		// callback; a failed download sets nothing.
+		client.DownloadFileCompleted += (object sender, AsyncCompletedEventArgs e) => {
+			UnityEngine.Debug.Log(sender.ToString());
+			if(e.Error==null)
+			{
+				fileDownloaded = true;
+			}
+		};		
+		client.DownloadFileAsync(new System.Uri(address), AssetManager.PERSISTENT_DATA_PATH + "/" + dataFile);
+	}
+}
