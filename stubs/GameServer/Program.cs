@@ -1,0 +1,7 @@
+namespace GameServer
+{
+    public static class Program
+    {
+        public static void Main(string[] args) { }
+    }
+}

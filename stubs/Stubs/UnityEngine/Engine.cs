@@ -1,0 +1,637 @@
+// Stand-in for the Unity engine (not rebuilt): the frame loop and life cycle (Awake, OnEnable, Start, Update,
+// LateUpdate, OnDisable, OnDestroy, OnApplicationPause), coroutines, Invoke, Destroy, Instantiate, scenes as
+// lists of root scripts, and the inspector's replacement that fills the serialized fields of the game's scripts.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public static class Engine
+    {
+        /// <summary>Length of a serialized array field that has no initializer.</summary>
+        public const int SerializedArrayLength = 6;
+        /// <summary>A script's GameObject field of one of these names holds the script's visible part:
+        /// the other filled fields are built under it.</summary>
+        static readonly string[] PageFieldNames = { "pageGameObject", "pageObject", "loadingPage" };
+
+        /// <summary>Simulated length of one frame, in seconds.</summary>
+        public static float FrameTime = 1f / 30f;
+        public static RuntimePlatform Platform = ParsePlatform(Environment.GetEnvironmentVariable("UNITY_PLATFORM"));
+        public static string PersistentDataPath = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH")
+            ?? Path.Combine(Path.GetTempPath(), "game-persistent");
+        public static string ProjectRoot = Environment.GetEnvironmentVariable("UNITY_PROJECT_ROOT") ?? FindProjectRoot();
+        /// <summary>Exceptions thrown by scripts, logged as Unity does and kept here.</summary>
+        public static List<Exception> Exceptions = new List<Exception>();
+
+        static List<GameObject> roots = new List<GameObject>();
+        static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+        static List<Coroutine> coroutines = new List<Coroutine>();
+        static List<InvokeItem> invokes = new List<InvokeItem>();
+        static List<Object> pendingDestroy = new List<Object>();
+        static Dictionary<string, Type[]> scenes = new Dictionary<string, Type[]>();
+        static Dictionary<string, GameObject> templates = new Dictionary<string, GameObject>();
+        static Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
+        static int suspend;
+
+        class InvokeItem { public MonoBehaviour owner; public string method; public float at; public float repeat; }
+
+        static RuntimePlatform ParsePlatform(string text)
+        {
+            RuntimePlatform p;
+            return Enum.TryParse(text, true, out p) ? p : RuntimePlatform.LinuxPlayer;
+        }
+
+        static string FindProjectRoot()
+        {
+            for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+                if (Directory.Exists(Path.Combine(dir.FullName, "Assets", "Resources"))) return dir.FullName;
+            return Directory.GetCurrentDirectory();
+        }
+
+        internal static IEnumerable<GameObject> Roots { get { return roots; } }
+
+        internal static IEnumerable<GameObject> AllObjects()
+        {
+            var stack = new Stack<GameObject>(roots);
+            while (stack.Count > 0)
+            {
+                var go = stack.Pop();
+                yield return go;
+                foreach (var child in go.transform.children) stack.Push(child.gameObject);
+            }
+        }
+
+        internal static void AddRoot(GameObject go) { if (!go.isTemplate && !roots.Contains(go)) roots.Add(go); }
+        internal static void RemoveRoot(GameObject go) { roots.Remove(go); }
+
+        // ---------------------------------------------------------------- scenes and the frame loop
+
+        /// <summary>Names the root scripts that make up a scene; Application.LoadLevelAdditive builds them.</summary>
+        public static void RegisterScene(string name, params Type[] rootScripts) { scenes[name] = rootScripts; }
+
+        public static void LoadScene(string name)
+        {
+            Type[] rootScripts;
+            if (!scenes.TryGetValue(name, out rootScripts))
+            {
+                Debug.LogError("Level '" + name + "' couldn't be loaded because it is not listed");
+                return;
+            }
+            var built = new List<GameObject>();
+            suspend++;
+            try
+            {
+                foreach (var type in rootScripts)
+                {
+                    var go = new GameObject(type.Name);
+                    var script = AddComponent(go, type, false);
+                    if (script is MonoBehaviour mb && IsGameType(type)) Fill(mb, new HashSet<Type> { type });
+                    built.Add(go);
+                }
+            }
+            finally { suspend--; }
+            foreach (var go in built) Activate(go);
+        }
+
+        /// <summary>Runs one frame: Start of new scripts, Update, Invoke, coroutines, LateUpdate, then destruction.</summary>
+        public static void Frame()
+        {
+            Time.frameCount++;
+            Time.unscaledDeltaTime = FrameTime;
+            Time.deltaTime = FrameTime * Time.timeScale;
+            Time.time += Time.deltaTime;
+            Time.realtimeSinceStartup += FrameTime;
+
+            foreach (var b in behaviours.ToArray())
+            {
+                if (b.started || !b.awoken || b.destroyed || !b.isActiveAndEnabled) continue;
+                b.started = true;
+                var result = Call(b, "Start");
+                if (result is IEnumerator routine) StartCoroutine(b, routine);
+            }
+            RunPhase("Update");
+            foreach (var item in invokes.ToArray())
+            {
+                if (item.owner.destroyed) { invokes.Remove(item); continue; }
+                if (Time.time < item.at) continue;
+                if (item.repeat < 0) invokes.Remove(item); else item.at += Math.Max(item.repeat, FrameTime);
+                Invoke(item.owner, item.method, null);
+            }
+            foreach (var c in coroutines.ToArray())
+            {
+                if (c.done || c.owner.destroyed || !c.owner.gameObject.activeInHierarchy) { c.done = true; coroutines.Remove(c); continue; }
+                if (c.Ready()) Step(c);
+            }
+            RunPhase("LateUpdate");
+            while (pendingDestroy.Count > 0)
+            {
+                var pending = pendingDestroy.ToArray();
+                pendingDestroy.Clear();
+                foreach (var o in pending) DestroyNow(o);
+            }
+        }
+
+        static void RunPhase(string method)
+        {
+            foreach (var b in behaviours.ToArray())
+                if (b.started && !b.destroyed && b.isActiveAndEnabled) Call(b, method);
+        }
+
+        /// <summary>Sends OnApplicationPause to every awake script, as a device does when the game leaves or
+        /// returns to the foreground.</summary>
+        public static void SendApplicationPause(bool paused)
+        {
+            foreach (var b in behaviours.ToArray())
+                if (b.awoken && !b.destroyed) Call(b, "OnApplicationPause", paused);
+        }
+
+        /// <summary>Ends the running game: OnApplicationQuit, every object destroyed, and the static state of
+        /// the stand-ins and of the given assemblies set back to its initial values.</summary>
+        public static void Reset(params Assembly[] gameAssemblies)
+        {
+            foreach (var b in behaviours.ToArray())
+                if (b.awoken && !b.destroyed) Call(b, "OnApplicationQuit");
+            foreach (var go in roots.ToArray()) DestroyNow(go);
+            foreach (var assembly in gameAssemblies.Concat(new[] { typeof(Engine).Assembly }).Distinct())
+                ResetStatics(assembly);
+        }
+
+        static void ResetStatics(Assembly assembly)
+        {
+            foreach (var type in assembly.GetTypes())
+            {
+                if (type.IsGenericTypeDefinition || type.IsInterface) continue;
+                foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+                if (type.TypeInitializer != null) type.TypeInitializer.Invoke(null, null);
+            }
+        }
+
+        // ---------------------------------------------------------------- life cycle
+
+        internal static Component AddComponent(GameObject go, Type type, bool lifecycle)
+        {
+            var c = (Component)Activator.CreateInstance(type);
+            c.owner = go;
+            go.components.Add(c);
+            if (c is MonoBehaviour mb)
+            {
+                behaviours.Add(mb);
+                if (lifecycle && suspend == 0 && go.activeInHierarchy) Wake(mb);
+            }
+            return c;
+        }
+
+        static void Wake(MonoBehaviour b)
+        {
+            if (!b.awoken)
+            {
+                b.awoken = true;
+                Call(b, "Awake");
+            }
+            if (b.enabledValue && !b.enableCalled && !b.destroyed && b.gameObject.activeInHierarchy)
+            {
+                b.enableCalled = true;
+                Call(b, "OnEnable");
+            }
+        }
+
+        static void Sleep(MonoBehaviour b)
+        {
+            if (!b.enableCalled) return;
+            b.enableCalled = false;
+            Call(b, "OnDisable");
+        }
+
+        internal static void ActiveChanged(GameObject go, bool wasActive)
+        {
+            if (suspend > 0 || go.activeInHierarchy == wasActive) return;
+            if (wasActive) Deactivate(go); else Activate(go);
+        }
+
+        static void Activate(GameObject go)
+        {
+            if (!go.activeInHierarchy) return;
+            foreach (var b in go.components.OfType<MonoBehaviour>().ToArray()) Wake(b);
+            foreach (var child in go.transform.children.ToArray()) Activate(child.gameObject);
+        }
+
+        static void Deactivate(GameObject go)
+        {
+            foreach (var b in go.components.OfType<MonoBehaviour>().ToArray())
+            {
+                Sleep(b);
+                StopCoroutines(b, c => true);
+            }
+            foreach (var child in go.transform.children.ToArray()) Deactivate(child.gameObject);
+        }
+
+        internal static void EnabledChanged(Behaviour behaviour)
+        {
+            var b = behaviour as MonoBehaviour;
+            if (b == null || suspend > 0 || !b.gameObject.activeInHierarchy) return;
+            if (b.enabledValue) Wake(b); else Sleep(b);
+        }
+
+        // ---------------------------------------------------------------- reflection calls
+
+        internal static MethodInfo FindMethod(Type type, string name, int parameterCount)
+        {
+            string key = type.FullName + "." + name + "/" + parameterCount;
+            MethodInfo found;
+            if (methodCache.TryGetValue(key, out found)) return found;
+            for (var t = type; t != null && found == null; t = t.BaseType)
+                found = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                    .FirstOrDefault(m => m.Name == name && m.GetParameters().Length == parameterCount);
+            methodCache[key] = found;
+            return found;
+        }
+
+        static object Call(MonoBehaviour b, string name, params object[] args)
+        {
+            var m = FindMethod(b.GetType(), name, args.Length);
+            if (m == null) return null;
+            try { return m.Invoke(b, args.Length == 0 ? null : args); }
+            catch (TargetInvocationException e) { Report(e.InnerException); return null; }
+        }
+
+        internal static void Report(Exception e)
+        {
+            Exceptions.Add(e);
+            Debug.LogException(e);
+        }
+
+        /// <summary>Calls the method of that name on the script, with the value when it takes one.</summary>
+        internal static bool Invoke(MonoBehaviour b, string name, object value)
+        {
+            var m = FindMethod(b.GetType(), name, 1) ?? FindMethod(b.GetType(), name, 0);
+            if (m == null) return false;
+            var args = m.GetParameters().Length == 1 ? new[] { value } : null;
+            try
+            {
+                if (m.Invoke(b, args) is IEnumerator routine) StartCoroutine(b, routine);
+            }
+            catch (TargetInvocationException e) { Report(e.InnerException); }
+            return true;
+        }
+
+        // ---------------------------------------------------------------- coroutines and Invoke
+
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            if (routine == null) return null;
+            if (!owner.gameObject.activeInHierarchy)
+            {
+                Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
+                return null;
+            }
+            var c = new Coroutine { owner = owner, routine = routine };
+            coroutines.Add(c);
+            Step(c);
+            return c;
+        }
+
+        static void Step(Coroutine c)
+        {
+            c.lastFrame = Time.frameCount;
+            bool more;
+            try { more = c.routine.MoveNext(); }
+            catch (Exception e) { Report(e); more = false; }
+            if (!more)
+            {
+                c.done = true;
+                coroutines.Remove(c);
+                return;
+            }
+            object wait = c.routine.Current;
+            if (wait is IEnumerator nested) wait = StartCoroutine(c.owner, nested);
+            if (wait is WaitForSeconds w) c.resumeAt = Time.time + w.seconds;
+            c.wait = wait;
+        }
+
+        internal static void StopCoroutines(MonoBehaviour owner, Func<Coroutine, bool> which)
+        {
+            foreach (var c in coroutines.Where(c => c.owner == owner && which(c)).ToArray())
+            {
+                c.done = true;
+                coroutines.Remove(c);
+            }
+        }
+
+        internal static void ScheduleInvoke(MonoBehaviour owner, string method, float time, float repeat)
+        {
+            invokes.Add(new InvokeItem { owner = owner, method = method, at = Time.time + time, repeat = repeat });
+        }
+
+        internal static void CancelInvoke(MonoBehaviour owner, string method)
+        {
+            invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
+        }
+
+        internal static bool IsInvoking(MonoBehaviour owner, string method)
+        {
+            return invokes.Any(i => i.owner == owner && i.method == method);
+        }
+
+        // ---------------------------------------------------------------- destruction
+
+        internal static void Destroy(Object obj, bool immediate)
+        {
+            if (obj == null) return;
+            if (immediate) DestroyNow(obj);
+            else if (!pendingDestroy.Contains(obj)) pendingDestroy.Add(obj);
+        }
+
+        static void DestroyNow(Object obj)
+        {
+            if (obj == null) return;
+            if (obj is GameObject go)
+            {
+                if (go.activeInHierarchy) Deactivate(go);
+                DestroyTree(go);
+                var parent = go.transform.parentValue;
+                if (parent != null) parent.children.Remove(go.transform);
+                else roots.Remove(go);
+                go.transform.parentValue = null;
+            }
+            else if (obj is Component c && !(c is Transform))
+            {
+                if (c is MonoBehaviour b) DestroyBehaviour(b);
+                c.gameObject.components.Remove(c);
+                c.destroyed = true;
+            }
+            else obj.destroyed = true;
+        }
+
+        static void DestroyTree(GameObject go)
+        {
+            foreach (var child in go.transform.children.ToArray()) DestroyTree(child.gameObject);
+            foreach (var b in go.components.OfType<MonoBehaviour>().ToArray()) DestroyBehaviour(b);
+            foreach (var c in go.components) c.destroyed = true;
+            go.destroyed = true;
+        }
+
+        static void DestroyBehaviour(MonoBehaviour b)
+        {
+            Sleep(b);
+            StopCoroutines(b, c => true);
+            CancelInvoke(b, null);
+            if (b.awoken) Call(b, "OnDestroy");
+            behaviours.Remove(b);
+            b.destroyed = true;
+        }
+
+        // ---------------------------------------------------------------- prefabs, Instantiate and serialized fields
+
+        static bool IsGameType(Type t) { return t.Assembly != typeof(Engine).Assembly; }
+
+        /// <summary>Builds the prefab Assets/Resources/&lt;path&gt;.prefab (one script name a line) as a template.</summary>
+        internal static GameObject LoadPrefab(string path)
+        {
+            GameObject template;
+            if (templates.TryGetValue(path, out template)) return template;
+            string file = Path.Combine(ProjectRoot, "Assets", "Resources", path + ".prefab");
+            if (!File.Exists(file)) return null;
+            suspend++;
+            try
+            {
+                template = new GameObject(Path.GetFileName(path), false) { isTemplate = true };
+                foreach (var line in File.ReadAllLines(file).Select(l => l.Trim()).Where(l => l.Length > 0))
+                {
+                    var type = FindType(line);
+                    if (type == null) { Debug.LogError("Prefab " + path + " names an unknown script " + line); continue; }
+                    var script = AddComponent(template, type, false);
+                    if (script is MonoBehaviour mb && IsGameType(type)) Fill(mb, new HashSet<Type> { type });
+                }
+            }
+            finally { suspend--; }
+            templates[path] = template;
+            return template;
+        }
+
+        internal static Type FindType(string name)
+        {
+            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                var t = assembly.GetType(name, false);
+                if (t != null) return t;
+            }
+            return null;
+        }
+
+        static void Fill(MonoBehaviour script, HashSet<Type> chain)
+        {
+            var fields = SerializedFields(script.GetType()).ToList();
+            var host = script.transform;
+            var page = fields.FirstOrDefault(f => f.FieldType == typeof(GameObject) && PageFieldNames.Contains(f.Name));
+            if (page != null && page.GetValue(script) == null)
+            {
+                var pageObject = NewChild(host, page.Name);
+                page.SetValue(script, pageObject);
+                host = pageObject.transform;
+            }
+            foreach (var f in fields)
+            {
+                var value = f.GetValue(script);
+                if (f.FieldType.IsArray)
+                {
+                    var element = f.FieldType.GetElementType();
+                    if (!Fillable(element, chain)) continue;
+                    var array = (Array)value ?? Array.CreateInstance(element, SerializedArrayLength);
+                    for (int i = 0; i < array.Length; i++)
+                        if (array.GetValue(i) == null) array.SetValue(Make(element, host, f.Name + i, chain), i);
+                    f.SetValue(script, array);
+                }
+                else if (value == null && Fillable(f.FieldType, chain))
+                    f.SetValue(script, Make(f.FieldType, host, f.Name, chain));
+            }
+        }
+
+        static IEnumerable<FieldInfo> SerializedFields(Type type)
+        {
+            var list = new List<FieldInfo>();
+            for (var t = type; t != null && IsGameType(t); t = t.BaseType)
+                list.InsertRange(0, t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly)
+                    .Where(f => !f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly));
+            return list;
+        }
+
+        static bool Fillable(Type t, HashSet<Type> chain)
+        {
+            return t == typeof(GameObject) || (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !chain.Contains(t));
+        }
+
+        static GameObject NewChild(Transform parent, string name)
+        {
+            var go = new GameObject(name, false) { isTemplate = false };
+            go.transform.parentValue = parent;
+            parent.children.Add(go.transform);
+            return go;
+        }
+
+        static object Make(Type type, Transform host, string name, HashSet<Type> chain)
+        {
+            var child = NewChild(host, name);
+            if (type == typeof(GameObject)) return child;
+            if (type == typeof(Transform)) return child.transform;
+            var c = AddComponent(child, type, false);
+            if (c is MonoBehaviour mb && IsGameType(type)) Fill(mb, new HashSet<Type>(chain) { type });
+            return c;
+        }
+
+        internal static Object Instantiate(Object original)
+        {
+            if (original is GameObject go) return CloneTree(go, null);
+            if (original is Component comp)
+            {
+                var map = new Dictionary<Object, Object>();
+                CloneTree(comp.gameObject, map);
+                return map[comp];
+            }
+            var copy = (Object)Activator.CreateInstance(original.GetType());
+            CopyFields(original, copy, new Dictionary<Object, Object>());
+            copy.name = original.name + "(Clone)";
+            return copy;
+        }
+
+        static GameObject CloneTree(GameObject original, Dictionary<Object, Object> map)
+        {
+            map = map ?? new Dictionary<Object, Object>();
+            GameObject root;
+            suspend++;
+            try
+            {
+                root = CloneObjects(original, null, map);
+                foreach (var pair in map.ToArray())
+                    if (pair.Key is Component && !(pair.Key is Transform)) CopyFields(pair.Key, pair.Value, map);
+            }
+            finally { suspend--; }
+            roots.Add(root);
+            Activate(root);
+            return root;
+        }
+
+        static GameObject CloneObjects(GameObject src, Transform parent, Dictionary<Object, Object> map)
+        {
+            var dst = new GameObject(parent == null ? src.name + "(Clone)" : src.name, false);
+            dst.activeSelfValue = src.activeSelfValue;
+            dst.layer = src.layer;
+            dst.tag = src.tag;
+            dst.transform.localPosition = src.transform.localPosition;
+            dst.transform.localScale = src.transform.localScale;
+            dst.transform.localRotation = src.transform.localRotation;
+            if (parent != null)
+            {
+                dst.transform.parentValue = parent;
+                parent.children.Add(dst.transform);
+            }
+            map[src] = dst;
+            map[src.transform] = dst.transform;
+            foreach (var c in src.components)
+            {
+                if (c is Transform) continue;
+                var copy = AddComponent(dst, c.GetType(), false);
+                if (c is Behaviour b) ((Behaviour)copy).enabledValue = b.enabledValue;
+                map[c] = copy;
+            }
+            foreach (var child in src.transform.children) CloneObjects(child.gameObject, dst.transform, map);
+            return dst;
+        }
+
+        static readonly Type[] engineBases = { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(Transform), typeof(ScriptableObject) };
+
+        static void CopyFields(object src, object dst, Dictionary<Object, Object> map)
+        {
+            for (var t = src.GetType(); t != null && !engineBases.Contains(t) && t != typeof(object); t = t.BaseType)
+            {
+                bool stub = !IsGameType(t);
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!stub && !f.IsPublic && !f.IsDefined(typeof(SerializeField))) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute)) || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+                    f.SetValue(dst, CopyValue(f.GetValue(src), map, stub));
+                }
+            }
+        }
+
+        static object CopyValue(object value, Dictionary<Object, Object> map, bool deep)
+        {
+            if (value == null || value is string || value.GetType().IsValueType) return value;
+            if (value is Object o)
+            {
+                Object mapped;
+                return map.TryGetValue(o, out mapped) ? mapped : o;
+            }
+            if (value is Array array)
+            {
+                var copy = Array.CreateInstance(array.GetType().GetElementType(), array.Length);
+                for (int i = 0; i < array.Length; i++) copy.SetValue(CopyValue(array.GetValue(i), map, deep), i);
+                return copy;
+            }
+            var type = value.GetType();
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                var list = (IList)Activator.CreateInstance(type);
+                foreach (var item in (IList)value) list.Add(CopyValue(item, map, deep));
+                return list;
+            }
+            if (value is ICollection) return Activator.CreateInstance(type);
+            if (deep && !IsGameType(type))
+            {
+                var clone = Activator.CreateInstance(type);
+                CopyFields(value, clone, map);
+                return clone;
+            }
+            return value;
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class SerializeField : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class HideInInspector : Attribute { }
+
+    public class YieldInstruction { }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal MonoBehaviour owner;
+        internal IEnumerator routine;
+        internal string methodName;
+        internal bool done;
+        internal object wait;
+        internal float resumeAt;
+        internal int lastFrame;
+
+        internal bool Runs(IEnumerator r) { return ReferenceEquals(routine, r); }
+
+        internal bool Ready()
+        {
+            if (wait is WWW www) return www.isDone;
+            if (wait is Coroutine other) return other.done;
+            if (wait is AsyncOperation op) return op.isDone;
+            if (Time.frameCount <= lastFrame) return false;
+            if (wait is WaitForSeconds) return Time.time >= resumeAt;
+            return true;
+        }
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal float seconds;
+        public WaitForSeconds(float seconds) { this.seconds = seconds; }
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        public bool isDone { get; internal set; }
+        public float progress { get { return isDone ? 1f : 0f; } }
+    }
+}
