@@ -1,0 +1,24 @@
+// Stand-in for the Unity engine (not rebuilt): rendering, physics, animation and effect types; nothing is drawn or run.
+namespace UnityEngine
+{
+    public class Texture : Object { }
+
+    public class BoxCollider2D : Behaviour
+    {
+        public Vector2 center;
+        public Vector2 size = Vector2.one;
+    }
+
+    public class Animation : Behaviour
+    {
+        public bool Play() { return true; }
+        public void Stop() { }
+        public void CrossFade(string animation) { }
+    }
+
+    public class ParticleSystem : Component
+    {
+        public void Play() { }
+        public void Stop() { }
+    }
+}
