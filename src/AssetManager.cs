@@ -6,7 +6,6 @@ using SimpleJson;
 using System.Collections.Generic;
 using System.Threading;
 using System.Security.Cryptography;
-using DataClass;
 using ICSharpCode.SharpZipLib.Core;
 using ICSharpCode.SharpZipLib.Zip;
 using GOLib;
@@ -281,7 +280,14 @@ public class AssetManager
 			ASSETBUNDLE_COPIED_COUNT = 0;
 			DeleteOldAssetBundles();
 			bool first = (!dataVersionFileExist()) ? true : false;
-            AndroidInterfaces.CallStartCopyAssetBundles(first);
+			if (Application.platform == RuntimePlatform.Android)
+			{
+				AndroidInterfaces.CallStartCopyAssetBundles(first);
+			}
+			else
+			{
+				CopyStandaloneResource();
+			}
 			updateArtVersion();
 		} else {
 			ASSETBUNDLE_COPIED_COUNT = ASSETBUNDLE_TOTAL_COUNT;

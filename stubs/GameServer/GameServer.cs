@@ -45,6 +45,7 @@ namespace GameServer
             Host = Settings.Load().Host;
             Reset();
             StartupRoutes.Register(this);
+            LoginRoutes.Register(this);
         }
 
         internal static string AssemblyFolder()

@@ -1,0 +1,128 @@
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void StartRetriesTheServerAddressThenListsTheServers()
+        {
+            using var game = new TestGame(start: false);
+            game.Server.FailServerAddressOnce = true;
+            game.Start();
+            var states = new List<GameManager.State>();
+            GameManager.Instance.Event_StateChanged += states.Add;
+
+            game.Until(() => GameManager.Instance.ServerListReceived);
+
+            Assert.Equal(new[] { GameManager.State.Init, GameManager.State.Launch, GameManager.State.Login }, states);
+            Assert.True(Time.time >= 2f, "the failed query is sent again after 2 s");
+            Assert.True(GameManager.Instance.gameLaunchUI.pageObject.activeInHierarchy);
+            Assert.Contains("Server 1 open", game.Screen);
+            Assert.Contains("Server 2 busy", game.Screen);
+        }
+
+        [Fact]
+        public void FirstRunUnpacksTheArtZipOnceWhileTheLoadingPageFollows()
+        {
+            // A zip with many entries, so that unpacking takes some frames.
+            string packaged = Path.Combine(TestGame.projectRoot, "Assets", "StreamingAssets", "ArtBundles.zip");
+            byte[] placeholder = File.ReadAllBytes(packaged);
+            using (var zip = ZipFile.Open(packaged, ZipArchiveMode.Update))
+                for (int i = 0; i < 3000; i++) zip.CreateEntry("UI/Blank" + i + ".unity3d");
+            try
+            {
+                using var game = new TestGame();
+                var labels = new HashSet<string>();
+                var sliders = new HashSet<float>();
+                game.Until(() =>
+                {
+                    labels.Add(EnterGameLoadUI.Instance.loadingInfoLabel.text);
+                    if (GameManager.Phase == GamePhase.UnzipLocalData) sliders.Add(EnterGameLoadUI.Instance.slider.value);
+                    return SceneManager.SceneMerged;
+                });
+
+                Assert.Contains(TextManager.GetText("loading_text_" + (int)GamePhase.UnzipLocalData), labels);
+                Assert.Contains(sliders, v => v > 0 && v < 1);
+                Assert.True(File.Exists(Path.Combine(game.Persistent, "UI", "Blank2999.unity3d")));
+                Assert.Equal("1", File.ReadAllText(Path.Combine(game.Persistent, "ArtAssetsVersion.txt")));
+                var copied = File.GetLastWriteTimeUtc(Path.Combine(game.Persistent, "ArtBundles.zip"));
+
+                game.Start();
+                game.UntilLoginPage();
+                Assert.Equal(copied, File.GetLastWriteTimeUtc(Path.Combine(game.Persistent, "ArtBundles.zip")));
+            }
+            finally
+            {
+                File.WriteAllBytes(packaged, placeholder);
+            }
+        }
+
+        static string HotTextBundle(string dataFolder, int version)
+        {
+            string folder = Directory.CreateDirectory(Path.Combine(dataFolder, version.ToString())).FullName;
+            string packaged = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "DataClass", "TextDatas.unity3d"));
+            string bundle = Path.Combine(folder, "TextDatas.unity3d");
+            File.WriteAllText(bundle, packaged.Replace("\"Lv.{0}\"", "\"Level {0}\""));
+            return bundle;
+        }
+
+        [Fact]
+        public void HotDataIsDownloadedVerifiedAndInstalled()
+        {
+            using var game = new TestGame(start: false);
+            game.Server.DataFolder = Directory.CreateTempSubdirectory("game-data").FullName;
+            string bundle = HotTextBundle(game.Server.DataFolder, 2);
+            game.Server.SetDataVersion(2);
+            game.Start();
+
+            game.Login();
+
+            Assert.Equal(File.ReadAllText(bundle), File.ReadAllText(Path.Combine(game.Persistent, "DataClass", "TextDatas.unity3d")));
+            Assert.Equal("2", File.ReadAllText(Path.Combine(game.Persistent, "AssetBundleVersion.txt")));
+            Assert.Contains("cityLevelLabel: Level 3", game.Screen);
+        }
+
+        [Fact]
+        public void HotDataWithAWrongMd5IsNotInstalled()
+        {
+            using var game = new TestGame(start: false);
+            game.Server.DataFolder = Directory.CreateTempSubdirectory("game-data").FullName;
+            string bundle = HotTextBundle(game.Server.DataFolder, 2);
+            game.Server.SetDataVersion(2);
+            game.Start();
+
+            // The verify file has been read once the version is known; the zip is fetched a frame later.
+            game.Until(() => AssetManager.SERVER_DATA_VERSION == 2);
+            File.AppendAllText(bundle, " ");
+            game.Until(() => game.Dialog != null);
+
+            Assert.Equal(TextManager.GetText("verify_server_data_failed"), game.Dialog.contentLabel.text);
+            Assert.False(File.Exists(Path.Combine(game.Persistent, "AssetBundleVersion.txt")));
+            Assert.DoesNotContain("Level {0}", File.ReadAllText(Path.Combine(game.Persistent, "DataClass", "TextDatas.unity3d")));
+        }
+
+        [Fact]
+        public void TheLoadingPageShowsTheTextOfEachPhase()
+        {
+            using var game = new TestGame();
+            game.UntilLoginPage();
+            game.Tap("InitialUI.StartButtonOnClick");
+
+            var shown = new HashSet<string>();
+            game.Until(() =>
+            {
+                if (EnterGameLoadUI.Instance.loadingPage.activeInHierarchy) shown.Add(EnterGameLoadUI.Instance.loadingInfoLabel.text);
+                return UISystem.CurrentPage != null;
+            });
+
+            Assert.Contains(TextManager.GetText("loading_text_" + (int)GamePhase.VerifyLocalArtFile), shown);
+            Assert.Contains(TextManager.GetText("loading_text_" + (int)GamePhase.InitUI), shown);
+        }
+    }
+}

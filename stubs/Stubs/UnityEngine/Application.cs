@@ -126,6 +126,14 @@ namespace UnityEngine
         }
 
         public static T Load<T>(string path) where T : Object { return Load(path) as T; }
+
+        public static Object[] LoadAll(string path, Type type)
+        {
+            string folder = Path.Combine(Engine.ProjectRoot, "Assets", "Resources", path);
+            if (!Directory.Exists(folder)) return new Object[0];
+            return Directory.GetFiles(folder).Select(f => Load(Path.Combine(path, Path.GetFileNameWithoutExtension(f))))
+                .Where(o => o != null && type.IsInstanceOfType(o)).Distinct().ToArray();
+        }
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
         public static void UnloadAsset(Object asset) { }
     }

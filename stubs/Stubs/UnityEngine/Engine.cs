@@ -54,14 +54,15 @@ namespace UnityEngine
 
         internal static IEnumerable<GameObject> Roots { get { return roots; } }
 
-        internal static IEnumerable<GameObject> AllObjects()
+        /// <summary>Every object of the running scenes, parents before children, in hierarchy order.</summary>
+        public static IEnumerable<GameObject> SceneObjects()
         {
-            var stack = new Stack<GameObject>(roots);
+            var stack = new Stack<GameObject>(roots.AsEnumerable().Reverse());
             while (stack.Count > 0)
             {
                 var go = stack.Pop();
                 yield return go;
-                foreach (var child in go.transform.children) stack.Push(child.gameObject);
+                for (int i = go.transform.children.Count - 1; i >= 0; i--) stack.Push(go.transform.children[i].gameObject);
             }
         }
 
@@ -167,8 +168,14 @@ namespace UnityEngine
                 if (type.IsGenericTypeDefinition || type.IsInterface) continue;
                 foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-                if (type.TypeInitializer != null) type.TypeInitializer.Invoke(null, null);
+                if (type.TypeInitializer != null) RunInitializer(type.TypeInitializer);
             }
+        }
+
+        /// <summary>Runs a static constructor again (reflection would not, once the type is initialised).</summary>
+        static unsafe void RunInitializer(ConstructorInfo initializer)
+        {
+            ((delegate*<void>)initializer.MethodHandle.GetFunctionPointer())();
         }
 
         // ---------------------------------------------------------------- life cycle

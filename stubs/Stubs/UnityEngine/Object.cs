@@ -58,7 +58,7 @@ namespace UnityEngine
         public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
         public static Object[] FindObjectsOfType(Type type)
         {
-            return Engine.AllObjects().Where(g => g.activeInHierarchy)
+            return Engine.SceneObjects().Where(g => g.activeInHierarchy)
                 .SelectMany(g => g.components).Where(c => type.IsInstanceOfType(c)).ToArray();
         }
     }
@@ -206,7 +206,7 @@ namespace UnityEngine
 
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
-            return Engine.AllObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
+            return Engine.SceneObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
         }
     }
 

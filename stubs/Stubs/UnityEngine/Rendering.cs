@@ -3,6 +3,8 @@ namespace UnityEngine
 {
     public class Texture : Object { }
 
+    public class Font : Object { }
+
     public class BoxCollider2D : Behaviour
     {
         public Vector2 center;

@@ -1,0 +1,45 @@
+using System;
+using SimpleJson;
+
+/// <summary>
+/// The player's city: its level and class; City.Instance carries the change events.
+/// </summary>
+public class City
+{
+    private static City instance;
+    public static City Instance
+    {
+        get
+        {
+            if (instance == null)
+            {
+                instance = new City();
+            }
+            return instance;
+        }
+    }
+
+    public Action Event_LevelChanged;
+
+    public static int CityClass;
+
+    private static int cityLevel;
+    public static int CityLevel
+    {
+        get { return cityLevel; }
+        set
+        {
+            cityLevel = value;
+            if (Instance.Event_LevelChanged != null)
+            {
+                Instance.Event_LevelChanged();
+            }
+        }
+    }
+
+    public static void Load(JsonObject player)
+    {
+        CityClass = Convert.ToInt32(player["cityClass"]);
+        CityLevel = Convert.ToInt32(player["cityLevel"]);
+    }
+}

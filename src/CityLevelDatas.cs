@@ -1,0 +1,10 @@
+namespace SLGSanGuo.DataClass
+{
+    public class CityLevelDatas : DataTable<CityLevelData>
+    {
+        protected override int KeyOf(CityLevelData row)
+        {
+            return row.Level;
+        }
+    }
+}

@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using SimpleJson;
+
+/// <summary>
+/// Holds the player's buildings, resources, soldiers, heroes, props and hero souls from the login
+/// reply, forwards the engine's log to unityLogAction, and schedules the reminders while the game is
+/// in the background.
+/// </summary>
+public class GameSystem : MonoBehaviour
+{
+    private static GameSystem instance;
+    public static GameSystem Instance
+    {
+        get
+        {
+            if (instance == null)
+            {
+                GameObject go = new GameObject("GameSystem");
+                DontDestroyOnLoad(go);
+                instance = go.AddComponent<GameSystem>();
+            }
+            return instance;
+        }
+    }
+
+    public Action<string, string, LogType> unityLogAction;
+
+    public static Dictionary<BuildingId, Building> Buildings;
+    public static Dictionary<ResourceId, Resource> Resources;
+    public static Dictionary<SoldierId, Soldier> Soldiers;
+    public static Dictionary<HeroId, Hero> Heros;
+    public static Dictionary<PropId, Prop> Props;
+    public static Dictionary<HeroId, HeroSoul> HeroSouls;
+
+    void Awake()
+    {
+        Application.RegisterLogCallback(HandleLog);
+    }
+
+    private void HandleLog(string logString, string stackTrace, LogType type)
+    {
+        if (unityLogAction != null)
+        {
+            unityLogAction(logString, stackTrace, type);
+        }
+    }
+
+    void OnApplicationPause(bool paused)
+    {
+        if (paused)
+        {
+            NotificationManager.StartNotification();
+        }
+        else
+        {
+            NotificationManager.CleanNotification();
+        }
+    }
+
+    public static int GetResourceCount(ResourceId id)
+    {
+        return Resources[id].ResourceCount;
+    }
+
+    /// <summary>
+    /// Fills the player's state from the login reply.
+    /// </summary>
+    public static void LoadPlayerData(JsonObject data)
+    {
+        Instance.enabled = true;
+        JsonObject player = (JsonObject)data["player"];
+        Player.Load(player);
+        City.Load(player);
+
+        Resources = new Dictionary<ResourceId, Resource>();
+        foreach (JsonObject item in (JsonArray)data["resources"])
+        {
+            Resource resource = new Resource((ResourceId)Convert.ToInt32(item["id"]));
+            resource.ResourceCount = Convert.ToInt32(item["num"]);
+            resource.ProduceRate = Convert.ToInt32(item["rate"]);
+            Resources[resource.Id] = resource;
+        }
+
+        Buildings = new Dictionary<BuildingId, Building>();
+        foreach (BuildingId id in Enum.GetValues(typeof(BuildingId)))
+        {
+            Buildings[id] = new Building(id) { BuildState = BuildState.Built };
+        }
+        foreach (JsonObject item in (JsonArray)data["buildings"])
+        {
+            Building building = Buildings[(BuildingId)Convert.ToInt32(item["id"])];
+            building.Level = Convert.ToInt32(item["level"]);
+            building.BuildState = (BuildState)Convert.ToInt32(item["state"]);
+            building.BuildingRemainingTime = Convert.ToSingle(item["remain"]);
+        }
+
+        Soldiers = new Dictionary<SoldierId, Soldier>();
+        foreach (JsonObject item in (JsonArray)data["soldiers"])
+        {
+            Soldier soldier = new Soldier((SoldierId)Convert.ToInt32(item["id"]));
+            soldier.PopulationCount = Convert.ToInt32(item["num"]);
+            soldier.Level = Convert.ToInt32(item["level"]);
+            Soldiers[soldier.Id] = soldier;
+        }
+
+        Heros = new Dictionary<HeroId, Hero>();
+        foreach (JsonObject item in (JsonArray)data["heros"])
+        {
+            Hero hero = new Hero((HeroId)Convert.ToInt32(item["id"]));
+            hero.Level = Convert.ToInt32(item["level"]);
+            hero.Gained = Convert.ToBoolean(item["gained"]);
+            Heros[hero.Id] = hero;
+        }
+
+        Props = new Dictionary<PropId, Prop>();
+        foreach (JsonObject item in (JsonArray)data["props"])
+        {
+            Prop prop = new Prop((PropId)Convert.ToInt32(item["id"]), Resources[(ResourceId)Convert.ToInt32(item["rid"])]);
+            Props[prop.Id] = prop;
+        }
+
+        HeroSouls = new Dictionary<HeroId, HeroSoul>();
+        foreach (JsonObject item in (JsonArray)data["heroSouls"])
+        {
+            HeroSoul soul = new HeroSoul((HeroId)Convert.ToInt32(item["id"]), Resources[(ResourceId)Convert.ToInt32(item["rid"])]);
+            HeroSouls[soul.Id] = soul;
+        }
+    }
+}

@@ -1,0 +1,263 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using SimpleJson;
+
+/// <summary>
+/// The game's network: HTTP requests to the account server whose address is in the ServerSetting
+/// text asset, and the game server connection through AdvancedPomeloClient. Each pending game
+/// server request is kept as a CallBackItem; replies are queued and their callbacks run on the main
+/// thread in Update.
+/// </summary>
+public class NetworkManager : MonoBehaviour
+{
+    public const int CODE_OK = 200;
+    public const int CODE_FAILED = 500;
+    public const int CODE_NO_RESPONSE = -1;
+
+    private static NetworkManager instance;
+    public static NetworkManager Instance
+    {
+        get
+        {
+            if (instance == null)
+            {
+                GameObject go = new GameObject("NetworkManager");
+                DontDestroyOnLoad(go);
+                instance = go.AddComponent<NetworkManager>();
+            }
+            return instance;
+        }
+    }
+
+    // "http://host:port/data/{0}/{1}/{2}" and "http://host:port/{0}", set from the server address reply
+    public string dataServerAddress;
+    public string accountServerAddress;
+    public bool neverEnterGame = true;
+    public bool EnableAutoReconnect = true;
+
+    private AdvancedPomeloClient client;
+    private Action reconnectAction;
+    private readonly List<CallBackItem> pendingItems = new List<CallBackItem>();
+    private readonly Queue<Action> mainThreadActions = new Queue<Action>();
+
+    void Update()
+    {
+        while (true)
+        {
+            Action action;
+            lock (mainThreadActions)
+            {
+                if (mainThreadActions.Count == 0)
+                {
+                    break;
+                }
+                action = mainThreadActions.Dequeue();
+            }
+            action();
+        }
+    }
+
+    void OnApplicationQuit()
+    {
+        Disconnect();
+    }
+
+    private void RunOnMainThread(Action action)
+    {
+        lock (mainThreadActions)
+        {
+            mainThreadActions.Enqueue(action);
+        }
+    }
+
+    private static JsonObject NoResponse()
+    {
+        JsonObject data = new JsonObject();
+        data["code"] = CODE_NO_RESPONSE;
+        return data;
+    }
+
+    #region Account server (HTTP)
+    private IEnumerator HttpGet(string url, Action<JsonObject> callback)
+    {
+        WWW www = new WWW(url);
+        yield return www;
+        JsonObject data = NoResponse();
+        if (www.error == null)
+        {
+            try
+            {
+                data = SimpleJson.SimpleJson.DeserializeObject<JsonObject>(www.text);
+            }
+            catch (Exception e)
+            {
+                Debug.LogWarning("Bad reply from " + url + ": " + e.Message);
+            }
+        }
+        else
+        {
+            Debug.LogWarning("Request " + url + " failed: " + www.error);
+        }
+        if (callback != null)
+        {
+            callback(data);
+        }
+    }
+
+    private void AccountRequest(string path, Action<JsonObject> callback)
+    {
+        StartCoroutine(HttpGet(string.Format(accountServerAddress, path), callback));
+    }
+
+    /// <summary>
+    /// Asks the account server named by the ServerSetting text asset for the data and web servers.
+    /// </summary>
+    public void QueryServerAddress(Action<JsonObject> callback)
+    {
+        TextAsset setting = Resources.Load("ServerSetting") as TextAsset;
+        StartCoroutine(HttpGet("http://" + setting.text.Trim() + "/serverAddress", callback));
+    }
+
+    public void idfa_deviceid_replace(Action<JsonObject> callback)
+    {
+        AccountRequest("idfa", callback);
+    }
+
+    /// <summary>
+    /// Activation ping for a start-up milestone; nothing waits for the answer.
+    /// </summary>
+    public void ActiveGame(int step)
+    {
+        AccountRequest("activeGame?step=" + step, null);
+    }
+
+    public void GetDataVersion(Action<JsonObject> callback)
+    {
+        AccountRequest("dataVersion", callback);
+    }
+
+    public void GetServerList(Action<JsonObject> callback)
+    {
+        AccountRequest("serverList", callback);
+    }
+    #endregion
+
+    #region Game server
+    /// <summary>
+    /// Connects to a game server; onConnected runs on the main thread with the handshake reply. A
+    /// refused connection shows the network error dialog, whose confirm tries again.
+    /// </summary>
+    public void ConnectGameServer(string host, int port, Action<JsonObject> onConnected)
+    {
+        Disconnect();
+        reconnectAction = () => ConnectGameServer(host, port, onConnected);
+        NetworkWaitingMask.ShowMask(true, "ConnectGameServer");
+        AdvancedPomeloClient newClient = new AdvancedPomeloClient(host, port, OnUnableConnect, null);
+        newClient.on("disconnect", data => RunOnMainThread(() => OnLoseConnect(newClient)));
+        client = newClient;
+        client.connect(new JsonObject(), data => RunOnMainThread(() =>
+        {
+            NetworkWaitingMask.ShowMask(false, "ConnectGameServer");
+            onConnected(data);
+        }));
+    }
+
+    public void Disconnect()
+    {
+        if (client != null)
+        {
+            AdvancedPomeloClient old = client;
+            client = null;
+            old.disconnect();
+        }
+    }
+
+    private void OnUnableConnect(string error)
+    {
+        Debug.LogWarning("Unable to connect the game server: " + error);
+        client = null;
+        NetworkWaitingMask.ShowMask(false, "ConnectGameServer");
+        UISystem.ShowDialog(TextManager.GetText("network_error"), null, ConfirmStyle.Yes, XiaoChanStyle.naughty,
+                            (ok) => reconnectAction());
+    }
+
+    /// <summary>
+    /// The connection closed: every request still waiting gets a no-response reply.
+    /// </summary>
+    private void OnLoseConnect(AdvancedPomeloClient lostClient)
+    {
+        if (client == lostClient)
+        {
+            client = null;
+        }
+        foreach (CallBackItem item in pendingItems.ToArray())
+        {
+            Finish(item, NoResponse());
+        }
+    }
+
+    private void Send(CallBackItem item)
+    {
+        if (item.justOne && pendingItems.Exists(p => p.requestKey == item.requestKey))
+        {
+            return;
+        }
+        pendingItems.Add(item);
+        if (item.needMask)
+        {
+            NetworkWaitingMask.ShowMask(true, item.requestKey);
+        }
+        if (client == null)
+        {
+            Finish(item, NoResponse());
+            return;
+        }
+        client.request(item.requestKey, item.msg, reply => RunOnMainThread(() => Finish(item, reply)));
+    }
+
+    private void Finish(CallBackItem item, JsonObject reply)
+    {
+        if (!pendingItems.Remove(item))
+        {
+            return;
+        }
+        if (item.needMask)
+        {
+            NetworkWaitingMask.ShowMask(false, item.requestKey);
+        }
+        if (item.callback != null)
+        {
+            item.callback(reply);
+        }
+        else if (item.callback2 != null)
+        {
+            item.callback2(reply, item.data);
+        }
+    }
+
+    /// <summary>
+    /// Sends a game server request on the route; the callback gets the reply on the main thread.
+    /// </summary>
+    public static void Request(string route, JsonObject msg, Action<JsonObject> callback, bool needMask = true, bool justOne = false)
+    {
+        Instance.Send(new CallBackItem(callback, null, route, msg ?? new JsonObject(), needMask, justOne));
+    }
+
+    public void Login(string username, int serverId, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["username"] = username;
+        msg["serverId"] = serverId;
+        Request("Login", msg, callback);
+    }
+
+    public static void UpdateTurtorialData(string content, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["content"] = content;
+        Request("UpdateTurtorialData", msg, callback, false);
+    }
+    #endregion
+}

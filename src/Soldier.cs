@@ -1,0 +1,18 @@
+/// <summary>
+/// One kind of soldier and the player's troops of it.
+/// </summary>
+public class Soldier : Population
+{
+    public SoldierId Id;
+    public int Level;
+
+    public Soldier(SoldierId id)
+    {
+        Id = id;
+    }
+
+    public string NameText
+    {
+        get { return TextManager.GetText("soldier_name_" + (int)Id); }
+    }
+}

@@ -1,0 +1,8 @@
+namespace SLGSanGuo.DataClass
+{
+    public class TextData
+    {
+        public string key;
+        public string text;
+    }
+}

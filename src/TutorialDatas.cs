@@ -1,0 +1,10 @@
+namespace SLGSanGuo.DataClass
+{
+    public class TutorialDatas : DataTable<TutorialData>
+    {
+        protected override int KeyOf(TutorialData row)
+        {
+            return row.ID;
+        }
+    }
+}

@@ -1,0 +1,148 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using GOLib.Tool;
+
+/// <summary>
+/// Root of the game's UI scene: holds the pages (each page also sets its own field in Start), the
+/// page stack behind BaseUI.SetPageVisible, the dialogs and the pages' initialisation.
+/// </summary>
+public class UISystem : MonoBehaviour
+{
+    private static UISystem instance;
+    public static UISystem Instance
+    {
+        get { return instance; }
+    }
+
+    public MainUI mainUI;
+    public CityUI cityUI;
+    public TutorialUI tutorialUI;
+
+    private static List<BaseUI> pageStack = new List<BaseUI>();
+    private static Dictionary<string, Font> staticFontDict = new Dictionary<string, Font>();
+
+    void Awake()
+    {
+        instance = this;
+    }
+
+    #region Fonts
+    /// <summary>
+    /// Collects the fonts under Resources/UIs by name.
+    /// </summary>
+    public static void InitStaticFontDict()
+    {
+        staticFontDict.Clear();
+        foreach (UnityEngine.Object font in Resources.LoadAll("UIs", typeof(Font)))
+        {
+            staticFontDict[font.name] = (Font)font;
+        }
+    }
+
+    /// <summary>
+    /// The replacement font for the device's language, when one ships.
+    /// </summary>
+    public static void LoadReplacementFont()
+    {
+        Font font = Resources.Load("UIs/ReplacementFont") as Font;
+        if (font != null)
+        {
+            staticFontDict[font.name] = font;
+        }
+    }
+    #endregion
+
+    #region Page stack
+    public static BaseUI CurrentPage
+    {
+        get { return pageStack.Count > 0 ? pageStack[pageStack.Count - 1] : null; }
+    }
+
+    internal static void PushPage(BaseUI page, int popStackCount, int changeVisibleCount)
+    {
+        for (int i = 0; i < popStackCount && pageStack.Count > 0; i++)
+        {
+            RemovePage(CurrentPage, 0);
+        }
+        pageStack.Remove(page);
+        for (int i = 0; i < changeVisibleCount && i < pageStack.Count; i++)
+        {
+            pageStack[pageStack.Count - 1 - i].pageGameObject.SetActive(false);
+        }
+        pageStack.Add(page);
+        page.pageGameObject.SetActive(true);
+    }
+
+    internal static void RemovePage(BaseUI page, int changeVisibleCount)
+    {
+        page.pageGameObject.SetActive(false);
+        if (pageStack.Remove(page))
+        {
+            page.RaiseQuitQueue();
+        }
+        for (int i = 0; i < changeVisibleCount && i < pageStack.Count; i++)
+        {
+            pageStack[pageStack.Count - 1 - i].pageGameObject.SetActive(true);
+        }
+    }
+
+    /// <summary>
+    /// Closes the pages above the given one and shows it; false when it is not on the stack.
+    /// </summary>
+    public static bool PopPageStopAt(BaseUI page)
+    {
+        if (!pageStack.Contains(page))
+        {
+            return false;
+        }
+        while (CurrentPage != page)
+        {
+            RemovePage(CurrentPage, 0);
+        }
+        page.pageGameObject.SetActive(true);
+        return true;
+    }
+    #endregion
+
+    #region Dialogs
+    /// <summary>
+    /// Opens a dialog: Yes calls onResult(true), No onResult(false), then onClosed; a dialog with no
+    /// button closes on a tap and calls onClosed.
+    /// </summary>
+    public static void ShowDialog(string content, string title = null, ConfirmStyle style = ConfirmStyle.Yes,
+                                  XiaoChanStyle xiaoChanStyle = XiaoChanStyle.normal, Action<bool> onResult = null,
+                                  Action onClosed = null, string yesText = "", string noText = "", bool topMost = false)
+    {
+        GameObject prefab = Resources.Load("Prefab/DialogUI") as GameObject;
+        GameObject dialog = instance != null ? NGUITools.AddChild(instance.gameObject, prefab) : (GameObject)Instantiate(prefab);
+        dialog.GetComponent<DialogUI>().Show(content, title, style, xiaoChanStyle, onResult, onClosed, yesText, noText, topMost);
+    }
+    #endregion
+
+    #region Initialisation
+    /// <summary>
+    /// Lists the pages' Init steps, run by InitHelper once the player's data has arrived.
+    /// </summary>
+    public static void PrepareInit()
+    {
+        InitHelper.Prepare(new List<Action>
+        {
+            () => instance.mainUI.Init(),
+            () => instance.cityUI.Init(),
+        });
+    }
+
+    /// <summary>
+    /// After the pages' Init: the loading page closes, the main page and the city page show, and the
+    /// tutorial goes on where it was.
+    /// </summary>
+    public void EnterMainPage()
+    {
+        EnterGameLoadUI.Instance.loadingPage.SetActive(false);
+        mainUI.SetPageVisible(true);
+        mainUI.ButtonCityOnClick();
+        TutorialManager.CheckTutorial();
+    }
+    #endregion
+}

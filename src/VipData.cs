@@ -1,0 +1,8 @@
+namespace SLGSanGuo.DataClass
+{
+    public class VipData
+    {
+        public int Level;
+        public int ApPlus;
+    }
+}

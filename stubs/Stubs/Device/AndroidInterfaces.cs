@@ -1,0 +1,28 @@
+// Stand-in for the Android bridge (no Android device here): each call goes through AndroidJavaClass, which
+// records it; the answers are what the device would give for the files of this checkout.
+using System.IO;
+using UnityEngine;
+
+public class AndroidInterfaces
+{
+    static AndroidJavaClass Bridge { get { return new AndroidJavaClass("com.unity3d.player.UnityPlayer"); } }
+
+    public static void CallStartSplashActivity() { Bridge.CallStatic("startSplashActivity"); }
+
+    public static string CallGetPersistPath()
+    {
+        Bridge.CallStatic("getPersistPath");
+        return Application.persistentDataPath;
+    }
+
+    public static void CallStartCopyAssetBundles(bool first) { Bridge.CallStatic("startCopyAssetBundles", first); }
+
+    public static long CallGetAssetsFileSize(string assetName)
+    {
+        Bridge.CallStatic("getAssetsFileSize", assetName);
+        var file = new FileInfo(Path.Combine(Application.streamingAssetsPath, assetName));
+        return file.Exists ? file.Length : 0;
+    }
+
+    public static void CallLormeVelCompleleTutorial() { Bridge.CallStatic("lormeVelCompleleTutorial"); }
+}
