@@ -64,6 +64,11 @@ public class GameSystem : MonoBehaviour
         return Resources[id].ResourceCount;
     }
 
+    public static void ChangeResourceCount(ResourceId id, int delta)
+    {
+        Resources[id].ResourceCount += delta;
+    }
+
     /// <summary>
     /// Fills the player's state from the login reply.
     /// </summary>

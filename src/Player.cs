@@ -26,6 +26,8 @@ public class Player
     public static long UID;
     public static int HeadIconId;
     public static int UpperId;
+    public static int VipExp;
+    public static int Contribution;
 
     private static string playerName;
     public static string PlayerName

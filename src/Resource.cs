@@ -22,6 +22,11 @@ public class Resource
         get { return TextManager.GetText("resource_name_" + (int)Id); }
     }
 
+    public virtual string SpriteNameText
+    {
+        get { return "resource_" + (int)Id; }
+    }
+
     public virtual int ResourceCount
     {
         get { return resourceCount; }

@@ -18,6 +18,7 @@ public class UISystem : MonoBehaviour
     public MainUI mainUI;
     public CityUI cityUI;
     public TutorialUI tutorialUI;
+    public RechargeUI rechargeUI;
 
     private static List<BaseUI> pageStack = new List<BaseUI>();
     private static Dictionary<string, Font> staticFontDict = new Dictionary<string, Font>();
@@ -117,6 +118,46 @@ public class UISystem : MonoBehaviour
         GameObject prefab = Resources.Load("Prefab/DialogUI") as GameObject;
         GameObject dialog = instance != null ? NGUITools.AddChild(instance.gameObject, prefab) : (GameObject)Instantiate(prefab);
         dialog.GetComponent<DialogUI>().Show(content, title, style, xiaoChanStyle, onResult, onClosed, yesText, noText, topMost);
+    }
+
+    /// <summary>
+    /// A help tip: a dialog with the tip and its title.
+    /// </summary>
+    public static void ShowHelpTipDialog(string tip, string title)
+    {
+        ShowDialog(tip, title, ConfirmStyle.Yes, XiaoChanStyle.normal);
+    }
+
+    /// <summary>
+    /// Lists received rewards; the confirm button calls onConfirm, the close button onClose.
+    /// </summary>
+    public static void ShowRewardDialog(string title, string buttonText, List<RewardData> rewards, bool highlight,
+                                        string extraText, Action onConfirm, Action onClose)
+    {
+        GameObject prefab = Resources.Load("Prefab/RewardDialog") as GameObject;
+        GameObject dialog = NGUITools.AddChild(instance.gameObject, prefab);
+        dialog.GetComponent<RewardDialog>().Show(title, buttonText, rewards, highlight, extraText, onConfirm, onClose);
+    }
+
+    private List<ResourceChangeItem> resourceChangeItems = new List<ResourceChangeItem>();
+
+    /// <summary>
+    /// Pops up the change of a resource's count ("+5 Food"); a finished popup is used again.
+    /// </summary>
+    public static void DisplayResourceChanged(Resource resource, int changeNumber)
+    {
+        ResourceChangeItem item = instance.resourceChangeItems.Find(i => !i.gameObject.activeSelf);
+        if (item == null)
+        {
+            GameObject prefab = Resources.Load("Prefab/ResourceChangeItem") as GameObject;
+            item = NGUITools.AddChild(instance.gameObject, prefab).GetComponent<ResourceChangeItem>();
+            instance.resourceChangeItems.Add(item);
+        }
+        else
+        {
+            item.gameObject.SetActive(true);
+        }
+        item.SetChangeData(resource, changeNumber);
     }
     #endregion
 

@@ -1,0 +1,106 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using SimpleJson;
+
+/// <summary>
+/// Rewards and goods of every kind: their names and icons, and crediting them to the player.
+/// </summary>
+public class ItemHelper
+{
+    /// <summary>
+    /// Reads a reward {type:[...], id:[...], num:[...]}; addToPlayer credits each item, showChange
+    /// also pops up the change of each credited count. Returns the rewards for a reward dialog.
+    /// </summary>
+    public static List<RewardData> ReceiveItems(JsonObject reward, bool addToPlayer = true, bool showChange = false)
+    {
+        List<RewardData> rewards = new List<RewardData>();
+        if (reward == null || !reward.ContainsKey("type"))
+        {
+            return rewards;
+        }
+        IList types = (IList)reward["type"];
+        IList ids = (IList)reward["id"];
+        IList nums = (IList)reward["num"];
+        for (int i = 0; i < types.Count; i++)
+        {
+            RewardData data = new RewardData((ItemType)Convert.ToInt32(types[i]), Convert.ToInt32(ids[i]), Convert.ToInt32(nums[i]));
+            rewards.Add(data);
+            if (addToPlayer)
+            {
+                Resource changed = Credit(data);
+                if (showChange && changed != null)
+                {
+                    UISystem.DisplayResourceChanged(changed, data.Count);
+                }
+            }
+        }
+        return rewards;
+    }
+
+    /// <summary>
+    /// Adds one reward to the player's state; returns the resource whose count changed, if any.
+    /// </summary>
+    private static Resource Credit(RewardData data)
+    {
+        switch (data.Type)
+        {
+            case ItemType.Resource:
+                GameSystem.ChangeResourceCount((ResourceId)data.Id, data.Count);
+                return GameSystem.Resources[(ResourceId)data.Id];
+            case ItemType.YuanBao:
+                GameSystem.ChangeResourceCount(ResourceId.Diamond, data.Count);
+                return GameSystem.Resources[ResourceId.Diamond];
+            case ItemType.Prop:
+                GameSystem.Props[(PropId)data.Id].PropCount += data.Count;
+                return GameSystem.Props[(PropId)data.Id].Resource;
+            case ItemType.HeroSoul:
+                GameSystem.HeroSouls[(HeroId)data.Id].Count += data.Count;
+                return GameSystem.HeroSouls[(HeroId)data.Id].Resource;
+            case ItemType.Hero:
+                GameSystem.Heros[(HeroId)data.Id].Gained = true;
+                return null;
+            case ItemType.Soldier:
+                GameSystem.Soldiers[(SoldierId)data.Id].PopulationCount += data.Count;
+                return null;
+            case ItemType.AP:
+                Player.APFloat += data.Count;
+                return null;
+            case ItemType.VIP:
+                Player.Vip += data.Count;
+                return null;
+            case ItemType.VipExp:
+                Player.VipExp += data.Count;
+                return null;
+            case ItemType.Contribution:
+                Player.Contribution += data.Count;
+                return null;
+        }
+        return null;
+    }
+
+    public static string GetItemName(ItemType type, int id)
+    {
+        switch (type)
+        {
+            case ItemType.Resource:
+                return TextManager.GetText("resource_name_" + id);
+            case ItemType.YuanBao:
+                return TextManager.GetText("resource_name_" + (int)ResourceId.Diamond);
+            case ItemType.Prop:
+                return GameSystem.Props[(PropId)id].Resource.NameText;
+            case ItemType.HeroSoul:
+                return GameSystem.HeroSouls[(HeroId)id].Resource.NameText;
+            case ItemType.Hero:
+                return TextManager.GetText("hero_name_" + id);
+            case ItemType.Soldier:
+                return TextManager.GetText("soldier_name_" + id);
+        }
+        return TextManager.GetText("item_name_" + type);
+    }
+
+    public static string GetItemSpriteName(ItemType type, int id)
+    {
+        return type.ToString().ToLower() + "_" + id;
+    }
+}
