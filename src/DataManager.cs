@@ -73,4 +73,22 @@ public class DataManager
         }
         return table;
     }
+
+    private static TraderDatas traderDatas;
+    private static NewRechargeDatas newRechargeDatas;
+
+    public static TraderDatas GetTraderDatas()
+    {
+        return LoadTable(ref traderDatas);
+    }
+
+    public static NewRechargeDatas GetNewRechargeDatas()
+    {
+        return LoadTable(ref newRechargeDatas);
+    }
+
+    public static NewRechargeData GetNewRechargeData(int id)
+    {
+        return GetNewRechargeDatas().Get(id);
+    }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using SimpleJson;
+using UnityEngine;
 
 /// <summary>
 /// Rewards and goods of every kind: their names and icons, and crediting them to the player.
@@ -102,5 +103,26 @@ public class ItemHelper
     public static string GetItemSpriteName(ItemType type, int id)
     {
         return type.ToString().ToLower() + "_" + id;
+    }
+
+    public static BaseAdaptedItemData CreateAdaptedItemData(int id, ItemType type)
+    {
+        return new BaseAdaptedItemData(id, type);
+    }
+
+    /// <summary>
+    /// Shows the item's icon under the parent, reusing the icon already there.
+    /// </summary>
+    public static UISprite GetIconItem(BaseAdaptedItemData data, Transform parent)
+    {
+        UISprite icon = parent.GetComponentInChildren<UISprite>(true);
+        if (icon == null)
+        {
+            GameObject iconObject = NGUITools.AddChild(parent.gameObject);
+            iconObject.name = "icon";
+            icon = iconObject.AddComponent<UISprite>();
+        }
+        icon.spriteName = GetItemSpriteName(data.ItemType, data.ItemId);
+        return icon;
     }
 }

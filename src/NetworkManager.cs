@@ -260,4 +260,50 @@ public class NetworkManager : MonoBehaviour
         Request("UpdateTurtorialData", msg, callback, false);
     }
     #endregion
+
+    public static void ResetTraderBuyCount(Action<JsonObject> callback)
+    {
+        Request("ResetTraderBuyCount", null, callback);
+    }
+
+    public static void BuyExclusiveShopItem(int traderDataId, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["id"] = traderDataId;
+        Request("BuyExclusiveShopItem", msg, callback);
+    }
+
+    public static void RequestActivityExchangeDatas(Action<JsonObject> callback)
+    {
+        Request("RequestActivityExchangeDatas", null, callback);
+    }
+
+    /// <summary>
+    /// Opens an order for the recharge package; the reply's orderGo names it.
+    /// </summary>
+    public void PayStart(string price, int rechargeId, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["price"] = price;
+        msg["rechargeId"] = rechargeId;
+        Request("PayStart", msg, callback);
+    }
+
+    /// <summary>
+    /// Hands the App Store's receipt of a paid purchase to the server, which credits the order.
+    /// </summary>
+    public void PayAppstoreDone(string transactionId, string receipt, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["transactionId"] = transactionId;
+        msg["receipt"] = receipt;
+        Request("PayAppstoreDone", msg, callback);
+    }
+
+    public void PayCancel(string orderGo, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["orderGo"] = orderGo;
+        Request("PayCancel", msg, callback);
+    }
 }

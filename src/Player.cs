@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using SimpleJson;
 
 /// <summary>
@@ -88,5 +89,71 @@ public class Player
         PlayerName = player["nick"].ToString();
         Vip = Convert.ToInt32(player["vip"]);
         APFloat = Convert.ToSingle(player["ap"]);
+        TraderBuyCount = Convert.ToInt32(player["nTraderBuy"]);
+        TraderResetCount = Convert.ToInt32(player["nTraderReset"]);
+        IsExchangeActivityOpen = Convert.ToBoolean(player["exchangeOpen"]);
+        HasRechargeLimitTimeReward = Convert.ToBoolean(player["rechargeLimitTime"]);
+        PaidIds = ((JsonArray)player["paidIds"]).ConvertAll(Convert.ToInt32);
     }
+
+    public Action Event_TraderBuyCountChanged;
+    public Action Event_TraderRefreshCountChanged;
+
+    /// <summary>
+    /// The player's diamonds: the Diamond resource itself, so a change raises its Event_CountChanged.
+    /// </summary>
+    public static int YuanBao
+    {
+        get { return GameSystem.GetResourceCount(ResourceId.Diamond); }
+        set { GameSystem.Resources[ResourceId.Diamond].ResourceCount = value; }
+    }
+
+    private static int traderBuyCount;
+    /// <summary>
+    /// Goods bought at the exclusive shop since its buys were last reset.
+    /// </summary>
+    public static int TraderBuyCount
+    {
+        get { return traderBuyCount; }
+        set
+        {
+            traderBuyCount = value;
+            if (Instance.Event_TraderBuyCountChanged != null)
+            {
+                Instance.Event_TraderBuyCountChanged();
+            }
+        }
+    }
+
+    private static int traderResetCount;
+    /// <summary>
+    /// Paid resets of the exclusive shop's buys left.
+    /// </summary>
+    public static int TraderResetCount
+    {
+        get { return traderResetCount; }
+        set
+        {
+            traderResetCount = value;
+            if (Instance.Event_TraderRefreshCountChanged != null)
+            {
+                Instance.Event_TraderRefreshCountChanged();
+            }
+        }
+    }
+
+    /// <summary>
+    /// Diamonds that one reset of the exclusive shop's buys costs.
+    /// </summary>
+    public static int TraderResetCost
+    {
+        get { return Constant.TRADER_PRICE_PARAM; }
+    }
+
+    public static bool IsExchangeActivityOpen;
+    public static bool HasRechargeLimitTimeReward;
+    /// <summary>
+    /// The recharge packages the player has paid for at least once.
+    /// </summary>
+    public static List<int> PaidIds = new List<int>();
 }

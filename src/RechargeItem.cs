@@ -161,6 +161,8 @@ public class RechargeItem : MonoBehaviour {
 			
 			if (Application.platform == RuntimePlatform.IPhonePlayer)
             {
+              // Kept so that a failed App Store purchase cancels this order on the server.
+              IAPManager.iapIdToOrderGoDict[rechargeData.ProductId] = orderSignature;
 			  IAPManager.GetInstance().StartPurchase (rechargeData);
             }
         }

@@ -19,6 +19,8 @@ public class UISystem : MonoBehaviour
     public CityUI cityUI;
     public TutorialUI tutorialUI;
     public RechargeUI rechargeUI;
+    public ExclusiveShopUI exclusiveShopUI;
+    public ExchangeUI exchangeUI;
 
     private static List<BaseUI> pageStack = new List<BaseUI>();
     private static Dictionary<string, Font> staticFontDict = new Dictionary<string, Font>();
@@ -171,6 +173,9 @@ public class UISystem : MonoBehaviour
         {
             () => instance.mainUI.Init(),
             () => instance.cityUI.Init(),
+            () => instance.exclusiveShopUI.Init(),
+            () => instance.exchangeUI.Init(),
+            () => instance.rechargeUI.Init(),
         });
     }
 

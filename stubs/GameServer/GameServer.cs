@@ -46,6 +46,7 @@ namespace GameServer
             Reset();
             StartupRoutes.Register(this);
             LoginRoutes.Register(this);
+            ShopRoutes.Register(this);
         }
 
         internal static string AssemblyFolder()

@@ -26,7 +26,7 @@ namespace UnityPlayer
             if (platform != null) Engine.Platform = platform.Value;
             Engine.RegisterScene("FirstScene", typeof(GameManager));
             Engine.RegisterScene("InitialUIScene", typeof(InitialUI));
-            Engine.RegisterScene("GameUIScene", typeof(UISystem), typeof(CellPhoneOutLog));
+            Engine.RegisterScene("GameUIScene", typeof(UISystem), typeof(CellPhoneOutLog), typeof(IAPManager));
             Engine.LoadScene("FirstScene");
         }
 

@@ -25,4 +25,10 @@ public class AndroidInterfaces
     }
 
     public static void CallLormeVelCompleleTutorial() { Bridge.CallStatic("lormeVelCompleleTutorial"); }
+
+    /// <summary>The payment SDK: it never pays here, and its result goes to the game server, not to the game.</summary>
+    public static void CallSdkPay(string uid, string productName, int price, string order, string productId)
+    {
+        Bridge.CallStatic("sdkPay", uid, productName, price, order, productId);
+    }
 }

@@ -17,6 +17,9 @@ namespace UnityEngine
         /// <summary>A script's GameObject field of one of these names holds the script's visible part:
         /// the other filled fields are built under it.</summary>
         static readonly string[] PageFieldNames = { "pageGameObject", "pageObject", "loadingPage" };
+        /// <summary>A field of one of these names is the hidden place where a page parks its pooled rows: it is
+        /// built inactive.</summary>
+        static readonly string[] HiddenFieldNames = { "recycle" };
 
         /// <summary>Simulated length of one frame, in seconds.</summary>
         public static float FrameTime = 1f / 30f;
@@ -474,7 +477,7 @@ namespace UnityEngine
 
         static GameObject NewChild(Transform parent, string name)
         {
-            var go = new GameObject(name, false) { isTemplate = false };
+            var go = new GameObject(name, false) { isTemplate = false, activeSelfValue = !HiddenFieldNames.Contains(name) };
             go.transform.parentValue = parent;
             parent.children.Add(go.transform);
             return go;

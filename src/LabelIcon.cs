@@ -1,0 +1,10 @@
+/// <summary>
+/// The badge of a recharge package.
+/// </summary>
+public enum LabelIcon
+{
+    None,
+    Double,
+    LimitTime,
+    FirstPay,
+}

@@ -1,0 +1,10 @@
+namespace SLGSanGuo.DataClass
+{
+    public class TraderDatas : DataTable<TraderData>
+    {
+        protected override int KeyOf(TraderData row)
+        {
+            return row.ID;
+        }
+    }
+}

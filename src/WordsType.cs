@@ -1,0 +1,8 @@
+/// <summary>
+/// What the shop's helper lady comments on.
+/// </summary>
+public enum WordsType
+{
+    refresh,
+    buy,
+}
