@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using SLGSanGuo.DataClass;
 
 /// <summary>
 /// One building of the city: level 0 is not built yet.
@@ -15,7 +17,22 @@ public class Building
         Id = id;
     }
 
-    public BuildState BuildState;
+    private BuildState buildState;
+    /// <summary>
+    /// Setting Building (a new construction or a level-up starts) raises Event_BuildStart.
+    /// </summary>
+    public BuildState BuildState
+    {
+        get { return buildState; }
+        set
+        {
+            buildState = value;
+            if (value == BuildState.Building && Event_BuildStart != null)
+            {
+                Event_BuildStart(this);
+            }
+        }
+    }
 
     /// <summary>
     /// Seconds left until the building under construction is finished.
@@ -41,5 +58,35 @@ public class Building
                 }
             }
         }
+    }
+
+    public Action<Building> Event_BuildStart;
+    public Action<Hero> Event_Heros_Changed;
+    /// <summary>
+    /// Something that changes the building's production or storage (its heroes' bonus) changed.
+    /// </summary>
+    public Action Event_ProduceImpact_Changed;
+
+    /// <summary>
+    /// The heroes posted in the building.
+    /// </summary>
+    public List<Hero> Heros = new List<Hero>();
+
+    /// <summary>
+    /// A format text; its arguments depend on the building's effect (see BuildingItem).
+    /// </summary>
+    public string DescriptionText
+    {
+        get { return TextManager.GetText("building_description_" + (int)Id); }
+    }
+
+    public BuildingData BuildingData
+    {
+        get { return DataManager.GetBuildingData((int)Id); }
+    }
+
+    public BuildingLevelData BuildingLevelData
+    {
+        get { return DataManager.GetBuildingLevelDatas((int)Id).Get(Level); }
     }
 }

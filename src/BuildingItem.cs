@@ -59,12 +59,12 @@ public class BuildingItem : MonoBehaviour
 					_uiButton.tweenTarget = image.gameObject;
 					EventDelegate.Add(_uiButton.onClick, delegate() {
 						// The lambda reads the Building property at click time, so it follows
-						// whatever building is assigned then. BuildState none means under
+						// whatever building is assigned then. BuildState Building means under
 						// construction, so that message takes priority over the not-built one.
-						if (Building.Level > 0 && Building.BuildState != BuildingState.none) {
+						if (Building.Level > 0 && Building.BuildState != BuildState.Building) {
 							UISystem.Instance.armyTrainingUI.SetPageVisible(true);
 						}
-						else if (Building.BuildState == BuildingState.none) {
+						else if (Building.BuildState == BuildState.Building) {
 							UISystem.ShowDialog (LocalizationTool.GetText ("unavailable_in_construction"), null, ConfirmStyle.NoButton, XiaoChanStyle.normal);
 						}
 						else if (Building.Level <= 0) {
@@ -76,10 +76,10 @@ public class BuildingItem : MonoBehaviour
 					UIButton _uiButton = gameObject.AddComponent<UIButton>();
 					_uiButton.tweenTarget = image.gameObject;
 					EventDelegate.Add(_uiButton.onClick, delegate() {
-						if (Building.Level > 0 && Building.BuildState != BuildingState.none) {
+						if (Building.Level > 0 && Building.BuildState != BuildState.Building) {
 							UISystem.Instance.heroTrainingUI.SetPageVisible(true);
 						}
-						else if (Building.BuildState == BuildingState.none) {
+						else if (Building.BuildState == BuildState.Building) {
 							UISystem.ShowDialog (LocalizationTool.GetText ("unavailable_in_construction"), null, ConfirmStyle.NoButton, XiaoChanStyle.normal);
 						}
 						else if (Building.Level <= 0) {
@@ -91,10 +91,10 @@ public class BuildingItem : MonoBehaviour
 					UIButton _uiButton = gameObject.AddComponent<UIButton>();
 					_uiButton.tweenTarget = image.gameObject;
 					EventDelegate.Add(_uiButton.onClick, delegate() {
-						if (Building.Level > 0 && Building.BuildState != BuildingState.none) {
+						if (Building.Level > 0 && Building.BuildState != BuildState.Building) {
 							UISystem.Instance.armyAcademyUI.SetPageVisible(true);
 						}
-						else if (Building.BuildState == BuildingState.none) {
+						else if (Building.BuildState == BuildState.Building) {
 							UISystem.ShowDialog (LocalizationTool.GetText ("unavailable_in_construction"), null, ConfirmStyle.NoButton, XiaoChanStyle.normal);
 						}
 						else if (Building.Level <= 0) {
@@ -106,10 +106,10 @@ public class BuildingItem : MonoBehaviour
 					UIButton _uiButton = gameObject.AddComponent<UIButton>();
 					_uiButton.tweenTarget = image.gameObject;
 					EventDelegate.Add(_uiButton.onClick, delegate() {
-						if (Building.Level > 0 && Building.BuildState != BuildingState.none) {
+						if (Building.Level > 0 && Building.BuildState != BuildState.Building) {
 							UISystem.Instance.altarUI.SetPageVisible(true);
 						}
-						else if (Building.BuildState == BuildingState.none) {
+						else if (Building.BuildState == BuildState.Building) {
 							UISystem.ShowDialog (LocalizationTool.GetText ("unavailable_in_construction"), null, ConfirmStyle.NoButton, XiaoChanStyle.normal);
 						}
 						else if (Building.Level <= 0) {
@@ -143,8 +143,8 @@ public class BuildingItem : MonoBehaviour
 		RefreshBuildingName();
 		UpdateDescription();
 		
-		// The hammer marks a building under construction; BuildState none is that state here.
-		if (building.BuildState == BuildingState.none) {
+		// The hammer marks a building under construction (BuildState Building).
+		if (building.BuildState == BuildState.Building) {
 			SetHammerVisible(true);
 		}
 		else {
@@ -326,9 +326,7 @@ public class BuildingItem : MonoBehaviour
 			}
 			else
 			{
-				// Only one blank here while the built case passes two arguments; DescriptionText
-				// must not use {1} when the level is 0 or Format throws.
-				str = string.Format(Building.DescriptionText , string.Empty );
+				str = string.Format(Building.DescriptionText , string.Empty , string.Empty );
 			}
 		}
 		else
@@ -363,7 +361,7 @@ public class BuildingItem : MonoBehaviour
 			}
 			else
 			{
-				str = string.Format(Building.DescriptionText , string.Empty );
+				str = string.Format(Building.DescriptionText , string.Empty , string.Empty );
 			}
 		}
 		else if (Building.BuildingLevelData.Effect == 1)
@@ -399,7 +397,7 @@ public class BuildingItem : MonoBehaviour
 			}
 			else
 			{
-				str = string.Format(Building.DescriptionText , string.Empty );
+				str = string.Format(Building.DescriptionText , string.Empty , string.Empty );
 			}
 		}
 		else if (Building.BuildingLevelData.Effect == 6)
@@ -433,7 +431,7 @@ public class BuildingItem : MonoBehaviour
 			}
 			else
 			{
-				str = string.Format(Building.DescriptionText , string.Empty );
+				str = string.Format(Building.DescriptionText , string.Empty , string.Empty );
 			}
 		}
 		else if (Building.Id == BuildingId.ArmyTrainHouse)

@@ -19,11 +19,37 @@ public class CityUI : BaseUI
         Player.Instance.Event_PlayerNameChanged += UpdateCityLabels;
         City.Instance.Event_LevelChanged += UpdateCityLabels;
         UpdateCityLabels();
+        InitBuildingAndProduceItems();
     }
 
     private void UpdateCityLabels()
     {
         cityNameLabel.text = Player.PlayerName + TextManager.GetText("city_class_" + City.CityClass);
         cityLevelLabel.text = string.Format(TextManager.GetText("city_level"), City.CityLevel);
+    }
+
+    /// <summary>
+    /// One tile a building, in the order of the building ids.
+    /// </summary>
+    public BuildingItem[] buildingItems = new BuildingItem[14];
+    /// <summary>
+    /// The production rates of food, wood, stone and money.
+    /// </summary>
+    public ResourceItem[] produceRateItems = new ResourceItem[4];
+
+    private void InitBuildingAndProduceItems()
+    {
+        for (int i = 0; i < buildingItems.Length; i++)
+        {
+            buildingItems[i].Building = GameSystem.Buildings[(BuildingId)(i + 1)];
+        }
+        ResourceId[] produced = { ResourceId.Food, ResourceId.Wood, ResourceId.Stone, ResourceId.Money };
+        for (int i = 0; i < produceRateItems.Length; i++)
+        {
+            produceRateItems[i].Resource = GameSystem.Resources[produced[i]];
+            produceRateItems[i].ResourceNumberType = ResourceNumberType.SyncProduceRate;
+            produceRateItems[i].DisplayNumberSign = true;
+            produceRateItems[i].Init();
+        }
     }
 }

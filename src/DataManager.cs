@@ -73,4 +73,59 @@ public class DataManager
         }
         return table;
     }
+
+    private static ResourceDatas resourceDatas;
+    private static BuildingDatas buildingDatas;
+    private static HeroDatas heroDatas;
+    private static SkillDatas skillDatas;
+    private static WorkerDatas workerDatas;
+    private static GiftDatas giftDatas;
+    private static Dictionary<int, BuildingLevelDatas> buildingLevelDatas = new Dictionary<int, BuildingLevelDatas>();
+
+    public static ResourceDatas GetResourceDatas()
+    {
+        return LoadTable(ref resourceDatas);
+    }
+
+    public static BuildingData GetBuildingData(int id)
+    {
+        return LoadTable(ref buildingDatas).Get(id);
+    }
+
+    /// <summary>
+    /// The level table of one building; the bundle holds one table a building, named after its id.
+    /// </summary>
+    public static BuildingLevelDatas GetBuildingLevelDatas(int buildingId)
+    {
+        BuildingLevelDatas table;
+        if (!buildingLevelDatas.TryGetValue(buildingId, out table))
+        {
+            table = AssetManager.LoadData("BuildingLevelDatas.unity3d", "BuildingLevelDatas" + buildingId) as BuildingLevelDatas;
+            buildingLevelDatas[buildingId] = table;
+        }
+        return table;
+    }
+
+    /// <summary>
+    /// Null for an id the hero table lacks.
+    /// </summary>
+    public static HeroData GetHeroData(int id)
+    {
+        return LoadTable(ref heroDatas).Get(id);
+    }
+
+    public static SkillData GetSkillData(int id)
+    {
+        return LoadTable(ref skillDatas).Get(id);
+    }
+
+    public static WorkerData GetWorkerData(int id)
+    {
+        return LoadTable(ref workerDatas).Get(id);
+    }
+
+    public static GiftData GetGiftData(int id)
+    {
+        return LoadTable(ref giftDatas).Get(id);
+    }
 }

@@ -103,9 +103,9 @@ public class EquipmentItem : MonoBehaviour {
         {
             temp = UISystem.Instance.workshopUI.qualityColorList.Count - 1;
         }
-        outlineSprite.spriteName = UISystem.Instance.heroUI.outlineSpriteList[Equipment.ResourceData.Quality - 1].spriteName;
-        iconBackgroundSprite.TopColor = Constant.propItemTopColorArray[Equipment.ResourceData.Quality - 1];
-        iconBackgroundSprite.BottomColor = Constant.propItemBottomColorArray[Equipment.ResourceData.Quality - 1];
+        outlineSprite.spriteName = UISystem.Instance.heroUI.outlineSpriteList[temp].spriteName;
+        iconBackgroundSprite.TopColor = Constant.propItemTopColorArray[temp];
+        iconBackgroundSprite.BottomColor = Constant.propItemBottomColorArray[temp];
 
         // The row has exactly two material slots. Any consume entry past the second is not shown,
         // and an unused slot gets a null resource.

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using SimpleJson;
+using SLGSanGuo.DataClass;
 
 /// <summary>
 /// Holds the player's buildings, resources, soldiers, heroes, props and hero souls from the login
@@ -75,6 +76,7 @@ public class GameSystem : MonoBehaviour
     public static void LoadPlayerData(JsonObject data)
     {
         Instance.enabled = true;
+        resourceDatas = DataManager.GetResourceDatas();
         JsonObject player = (JsonObject)data["player"];
         Player.Load(player);
         City.Load(player);
@@ -87,6 +89,8 @@ public class GameSystem : MonoBehaviour
             resource.ProduceRate = Convert.ToInt32(item["rate"]);
             Resources[resource.Id] = resource;
         }
+        // Crafting not yet saved stays on top of the counts the server sent.
+        WorkShop.Instance.ResumeChangeAfterResourceSync(new List<ResourceId>(Resources.Keys));
 
         Buildings = new Dictionary<BuildingId, Building>();
         foreach (BuildingId id in Enum.GetValues(typeof(BuildingId)))
@@ -118,6 +122,24 @@ public class GameSystem : MonoBehaviour
             hero.Gained = Convert.ToBoolean(item["gained"]);
             Heros[hero.Id] = hero;
         }
+        foreach (JsonObject item in (JsonArray)data["buildings"])
+        {
+            if (item.ContainsKey("heros"))
+            {
+                foreach (object heroId in (JsonArray)item["heros"])
+                {
+                    Buildings[(BuildingId)Convert.ToInt32(item["id"])].Heros.Add(Heros[(HeroId)Convert.ToInt32(heroId)]);
+                }
+            }
+        }
+
+        Workers = new Dictionary<WorkerId, Worker>();
+        foreach (JsonObject item in (JsonArray)data["workers"])
+        {
+            Worker worker = new Worker((WorkerId)Convert.ToInt32(item["id"]));
+            worker.PopulationCount = Convert.ToInt32(item["num"]);
+            Workers[worker.Id] = worker;
+        }
 
         Props = new Dictionary<PropId, Prop>();
         foreach (JsonObject item in (JsonArray)data["props"])
@@ -132,5 +154,34 @@ public class GameSystem : MonoBehaviour
             HeroSoul soul = new HeroSoul((HeroId)Convert.ToInt32(item["id"]), Resources[(ResourceId)Convert.ToInt32(item["rid"])]);
             HeroSouls[soul.Id] = soul;
         }
+    }
+
+    public static Dictionary<WorkerId, Worker> Workers;
+    public static ResourceDatas resourceDatas;
+
+    /// <summary>
+    /// Raised when the game has been entered again and the server's data replaced the local state.
+    /// </summary>
+    public Action Event_ReenterGame_Finished;
+
+    public static void SetResourceCount(ResourceId id, int count)
+    {
+        Resources[id].ResourceCount = count;
+    }
+
+    /// <summary>
+    /// The store house holds its level's capacity of each resource.
+    /// </summary>
+    public static bool IsResourceFull(ResourceId id)
+    {
+        return GetResourceCount(id) >= (int)Buildings[BuildingId.StoreHouse].BuildingLevelData.EffectValue;
+    }
+
+    /// <summary>
+    /// The houses' population limit, times one plus the VIP level's bonus.
+    /// </summary>
+    public static int TotalPopulationLimit
+    {
+        get { return (int)Buildings[BuildingId.House].BuildingLevelData.EffectValue * (1 + DataManager.GetVipData(Player.Vip).PeoplePlus); }
     }
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using SLGSanGuo.DataClass;
 
 /// <summary>
 /// One hero of the hero table, owned by the player when Gained.
@@ -6,7 +8,6 @@ using System;
 public class Hero
 {
     public HeroId Id;
-    public int Level;
     public Action<Hero> Event_Gain;
 
     private bool gained;
@@ -14,6 +15,18 @@ public class Hero
     public Hero(HeroId id)
     {
         Id = id;
+        if (HeroData != null)
+        {
+            for (int i = 0; i < HeroData.SkillList.Count; i++)
+            {
+                SkillData skillData = DataManager.GetSkillData(HeroData.SkillList[i]);
+                heroSkillList.Add(new HeroSkill(this, i, skillData));
+                if (skillData.BuildingID != 0 && !skillImpactedBuildingIdList.Contains(skillData.BuildingID))
+                {
+                    skillImpactedBuildingIdList.Add(skillData.BuildingID);
+                }
+            }
+        }
     }
 
     public string NameText
@@ -35,5 +48,35 @@ public class Hero
                 }
             }
         }
+    }
+
+    public Action<Hero> Event_LevelChanged;
+
+    /// <summary>
+    /// The hero's skills, in the order they unlock, and the buildings (ids) they work in.
+    /// </summary>
+    public List<HeroSkill> heroSkillList = new List<HeroSkill>();
+    public List<int> skillImpactedBuildingIdList = new List<int>();
+
+    private int level;
+    public int Level
+    {
+        get { return level; }
+        set
+        {
+            if (level != value)
+            {
+                level = value;
+                if (Event_LevelChanged != null)
+                {
+                    Event_LevelChanged(this);
+                }
+            }
+        }
+    }
+
+    public HeroData HeroData
+    {
+        get { return DataManager.GetHeroData((int)Id); }
     }
 }

@@ -260,4 +260,33 @@ public class NetworkManager : MonoBehaviour
         Request("UpdateTurtorialData", msg, callback, false);
     }
     #endregion
+
+    /// <summary>
+    /// Connects and logs in again when the connection is lost, as the network error dialog does.
+    /// </summary>
+    public void TryReconnect()
+    {
+        if (client == null && reconnectAction != null)
+        {
+            reconnectAction();
+        }
+    }
+
+    /// <summary>
+    /// Saves the workshop's crafting: the pieces made of each equipment since the last save.
+    /// </summary>
+    public static void MakeEquipment(Dictionary<ResourceId, int> equips, Action<JsonObject> callback)
+    {
+        JsonArray equipments = new JsonArray();
+        foreach (KeyValuePair<ResourceId, int> equip in equips)
+        {
+            JsonObject item = new JsonObject();
+            item["eid"] = (int)equip.Key;
+            item["num"] = equip.Value;
+            equipments.Add(item);
+        }
+        JsonObject msg = new JsonObject();
+        msg["equipments"] = equipments;
+        Request("MakeEquipment", msg, callback);
+    }
 }

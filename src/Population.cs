@@ -24,4 +24,9 @@ public class Population
             }
         }
     }
+
+    /// <summary>
+    /// Food one of them eats.
+    /// </summary>
+    public int ConsumeFoodSingleCount;
 }

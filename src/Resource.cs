@@ -1,4 +1,5 @@
 using System;
+using SLGSanGuo.DataClass;
 
 /// <summary>
 /// One resource of the player: its count and production rate per hour.
@@ -57,5 +58,18 @@ public class Resource
                 }
             }
         }
+    }
+
+    public virtual string DescriptionText
+    {
+        get { return TextManager.GetText("resource_description_" + (int)Id); }
+    }
+
+    /// <summary>
+    /// The resource's row of the resource table (GameSystem.resourceDatas), null for one without.
+    /// </summary>
+    public ResourceData ResourceData
+    {
+        get { return GameSystem.resourceDatas.Get((int)Id); }
     }
 }

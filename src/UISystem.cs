@@ -19,6 +19,14 @@ public class UISystem : MonoBehaviour
     public CityUI cityUI;
     public TutorialUI tutorialUI;
     public RechargeUI rechargeUI;
+    public WorkshopUI workshopUI;
+    public HeroUI heroUI;
+    public SaveDialog saveDialog;
+    public MarketUI marketUI;
+    public ArmyTrainingUI armyTrainingUI;
+    public HeroTrainingUI heroTrainingUI;
+    public ArmyAcademyUI armyAcademyUI;
+    public AltarUI altarUI;
 
     private static List<BaseUI> pageStack = new List<BaseUI>();
     private static Dictionary<string, Font> staticFontDict = new Dictionary<string, Font>();
@@ -171,6 +179,8 @@ public class UISystem : MonoBehaviour
         {
             () => instance.mainUI.Init(),
             () => instance.cityUI.Init(),
+            () => WorkShop.Instance.InitEventRegister(),
+            () => instance.workshopUI.Init(),
         });
     }
 
@@ -186,4 +196,12 @@ public class UISystem : MonoBehaviour
         TutorialManager.CheckTutorial();
     }
     #endregion
+
+    /// <summary>
+    /// Hides the bar that saves the workshop's crafting.
+    /// </summary>
+    public static void CloseSaveDialog()
+    {
+        instance.saveDialog.Show(false);
+    }
 }

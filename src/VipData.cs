@@ -4,5 +4,7 @@ namespace SLGSanGuo.DataClass
     {
         public int Level;
         public int ApPlus;
+        public int PeoplePlus;
+        public int GiftID;
     }
 }

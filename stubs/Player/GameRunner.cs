@@ -65,7 +65,9 @@ namespace UnityPlayer
             var tokens = Regex.Matches(line, "\"([^\"]*)\"|(\\S+)").Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value).ToArray();
             var target = Regex.Match(tokens[0], @"^(\w+)(?:\[(\d+)\])?\.(\w+)$");
             if (!target.Success) throw new ArgumentException("A tap is Type.Member or Type[i].Member: " + tokens[0]);
+            // A game script, else an NGUI widget (a UIButton the game wired at run time)
             var type = game.GetTypes().FirstOrDefault(t => t.Name == target.Groups[1].Value)
+                ?? typeof(UIButton).Assembly.GetTypes().FirstOrDefault(t => t.Name == target.Groups[1].Value && typeof(MonoBehaviour).IsAssignableFrom(t))
                 ?? throw new ArgumentException("No script " + target.Groups[1].Value);
             string member = target.Groups[3].Value;
             var args = tokens.Skip(1).ToArray();

@@ -15,6 +15,7 @@ namespace GameServer
                 var reply = GameServer.Ok();
                 foreach (var section in stateSections) reply[section] = server.State[section];
                 reply["tutorial"] = new JsonObject { ["content"] = server.State["tutorial"] };
+                reply["workers"] = server.State["workers"];
                 return reply;
             });
 

@@ -50,6 +50,9 @@ public static class NGUITools
         }
         else Object.Destroy(obj);
     }
+
+    /// <summary>Plays a clip on the UI's audio source; there is no audio device here, so nothing is heard.</summary>
+    public static void PlaySound(AudioClip clip) { }
 }
 
 /// <summary>Time that ignores Time.timeScale, as NGUI's animations use it.</summary>

@@ -396,7 +396,7 @@ namespace UnityEngine
 
         static bool IsGameType(Type t) { return t.Assembly != typeof(Engine).Assembly; }
 
-        /// <summary>Builds the prefab Assets/Resources/&lt;path&gt;.prefab (one script name a line) as a template.</summary>
+        /// <summary>Builds the prefab Assets/Resources/&lt;path&gt;.prefab (one script name a line, or a child path and a script for that child) as a template.</summary>
         internal static GameObject LoadPrefab(string path)
         {
             GameObject template;
@@ -409,9 +409,12 @@ namespace UnityEngine
                 template = new GameObject(Path.GetFileName(path), false) { isTemplate = true };
                 foreach (var line in File.ReadAllLines(file).Select(l => l.Trim()).Where(l => l.Length > 0))
                 {
-                    var type = FindType(line);
-                    if (type == null) { Debug.LogError("Prefab " + path + " names an unknown script " + line); continue; }
-                    var script = AddComponent(template, type, false);
+                    // "Script" goes on the root, "child/path Script" on a child the root's scripts made.
+                    var parts = line.Split(' ');
+                    var host = parts.Length > 1 ? template.transform.Find(parts[0])?.gameObject : template;
+                    var type = FindType(parts[parts.Length - 1]);
+                    if (type == null || host == null) { Debug.LogError("Prefab " + path + " names an unknown script or child " + line); continue; }
+                    var script = AddComponent(host, type, false);
                     if (script is MonoBehaviour mb && IsGameType(type)) Fill(mb, new HashSet<Type> { type });
                 }
             }

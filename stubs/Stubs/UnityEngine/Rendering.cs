@@ -5,6 +5,8 @@ namespace UnityEngine
 
     public class Font : Object { }
 
+    public class AudioClip : Object { }
+
     public class BoxCollider2D : Behaviour
     {
         public Vector2 center;

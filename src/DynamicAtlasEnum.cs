@@ -1,0 +1,7 @@
+/// <summary>
+/// Atlases loaded when first needed rather than with the UI scene.
+/// </summary>
+public enum DynamicAtlasEnum
+{
+    Building,
+}

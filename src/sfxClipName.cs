@@ -1,0 +1,8 @@
+/// <summary>
+/// The UI sound effects; each is the clip Resources/Sounds/&lt;name&gt;.
+/// </summary>
+public enum sfxClipName
+{
+    sfx_button_press,
+    sfx_number_change,
+}

@@ -1,0 +1,66 @@
+// The servers' stand-in: the city's routes (the workshop's crafting).
+using System;
+using System.Collections.Generic;
+using SimpleJson;
+
+namespace GameServer
+{
+    public static class CityRoutes
+    {
+        public static void Register(GameServer server)
+        {
+            // Makes the pieces the request names from the materials of their recipes; refused as a whole
+            // when the materials are short. Answers the materials' and the pieces' new counts.
+            server.On("MakeEquipment", body =>
+            {
+                var recipes = (JsonObject)server.State["recipes"];
+                var use = new Dictionary<long, long>();
+                var made = new Dictionary<long, long>();
+                foreach (JsonObject equipment in (JsonArray)body["equipments"])
+                {
+                    long eid = Convert.ToInt64(equipment["eid"]), num = Convert.ToInt64(equipment["num"]);
+                    object recipe;
+                    if (num <= 0 || !recipes.TryGetValue(eid.ToString(), out recipe)) return GameServer.Fail("no recipe for " + eid);
+                    made[eid] = num;
+                    foreach (JsonObject material in (JsonArray)recipe)
+                    {
+                        long id = Convert.ToInt64(material["id"]);
+                        use[id] = (use.TryGetValue(id, out long sum) ? sum : 0) + Convert.ToInt64(material["num"]) * num;
+                    }
+                }
+                foreach (var pair in use)
+                    if (Count(server, pair.Key) < pair.Value) return GameServer.Fail("not enough of resource " + pair.Key);
+
+                var reply = GameServer.Ok();
+                var newResources = new JsonObject();
+                foreach (var pair in use) newResources[pair.Key.ToString()] = Add(server, pair.Key, -pair.Value);
+                var equipments = new JsonArray();
+                foreach (var pair in made) equipments.Add(new JsonObject { ["eid"] = pair.Key, ["num"] = Add(server, pair.Key, pair.Value) });
+                reply["newResources"] = newResources;
+                reply["equipments"] = equipments;
+                return reply;
+            });
+        }
+
+        static JsonObject Entry(GameServer server, long id)
+        {
+            foreach (JsonObject resource in (JsonArray)server.State["resources"])
+                if (Convert.ToInt64(resource["id"]) == id) return resource;
+            return null;
+        }
+
+        static long Count(GameServer server, long id)
+        {
+            var entry = Entry(server, id);
+            return entry == null ? 0 : Convert.ToInt64(entry["num"]);
+        }
+
+        /// <summary>Adds to the resource's count and returns the count.</summary>
+        static long Add(GameServer server, long id, long delta)
+        {
+            var entry = Entry(server, id);
+            entry["num"] = Convert.ToInt64(entry["num"]) + delta;
+            return Convert.ToInt64(entry["num"]);
+        }
+    }
+}
