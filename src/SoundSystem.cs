@@ -1,6 +1,8 @@
+using UnityEngine;
+
 /// <summary>
-/// The game's sounds. Nothing is heard here (the player has no audio); the interface sound asked
-/// for last is kept.
+/// Plays the UI sound effects, the clips Resources/Sounds/&lt;name&gt;; a clip that is not shipped stays
+/// silent.
 /// </summary>
 public class SoundSystem
 {
@@ -17,10 +19,12 @@ public class SoundSystem
         }
     }
 
-    public sfxClipName LastUISFX;
-
-    public void PlayUISFX(sfxClipName clip)
+    public void PlayUISFX(sfxClipName clipName)
     {
-        LastUISFX = clip;
+        AudioClip clip = Resources.Load("Sounds/" + clipName, typeof(AudioClip)) as AudioClip;
+        if (clip != null)
+        {
+            NGUITools.PlaySound(clip);
+        }
     }
 }

@@ -21,6 +21,14 @@ public class UISystem : MonoBehaviour
     public RechargeUI rechargeUI;
     public ExclusiveShopUI exclusiveShopUI;
     public ExchangeUI exchangeUI;
+    public WorkshopUI workshopUI;
+    public HeroUI heroUI;
+    public SaveDialog saveDialog;
+    public MarketUI marketUI;
+    public ArmyTrainingUI armyTrainingUI;
+    public HeroTrainingUI heroTrainingUI;
+    public ArmyAcademyUI armyAcademyUI;
+    public AltarUI altarUI;
 
     private static List<BaseUI> pageStack = new List<BaseUI>();
     private static Dictionary<string, Font> staticFontDict = new Dictionary<string, Font>();
@@ -176,6 +184,8 @@ public class UISystem : MonoBehaviour
             () => instance.exclusiveShopUI.Init(),
             () => instance.exchangeUI.Init(),
             () => instance.rechargeUI.Init(),
+            () => WorkShop.Instance.InitEventRegister(),
+            () => instance.workshopUI.Init(),
         });
     }
 
@@ -191,4 +201,12 @@ public class UISystem : MonoBehaviour
         TutorialManager.CheckTutorial();
     }
     #endregion
+
+    /// <summary>
+    /// Hides the bar that saves the workshop's crafting.
+    /// </summary>
+    public static void CloseSaveDialog()
+    {
+        instance.saveDialog.Show(false);
+    }
 }

@@ -47,6 +47,7 @@ namespace GameServer
             StartupRoutes.Register(this);
             LoginRoutes.Register(this);
             ShopRoutes.Register(this);
+            CityRoutes.Register(this);
         }
 
         internal static string AssemblyFolder()
