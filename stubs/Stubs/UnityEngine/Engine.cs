@@ -453,9 +453,20 @@ namespace UnityEngine
                         if (array.GetValue(i) == null) array.SetValue(Make(element, host, f.Name + i, chain), i);
                     f.SetValue(script, array);
                 }
+                else if (value == null && f.FieldType == typeof(UIWrapContent) && fields.Any(g => g.FieldType == typeof(UIGrid)))
+                    f.SetValue(script, AddComponent(GridOf(script, fields, host, chain).gameObject, f.FieldType, false));
                 else if (value == null && Fillable(f.FieldType, chain))
                     f.SetValue(script, Make(f.FieldType, host, f.Name, chain));
             }
+        }
+
+        /// <summary>A script with a grid and a wrap content has them on one object (NGUI's wrapped grid): the grid,
+        /// built when not yet there.</summary>
+        static Component GridOf(MonoBehaviour script, List<FieldInfo> fields, Transform host, HashSet<Type> chain)
+        {
+            var g = fields.First(x => x.FieldType == typeof(UIGrid));
+            if (g.GetValue(script) == null) g.SetValue(script, Make(g.FieldType, host, g.Name, chain));
+            return (Component)g.GetValue(script);
         }
 
         static IEnumerable<FieldInfo> SerializedFields(Type type)
