@@ -1,9 +1,10 @@
 using System;
+using System.Collections.Generic;
 
 /// <summary>
 /// One building of the city: level 0 is not built yet.
 /// </summary>
-public class Building
+public class Building : IHeroStorage
 {
     public BuildingId Id;
     public Action<Building> Event_LevelChanged;
@@ -41,5 +42,27 @@ public class Building
                 }
             }
         }
+    }
+
+    public Action<Building> Event_Unlock;
+
+    private List<Hero> heros = new List<Hero>();
+
+    public bool Unlocked
+    {
+        get { return level > 0; }
+    }
+
+    int IHeroStorage.Id
+    {
+        get { return (int)Id; }
+    }
+
+    /// <summary>
+    /// The heroes posted to the building.
+    /// </summary>
+    public List<Hero> Heros
+    {
+        get { return heros; }
     }
 }

@@ -73,4 +73,23 @@ public class DataManager
         }
         return table;
     }
+
+    private static HeroDatas heroDatas;
+    private static SoulResolveDatas soulResolveDatas;
+    private static FBTaskDatas fbTaskDatas;
+
+    public static HeroData GetHeroData(int id)
+    {
+        return LoadTable(ref heroDatas).Get(id);
+    }
+
+    public static SoulResolveData GetSoulResolveData(int quality)
+    {
+        return LoadTable(ref soulResolveDatas).Get(quality);
+    }
+
+    public static FBTaskData GetFBTaskData(int id)
+    {
+        return LoadTable(ref fbTaskDatas).Get(id);
+    }
 }

@@ -12,4 +12,12 @@ public class FixedDialog : BaseUI
     {
         SetPageVisible(false);
     }
+
+    /// <summary>
+    /// Laid out in the scene, the dialog waits hidden until it is shown.
+    /// </summary>
+    void Start()
+    {
+        pageGameObject.SetActive(false);
+    }
 }

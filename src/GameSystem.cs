@@ -132,5 +132,33 @@ public class GameSystem : MonoBehaviour
             HeroSoul soul = new HeroSoul((HeroId)Convert.ToInt32(item["id"]), Resources[(ResourceId)Convert.ToInt32(item["rid"])]);
             HeroSouls[soul.Id] = soul;
         }
+        LoadHeroPosts((JsonArray)data["heros"]);
+    }
+
+    /// <summary>
+    /// Posts the heroes where the login reply says: state (HeroState) and sid, the building or
+    /// soldier holding them.
+    /// </summary>
+    private static void LoadHeroPosts(JsonArray heros)
+    {
+        foreach (JsonObject item in heros)
+        {
+            HeroState state = (HeroState)Convert.ToInt32(item["state"]);
+            int sid = Convert.ToInt32(item["sid"]);
+            IHeroStorage storage = null;
+            switch (state)
+            {
+                case HeroState.InBuilding:
+                    storage = Buildings[(BuildingId)sid];
+                    break;
+                case HeroState.InArmy:
+                    storage = Soldiers[(SoldierId)sid].InvadeSoldierStorage;
+                    break;
+                case HeroState.AttackCityPrepared:
+                    storage = Soldiers[(SoldierId)sid].AttackCityPreparedSoldierStorage;
+                    break;
+            }
+            Heros[(HeroId)Convert.ToInt32(item["id"])].SetState(state, storage);
+        }
     }
 }

@@ -17,4 +17,12 @@ public class HeroSoul
         get { return Resource.ResourceCount; }
         set { Resource.ResourceCount = value; }
     }
+
+    /// <summary>
+    /// The hero these shards belong to.
+    /// </summary>
+    public Hero Hero
+    {
+        get { return GameSystem.Heros[Id]; }
+    }
 }

@@ -53,4 +53,19 @@ public class MainUI : BaseUI
     {
         UISystem.Instance.cityUI.SetPageVisible(true);
     }
+
+    /// <summary>
+    /// Shown while a hero has news (the home button shakes).
+    /// </summary>
+    public GameObject homeButtonShake;
+
+    public void CheckHomeButtonShake()
+    {
+        bool shake = false;
+        foreach (Hero hero in GameSystem.Heros.Values)
+        {
+            shake |= hero.Gained && hero.HasNofity;
+        }
+        homeButtonShake.SetActive(shake);
+    }
 }

@@ -260,4 +260,84 @@ public class NetworkManager : MonoBehaviour
         Request("UpdateTurtorialData", msg, callback, false);
     }
     #endregion
+
+    /// <summary>
+    /// The distribution channel of this build, as the device reports it.
+    /// </summary>
+    public static string GetChannelName()
+    {
+        return AndroidInterfaces.CallGetChannel();
+    }
+
+    public static void GetHeroGroupData(Action<JsonObject> callback)
+    {
+        Request("GetHeroGroupData", null, callback);
+    }
+
+    /// <summary>
+    /// Saves a hero preset {group:[{sid, hids}], gname, gtype} in the slot lineIndex.
+    /// </summary>
+    public static void SetHeroGroupData(int lineIndex, JsonObject data, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["lineid"] = lineIndex;
+        msg["data"] = data;
+        Request("SetHeroGroupData", msg, callback);
+    }
+
+    private static JsonArray HeroIds(List<Hero> heroList)
+    {
+        JsonArray hids = new JsonArray();
+        foreach (Hero hero in heroList)
+        {
+            hids.Add((int)hero.Id);
+        }
+        return hids;
+    }
+
+    public static void DispatchBuildingHeros(BuildingId buildingId, List<Hero> heroList, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["sid"] = (int)buildingId;
+        msg["hids"] = HeroIds(heroList);
+        Request("DispatchBuildingHeros", msg, callback);
+    }
+
+    public static void DispatchInvadeHeros(SoldierId soldierId, List<Hero> heroList, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["sid"] = (int)soldierId;
+        msg["hids"] = HeroIds(heroList);
+        Request("DispatchInvadeHeros", msg, callback);
+    }
+
+    public static void DispatchAttackCityHeros(Dictionary<SoldierId, List<Hero>> heroLists, Action<JsonObject> callback)
+    {
+        JsonArray list = new JsonArray();
+        foreach (var item in heroLists)
+        {
+            JsonObject army = new JsonObject();
+            army["sid"] = (int)item.Key;
+            army["hids"] = HeroIds(item.Value);
+            list.Add(army);
+        }
+        JsonObject msg = new JsonObject();
+        msg["list"] = list;
+        Request("DispatchAttackCityHeros", msg, callback);
+    }
+
+    public static void DispatchFamilyTeamHeros(List<Hero> heroList, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["hids"] = HeroIds(heroList);
+        Request("DispatchFamilyTeamHeros", msg, callback);
+    }
+
+    public static void ResolveHeroSoul(HeroId heroId, int count, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["soulid"] = (int)heroId;
+        msg["count"] = count;
+        Request("ResolveHeroSoul", msg, callback);
+    }
 }

@@ -24,4 +24,14 @@ public class PlayerProfile
     {
         PlayerPrefs.SetInt("AndroidNotificationID", id);
     }
+
+    public static bool LoadHideEmptyHeroGroupState()
+    {
+        return PlayerPrefs.GetInt("HideEmptyHeroGroup", 0) == 1;
+    }
+
+    public static void SaveHideEmptyHeroGroupState(bool hide)
+    {
+        PlayerPrefs.SetInt("HideEmptyHeroGroup", hide ? 1 : 0);
+    }
 }

@@ -1,5 +1,4 @@
 using System;
-using DataFormat;
 using SimpleJson;
 using UnityEngine;
 

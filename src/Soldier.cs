@@ -15,4 +15,52 @@ public class Soldier : Population
     {
         get { return TextManager.GetText("soldier_name_" + (int)Id); }
     }
+
+    public System.Action<Population> Event_Unlock;
+
+    private BaseSoldierStorage invadeSoldierStorage;
+    private BaseSoldierStorage attackCityPreparedSoldierStorage;
+
+    public bool Unlocked
+    {
+        get { return Level > 0; }
+    }
+
+    /// <summary>
+    /// Shown in the army lists and presets: every unlocked soldier.
+    /// </summary>
+    public bool EnableShow
+    {
+        get { return Unlocked; }
+    }
+
+    /// <summary>
+    /// The heroes leading this soldier's raid army.
+    /// </summary>
+    public BaseSoldierStorage InvadeSoldierStorage
+    {
+        get
+        {
+            if (invadeSoldierStorage == null)
+            {
+                invadeSoldierStorage = new BaseSoldierStorage(Id);
+            }
+            return invadeSoldierStorage;
+        }
+    }
+
+    /// <summary>
+    /// The heroes leading this soldier's army prepared for a city attack.
+    /// </summary>
+    public BaseSoldierStorage AttackCityPreparedSoldierStorage
+    {
+        get
+        {
+            if (attackCityPreparedSoldierStorage == null)
+            {
+                attackCityPreparedSoldierStorage = new BaseSoldierStorage(Id);
+            }
+            return attackCityPreparedSoldierStorage;
+        }
+    }
 }

@@ -19,6 +19,9 @@ public class UISystem : MonoBehaviour
     public CityUI cityUI;
     public TutorialUI tutorialUI;
     public RechargeUI rechargeUI;
+    public HeroDetailUI heroDetailUI;
+    public HeroGroupUI heroGroupUI;
+    public ResolveHeroSoulDialog resolveHeroSoulDialog;
 
     private static List<BaseUI> pageStack = new List<BaseUI>();
     private static Dictionary<string, Font> staticFontDict = new Dictionary<string, Font>();
@@ -171,6 +174,8 @@ public class UISystem : MonoBehaviour
         {
             () => instance.mainUI.Init(),
             () => instance.cityUI.Init(),
+            () => instance.heroDetailUI.Init(),
+            () => instance.heroGroupUI.Init(),
         });
     }
 
@@ -186,4 +191,23 @@ public class UISystem : MonoBehaviour
         TutorialManager.CheckTutorial();
     }
     #endregion
+
+    /// <summary>
+    /// A dialog with the hero's description under its name.
+    /// </summary>
+    public static void ShowHeroDescDialog(Hero hero)
+    {
+        ShowDialog(TextManager.GetText("hero_desc_" + (int)hero.Id), hero.NameText);
+    }
+
+    /// <summary>
+    /// Puts a share button at the position under the parent; a tap calls onClick.
+    /// </summary>
+    public static void AddFacebookShareButton(GameObject parent, Vector3 localPosition, EventDelegate.Callback onClick)
+    {
+        GameObject button = NGUITools.AddChild(parent);
+        button.name = "FacebookShareButton";
+        button.transform.localPosition = localPosition;
+        EventDelegate.Add(button.AddComponent<UIButton>().onClick, onClick);
+    }
 }

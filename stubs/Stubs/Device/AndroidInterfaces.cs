@@ -25,4 +25,13 @@ public class AndroidInterfaces
     }
 
     public static void CallLormeVelCompleleTutorial() { Bridge.CallStatic("lormeVelCompleleTutorial"); }
+
+    /// <summary>The build's distribution channel; this checkout is built for none.</summary>
+    public static string CallGetChannel()
+    {
+        Bridge.CallStatic("getChannel");
+        return string.Empty;
+    }
+
+    public static void CallFacebookShare(string title, string description) { Bridge.CallStatic("facebookShare", title, description); }
 }

@@ -1,0 +1,8 @@
+/// <summary>
+/// Why an AdjustNumberControl step was refused.
+/// </summary>
+public enum AlertMsg
+{
+    InputReachLowerLimitAndDoNothing,
+    OutputReachUpperLimitAndDoNothing,
+}

@@ -1,0 +1,7 @@
+namespace SLGSanGuo.DataClass
+{
+    public class FBTaskData
+    {
+        public int ID;
+    }
+}

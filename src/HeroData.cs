@@ -1,0 +1,8 @@
+namespace SLGSanGuo.DataClass
+{
+    public class HeroData
+    {
+        public int ID;
+        public int Quality;
+    }
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// A place heroes are posted to: a building, a soldier's army or a hero preset's row. Id is the
+/// building's or soldier's id as int.
+/// </summary>
+public interface IHeroStorage
+{
+    int Id { get; }
+    List<Hero> Heros { get; }
+}

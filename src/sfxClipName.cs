@@ -1,0 +1,7 @@
+/// <summary>
+/// The interface's sound clips.
+/// </summary>
+public enum sfxClipName
+{
+    sfx_button_press,
+}
