@@ -5,7 +5,7 @@ using SLGSanGuo.DataClass;
 /// <summary>
 /// One building of the city: level 0 is not built yet.
 /// </summary>
-public class Building
+public class Building : IHeroStorage
 {
     public BuildingId Id;
     public Action<Building> Event_LevelChanged;
@@ -68,11 +68,6 @@ public class Building
     public Action Event_ProduceImpact_Changed;
 
     /// <summary>
-    /// The heroes posted in the building.
-    /// </summary>
-    public List<Hero> Heros = new List<Hero>();
-
-    /// <summary>
     /// A format text; its arguments depend on the building's effect (see BuildingItem).
     /// </summary>
     public string DescriptionText
@@ -88,5 +83,27 @@ public class Building
     public BuildingLevelData BuildingLevelData
     {
         get { return DataManager.GetBuildingLevelDatas((int)Id).Get(Level); }
+    }
+
+    public Action<Building> Event_Unlock;
+
+    private List<Hero> heros = new List<Hero>();
+
+    public bool Unlocked
+    {
+        get { return level > 0; }
+    }
+
+    int IHeroStorage.Id
+    {
+        get { return (int)Id; }
+    }
+
+    /// <summary>
+    /// The heroes posted to the building.
+    /// </summary>
+    public List<Hero> Heros
+    {
+        get { return heros; }
     }
 }

@@ -124,6 +124,9 @@ public class DataManager
         return table;
     }
 
+    private static SoulResolveDatas soulResolveDatas;
+    private static FBTaskDatas fbTaskDatas;
+
     /// <summary>
     /// Null for an id the hero table lacks.
     /// </summary>
@@ -145,5 +148,15 @@ public class DataManager
     public static GiftData GetGiftData(int id)
     {
         return LoadTable(ref giftDatas).Get(id);
+    }
+
+    public static SoulResolveData GetSoulResolveData(int quality)
+    {
+        return LoadTable(ref soulResolveDatas).Get(quality);
+    }
+
+    public static FBTaskData GetFBTaskData(int id)
+    {
+        return LoadTable(ref fbTaskDatas).Get(id);
     }
 }

@@ -48,6 +48,7 @@ namespace GameServer
             LoginRoutes.Register(this);
             ShopRoutes.Register(this);
             CityRoutes.Register(this);
+            HeroRoutes.Register(this);
         }
 
         internal static string AssemblyFolder()

@@ -31,4 +31,12 @@ public class AndroidInterfaces
     {
         Bridge.CallStatic("sdkPay", uid, productName, price, order, productId);
     }
+    /// <summary>The build's distribution channel; this checkout is built for none.</summary>
+    public static string CallGetChannel()
+    {
+        Bridge.CallStatic("getChannel");
+        return string.Empty;
+    }
+
+    public static void CallFacebookShare(string title, string description) { Bridge.CallStatic("facebookShare", title, description); }
 }
