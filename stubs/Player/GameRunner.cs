@@ -73,26 +73,27 @@ namespace UnityPlayer
             var method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
                 .Where(m => m.Name == member && m.GetParameters().Length >= args.Length && m.GetParameters().Count(p => !p.IsOptional) <= args.Length)
                 .OrderBy(m => m.GetParameters().Length).FirstOrDefault();
-            object instance = method != null && method.IsStatic ? null : Instance(type, target.Groups[2].Success ? int.Parse(target.Groups[2].Value) : 0);
+            Func<bool, object> instance = isStatic => isStatic ? null : Instance(type, target.Groups[2].Success ? int.Parse(target.Groups[2].Value) : 0);
             if (method != null)
             {
                 var parameters = method.GetParameters();
                 var values = parameters.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
-                method.Invoke(instance, values);
+                method.Invoke(instance(method.IsStatic), values);
                 return;
             }
             var field = type.GetField(member, BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static);
             var property = type.GetProperty(member, BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static);
             var valueType = field?.FieldType ?? property?.PropertyType ?? throw new ArgumentException("No member " + member + " on " + type.Name);
+            var owner = instance(field != null ? field.IsStatic : property.GetMethod.IsStatic);
             string text = string.Join(" ", args);
             if (valueType == typeof(UIInput) || valueType == typeof(UIToggle) || valueType == typeof(UISlider))
             {
-                var widget = field != null ? field.GetValue(instance) : property.GetValue(instance);
+                var widget = field != null ? field.GetValue(owner) : property.GetValue(owner);
                 var valueProperty = valueType.GetProperty("value");
                 valueProperty.SetValue(widget, Convert(text, valueProperty.PropertyType));
             }
-            else if (field != null) field.SetValue(instance, Convert(text, valueType));
-            else property.SetValue(instance, Convert(text, valueType));
+            else if (field != null) field.SetValue(owner, Convert(text, valueType));
+            else property.SetValue(owner, Convert(text, valueType));
         }
 
         static object Instance(Type type, int index)

@@ -20,7 +20,8 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public void Play() { }
-        public void Stop() { }
+        public bool isPlaying { get; private set; }
+        public void Play() { isPlaying = true; }
+        public void Stop() { isPlaying = false; }
     }
 }
