@@ -73,4 +73,11 @@ public class DataManager
         }
         return table;
     }
+
+    private static SoldierDatas soldierDatas;
+
+    public static SoldierData GetSoldierData(int id)
+    {
+        return LoadTable(ref soldierDatas).Get(id);
+    }
 }

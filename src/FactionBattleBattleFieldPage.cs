@@ -1,4 +1,3 @@
-using GameStruct;
 using GOLib;
 using GOLib.Tool;
 using UnityEngine;

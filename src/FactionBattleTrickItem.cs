@@ -108,7 +108,8 @@ public class FactionBattleTrickItem : MonoBehaviour
 
             unitA.getCurrentAmount = delegate(System.Object obj)
             {
-                return GameSystem.Props[(PropId)trickPropId].PropCount;
+                // The stock left once the pending count is added, so pending stays within the stock.
+                return GameSystem.Props[(PropId)trickPropId].PropCount - trickTempNumber;
             };
 
            

@@ -133,4 +133,30 @@ public class GameSystem : MonoBehaviour
             HeroSouls[soul.Id] = soul;
         }
     }
+
+    /// <summary>
+    /// Troops of an event from the server, apart from the player's soldiers: one soldier each
+    /// {id, num, level, pos, heros: [hero id]}, leading up to heroMaxCount heroes. The heroes are
+    /// new objects carrying only their id.
+    /// </summary>
+    public static List<Soldier> ConstructSolderList(JsonArray troops, int heroMaxCount)
+    {
+        List<Soldier> soldiers = new List<Soldier>();
+        foreach (JsonObject item in troops)
+        {
+            Soldier soldier = new Soldier((SoldierId)Convert.ToInt32(item["id"]));
+            soldier.Level = Convert.ToInt32(item["level"]);
+            soldier.HeroMaxCount = heroMaxCount;
+            soldier.TempPosition = Convert.ToInt32(item["pos"]);
+            soldier.TempSoldierStorage = new TempSoldierStorage(soldier, Convert.ToInt32(item["num"]));
+            List<Hero> heros = new List<Hero>();
+            foreach (object heroId in (JsonArray)item["heros"])
+            {
+                heros.Add(new Hero((HeroId)Convert.ToInt32(heroId)));
+            }
+            soldier.TempSoldierStorage.SetHerosToList(heros);
+            soldiers.Add(soldier);
+        }
+        return soldiers;
+    }
 }

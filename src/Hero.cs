@@ -36,4 +36,9 @@ public class Hero
             }
         }
     }
+
+    public string SpriteNameText
+    {
+        get { return "hero_" + (int)Id; }
+    }
 }

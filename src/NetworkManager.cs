@@ -260,4 +260,83 @@ public class NetworkManager : MonoBehaviour
         Request("UpdateTurtorialData", msg, callback, false);
     }
     #endregion
+
+    public static void GetFamilyArenaArmyConfig(long uid, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["uid"] = uid;
+        Request("GetFamilyArenaArmyConfig", msg, callback);
+    }
+
+    /// <summary>
+    /// Sends the own arena line-up: each troop's soldier id, position and heroes.
+    /// </summary>
+    public static void SetFamilyArenaArmyConfig(List<Soldier> soldiers, Action<JsonObject> callback)
+    {
+        JsonArray troops = new JsonArray();
+        foreach (Soldier soldier in soldiers)
+        {
+            JsonArray heros = new JsonArray();
+            foreach (Hero hero in soldier.TempSoldierStorage.Heros)
+            {
+                heros.Add((int)hero.Id);
+            }
+            JsonObject troop = new JsonObject();
+            troop["id"] = (int)soldier.Id;
+            troop["pos"] = soldier.TempPosition;
+            troop["heros"] = heros;
+            troops.Add(troop);
+        }
+        JsonObject msg = new JsonObject();
+        msg["troop"] = troops;
+        Request("SetFamilyArenaArmyConfig", msg, callback);
+    }
+
+    public static void GetFamilyArenaArmySelect(Action<JsonObject> callback)
+    {
+        Request("GetFamilyArenaArmySelect", null, callback);
+    }
+
+    /// <summary>
+    /// Sends the clan's arena selection: the members' uids and their slots, pair by pair.
+    /// </summary>
+    public static void SetFamilyArenaArmySelect(List<int> uids, List<int> positions, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["uids"] = new JsonArray(uids.ConvertAll(u => (object)u));
+        msg["positions"] = new JsonArray(positions.ConvertAll(p => (object)p));
+        Request("SetFamilyArenaArmySelect", msg, callback);
+    }
+
+    public static void GetFactionBattleTrickBagData(int type, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["type"] = type;
+        Request("GetFactionBattleTrickBagData", msg, callback);
+    }
+
+    /// <summary>
+    /// Puts count props of the player's own into the faction team's bag.
+    /// </summary>
+    public static void AddFactionBattleTrickBag(int propId, int count, int type, Action<JsonObject> callback)
+    {
+        Request("AddFactionBattleTrickBag", TrickMsg(propId, count, type), callback);
+    }
+
+    /// <summary>
+    /// Uses count props of the faction team's bag.
+    /// </summary>
+    public static void FactionBattleTrickBagUse(int propId, int count, int type, Action<JsonObject> callback)
+    {
+        Request("FactionBattleTrickBagUse", TrickMsg(propId, count, type), callback);
+    }
+
+    private static JsonObject TrickMsg(int propId, int count, int type)
+    {
+        JsonObject msg = new JsonObject();
+        msg["propId"] = propId;
+        msg["count"] = count;
+        msg["type"] = type;
+        return msg;
+    }
 }

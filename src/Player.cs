@@ -88,5 +88,21 @@ public class Player
         PlayerName = player["nick"].ToString();
         Vip = Convert.ToInt32(player["vip"]);
         APFloat = Convert.ToSingle(player["ap"]);
+        Family = Family.Load((JsonObject)player["family"]);
+    }
+
+    /// <summary>
+    /// The player's clan.
+    /// </summary>
+    public static Family Family;
+
+    /// <summary>
+    /// The faction battle the player takes part in, sent with its requests.
+    /// </summary>
+    public static int FactionBattleType;
+
+    public static int YuanBao
+    {
+        get { return GameSystem.GetResourceCount(ResourceId.Diamond); }
     }
 }

@@ -1,3 +1,5 @@
+using SLGSanGuo.DataClass;
+
 /// <summary>
 /// One kind of soldier and the player's troops of it.
 /// </summary>
@@ -14,5 +16,32 @@ public class Soldier : Population
     public string NameText
     {
         get { return TextManager.GetText("soldier_name_" + (int)Id); }
+    }
+
+    /// <summary>
+    /// Heroes that can lead a troop of this soldier.
+    /// </summary>
+    public int HeroMaxCount;
+
+    /// <summary>
+    /// Position of the troop in an event's line-up, 0 when it has none.
+    /// </summary>
+    public int TempPosition { get; set; }
+
+    public TempSoldierStorage TempSoldierStorage;
+
+    public string SpriteNameText
+    {
+        get { return "soldier_" + (int)Id; }
+    }
+
+    public SoldierData SoldierData
+    {
+        get { return DataManager.GetSoldierData((int)Id); }
+    }
+
+    public int DisplayLevel
+    {
+        get { return Level; }
     }
 }

@@ -19,6 +19,9 @@ public class UISystem : MonoBehaviour
     public CityUI cityUI;
     public TutorialUI tutorialUI;
     public RechargeUI rechargeUI;
+    public FamilyUI familyUI;
+    public HeroChoosingUI heroChoosingUI;
+    public FactionBattleUI factionBattleUI;
 
     private static List<BaseUI> pageStack = new List<BaseUI>();
     private static Dictionary<string, Font> staticFontDict = new Dictionary<string, Font>();
@@ -171,6 +174,8 @@ public class UISystem : MonoBehaviour
         {
             () => instance.mainUI.Init(),
             () => instance.cityUI.Init(),
+            () => instance.familyUI.Init(),
+            () => instance.factionBattleUI.Init(),
         });
     }
 
@@ -186,4 +191,12 @@ public class UISystem : MonoBehaviour
         TutorialManager.CheckTutorial();
     }
     #endregion
+
+    /// <summary>
+    /// Describes a kind of soldier.
+    /// </summary>
+    public static void ShowSoldierDescDialog(Soldier soldier)
+    {
+        ShowDialog(TextManager.GetText("soldier_desc_" + (int)soldier.Id), soldier.NameText);
+    }
 }

@@ -46,6 +46,7 @@ namespace GameServer
             Reset();
             StartupRoutes.Register(this);
             LoginRoutes.Register(this);
+            ClanRoutes.Register(this);
         }
 
         internal static string AssemblyFolder()

@@ -1,0 +1,8 @@
+/// <summary>
+/// Why an AdjustNumberControl refused a press.
+/// </summary>
+public enum AlertMsg
+{
+    InputReachLowerLimitAndDoNothing,
+    OutputReachUpperLimitAndDoNothing,
+}

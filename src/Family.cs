@@ -1,0 +1,35 @@
+using System;
+using System.Collections.Generic;
+using SimpleJson;
+
+/// <summary>
+/// The player's clan, from the login reply's player data: its members and the arena's phase.
+/// </summary>
+public class Family
+{
+    public int Id;
+    public string Name;
+    public FamilyArenaState ArenaState;
+    public List<FamilyMember> Members = new List<FamilyMember>();
+
+    public static Family Load(JsonObject data)
+    {
+        Family family = new Family();
+        family.Id = Convert.ToInt32(data["id"]);
+        family.Name = Convert.ToString(data["name"]);
+        family.ArenaState = (FamilyArenaState)Convert.ToInt32(data["arenaState"]);
+        foreach (JsonObject member in (JsonArray)data["members"])
+        {
+            family.Members.Add(FamilyMember.Load(member));
+        }
+        return family;
+    }
+
+    /// <summary>
+    /// The member of that uid, or null.
+    /// </summary>
+    public FamilyMember GetMember(long uid)
+    {
+        return Members.Find(m => m.Uid == uid);
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// What a clan member may do, depending on the rank.
+/// </summary>
+public enum FamilyPermission
+{
+    joinFamilyArena,
+}

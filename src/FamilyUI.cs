@@ -1,0 +1,29 @@
+using UnityEngine;
+
+/// <summary>
+/// The clan page; its arena part is familyArenaContent.
+/// </summary>
+public class FamilyUI : BaseUI
+{
+    public FamilyArenaContent familyArenaContent;
+
+    void Start()
+    {
+        UISystem.Instance.familyUI = this;
+        pageGameObject.SetActive(false);
+    }
+
+    public void Init()
+    {
+        familyArenaContent.Init();
+    }
+
+    /// <summary>
+    /// Whether the player's rank in the clan allows it.
+    /// </summary>
+    public bool CheckHasPermission(FamilyPermission permission)
+    {
+        FamilyMember me = Player.Family.GetMember(Player.UID);
+        return me != null && me.HasPermission(permission);
+    }
+}

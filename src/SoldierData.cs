@@ -1,0 +1,8 @@
+namespace SLGSanGuo.DataClass
+{
+    public class SoldierData
+    {
+        public int Id;
+        public int ArmyType;
+    }
+}

@@ -1,0 +1,213 @@
+using System.Linq;
+using SimpleJson;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class ClanTests
+    {
+        static TestGame LoggedIn(string page)
+        {
+            var game = new TestGame();
+            game.Login();
+            game.Tap(page + ".SetPageVisible true");
+            return game;
+        }
+
+        static JsonObject Member(TestGame game, int uid)
+        {
+            var family = (JsonObject)((JsonObject)game.Server.State["player"])["family"];
+            return ((JsonArray)family["members"]).Cast<JsonObject>().First(m => System.Convert.ToInt32(m["uid"]) == uid);
+        }
+
+        [Fact]
+        public void OwnArenaLineUpIsPlacedThenSentForTheReward()
+        {
+            using var game = LoggedIn("FamilyUI");
+            var dialog = UISystem.Instance.familyUI.familyArenaContent.armyConfigDialog;
+            game.Tap("FamilyArenaArmyConfigDialog.ShowDialog");
+            game.Until(() => dialog.IsVisible);
+            Assert.Equal(3, dialog.armyGroupItemList.Count(i => i.gameObject.activeSelf));
+
+            game.Tap("FamilyArenaArmyGroupItem[0].TokenOnClick");
+            game.Tap("FamilyArenaArmyGroupItem[1].TokenOnClick");
+            game.Tap("FamilyArenaArmyGroupItem[0].TokenOnClick");
+            Assert.Equal(new[] { 0, 2, 0 }, dialog.armyGroupItemList.Take(3).Select(i => i.Pos));
+            game.Tap("FamilyArenaArmyConfigDialog.ConfirmConfigOnClick");
+            Assert.Equal(TextManager.GetText("family_arena_army_not_all_selected"), game.Dialog.contentLabel.text);
+            game.Tap("DialogUI.BackgroundOnClick");
+
+            game.Tap("FamilyArenaArmyGroupItem[1].TokenOnClick");
+            game.Tap("FamilyArenaArmyConfigDialog.AutoConfigHeroOnClick");
+            Assert.Equal(new[] { 1, 2, 3 }, dialog.armyGroupItemList.Take(3).Select(i => i.Pos).OrderBy(p => p));
+            Assert.Equal(new[] { "Guan Yu", "Zhang Fei" }, dialog.armyGroupItemList[0].SoldierStorage.Heros.Select(h => h.NameText));
+
+            game.Tap("FamilyArenaArmyConfigDialog.ConfirmConfigOnClick");
+            game.Until(() => game.Dialog != null);
+            Assert.Equal(TextManager.GetText("set_family_arena_army_config_success"), game.Dialog.contentLabel.text);
+            Assert.False(dialog.IsVisible);
+            game.Tap("DialogUI.BackgroundOnClick");
+            Assert.Contains("countLabel: x500", game.Screen);
+            Assert.Equal(8500, GameSystem.GetResourceCount(ResourceId.Money));
+            Assert.True((bool)((JsonObject)game.Server.State["familyArena"])["sign"]);
+        }
+
+        [Fact]
+        public void ClanArenaSelectionIsSentWithTheRequiredCount()
+        {
+            using var game = LoggedIn("FamilyUI");
+            game.Tap("FamilyArenaArmySelectDialog.ShowDialog");
+            game.Until(() => UISystem.Instance.familyUI.familyArenaContent.armySelectDialog.IsVisible);
+            Assert.Contains("nameLabel: Zhao Yun", game.Screen);
+
+            game.Tap("FamilyArenaPlayerArmyItem[1].ItemOnClick");
+            game.Tap("FamilyArenaPlayerArmyItem[3].ItemOnClick");
+            game.Tap("FamilyArenaArmySelectDialog.ConfirmOnClick");
+            Assert.Equal("Place 3 troops in the arena first", game.Dialog.contentLabel.text);
+            game.Tap("DialogUI.YesButtonOnClick");
+
+            game.Tap("FamilyArenaPlayerArmyItem[2].ItemOnClick");
+            game.Tap("FamilyArenaArmySelectDialog.ConfirmOnClick");
+            game.Until(() => game.Dialog != null);
+            Assert.Equal(TextManager.GetText("set_fa_army_select_success"), game.Dialog.contentLabel.text);
+            Assert.Equal(new long[] { 0, 1, 3, 2 }, new[] { 10001, 10002, 10003, 10004 }.Select(u => System.Convert.ToInt64(Member(game, u)["pos"])));
+        }
+
+        [Fact]
+        public void AMemberWithoutThePermissionCannotConfirmTheSelection()
+        {
+            using var game = new TestGame(start: false);
+            Member(game, 10001)["role"] = 3;
+            game.Start();
+            game.Login();
+            game.Tap("FamilyUI.SetPageVisible true");
+            var dialog = UISystem.Instance.familyUI.familyArenaContent.armySelectDialog;
+            game.Tap("FamilyArenaArmySelectDialog.ShowDialog");
+            game.Until(() => dialog.IsVisible);
+
+            Assert.False(dialog.confirmButton.gameObject.activeSelf);
+            Assert.Equal(TextManager.GetText("who_can_select_fa_army"), dialog.tipLabel.text);
+            game.Tap("FamilyArenaPlayerArmyItem[0].ItemOnClick");
+            Assert.DoesNotContain("posLabel", game.Screen);
+        }
+
+        [Fact]
+        public void ArenaResultRowShowsTheWinnerAndAsksForTheBattle()
+        {
+            using var game = LoggedIn("FamilyUI");
+            var prefab = Resources.Load("Prefab/FamilyArenaBattleResultItem") as GameObject;
+            var item = NGUITools.AddChild(UISystem.Instance.familyUI.familyArenaContent.gameObject, prefab).GetComponent<FamilyArenaBattleResultItem>();
+            var record = SimpleJson.SimpleJson.DeserializeObject<JsonObject>("{\"nick1\":\"Cao Cao\",\"teamid1\":\"1-7\",\"nick2\":\"Sun Quan\",\"teamid2\":2,\"result\":1}");
+
+            item.Reset(FamilyArenaBattleResultData.Parse(record));
+
+            Assert.Equal(new[] { "-", "Cao Cao", "Win", "Sun Quan", "Lose" }, new[] { item.indexLabel, item.attackerLabel, item.attackerWinLabel, item.defencerLabel, item.defencerWinLabel }.Select(l => l.text));
+            Assert.Equal(Constant.ColorByteToFloat(25, 161, 54), item.attackerWinLabel.effectColor);
+            Assert.Equal(Constant.ColorByteToFloat(255, 100, 0), item.defencerWinLabel.effectColor);
+            game.Tap("FamilyArenaBattleResultItem.ItemOnClick");
+            Assert.Equal("Team 1-7 attacked team 2", game.Dialog.contentLabel.text);
+        }
+
+        [Fact]
+        public void BattleFieldLanesMarchFightAndWithdraw()
+        {
+            using var game = LoggedIn("FactionBattleUI");
+            game.Tap("FactionBattleBattleFieldPage.SetNight true");
+            var field = FactionBattleBattleFieldPage.instance;
+            Assert.Equal((Color)new Color32(60, 60, 60, 255), field.blueSky.color);
+            Assert.False(field.clouds.activeSelf);
+
+            game.Tap("FactionBattleBattleFieldPage.ShowArmys true");
+            var left = field.leftArmys[0];
+            var right = field.rightArmys[0];
+            Assert.StartsWith("soldier_", left.soldierSprite.spriteName);
+            game.Until(() => field.warSmokes[0].isPlaying);
+            Assert.InRange(left.transform.localPosition.x, -150f, -100f);
+            game.Until(() => !left.gameObject.activeSelf || !right.gameObject.activeSelf);
+            Assert.False(field.warSmokes[0].isPlaying);
+            Assert.Equal(0f, left.transform.localPosition.x);
+            game.Until(() => left.gameObject.activeSelf && right.gameObject.activeSelf);
+            Assert.Equal(-500f, left.transform.localPosition.x);
+        }
+
+        [Fact]
+        public void PropRowsTakePendingPropsWithinTheStockInTheJoinPhase()
+        {
+            using var game = LoggedIn("FactionBattleUI");
+            var row = FactionBattleUI.instance.teamApplyPage.trickPropItems[1];
+            game.Until(() => row.TrickNumber == 2);
+            Assert.Equal("Inspire Bag", row.trickNameLabel.text);
+
+            game.Tap("FactionBattleUI.CurrentPhase Operate");
+            row.adjustNumberControl.AddOnClick();
+            Assert.Equal(TextManager.GetText("fb_add_out_of_place"), game.Dialog.contentLabel.text);
+            game.Tap("DialogUI.YesButtonOnClick");
+
+            game.Tap("FactionBattleUI.CurrentPhase Join");
+            row.adjustNumberControl.AddOnClick();
+            row.adjustNumberControl.AddOnClick();
+            row.adjustNumberControl.AddOnClick();
+            game.Runner.Frame();
+            Assert.Equal(TextManager.GetText("trick_not_enough"), game.Dialog.contentLabel.text);
+            game.Tap("DialogUI.YesButtonOnClick");
+            row.adjustNumberControl.SubtractOnClick();
+            Assert.Equal("3", row.trickNumberLabel.text);
+
+            game.Tap("FactionBattleTeamApplyPage.ConfirmTrickOnClick");
+            game.Until(() => row.TrickNumber == 3);
+            Assert.Equal(0, row.TrickTempNumber);
+            Assert.Equal(1, GameSystem.Props[(PropId)3002].PropCount);
+        }
+
+        [Fact]
+        public void OnlyALeaderUsesABagPropAndTheBattleFollowsTheReply()
+        {
+            using var game = LoggedIn("FactionBattleUI");
+            var speed = FactionBattleUI.instance.teamApplyPage.trickPropItems[3];
+            game.Until(() => speed.TrickNumber == 1);
+            game.Tap("FactionBattleUI.CurrentPhase Operate");
+            speed.ItemOnClick();
+            Assert.Equal(TextManager.GetText("fb_not_leader"), game.Dialog.contentLabel.text);
+            game.Tap("DialogUI.YesButtonOnClick");
+
+            game.Tap("FBMyInfo.iAmLeader true");
+            speed.ItemOnClick();
+            Assert.Equal("Speed Bag", game.Dialog.titleLabel.text);
+            game.Tap("DialogUI.YesButtonOnClick");
+            game.Until(() => speed.TrickNumber == 0);
+            Assert.Equal("Arrives in 4 h", FactionBattleUI.instance.arrivePromptLabel.text);
+            speed.ItemOnClick();
+            Assert.Equal(TextManager.GetText("trick_not_enough"), game.Dialog.contentLabel.text);
+            game.Tap("DialogUI.YesButtonOnClick");
+
+            game.Tap("FBMyInfo.troopState AtSite");
+            game.Tap("FactionBattleTrickItem[1].ItemOnClick");
+            game.Tap("DialogUI.YesButtonOnClick");
+            game.Until(() => FactionBattleUI.instance.teamApplyPage.teamItems[0].inspireTotalLabel.text == "11");
+        }
+
+        [Fact]
+        public void BuffDialogCountStaysWithinTheDiamondsAndTheCap()
+        {
+            using var game = LoggedIn("FactionBattleUI");
+            var dialog = FactionBattleUI.instance.buffBuyDialog;
+            game.Tap("FactionBattleUI.MyFactionBuff 20");
+            game.Tap("FBBuffBuyDialog.Refresh 20");
+            Assert.Equal("Faction buff: [00bb00]2%[-] + [00bb00]0.1%[-]", dialog.contentLabel.text);
+            Assert.Equal("400", dialog.speedUpItemLabel.text);
+
+            for (int i = 0; i < 5; i++) dialog.adjustNumberControl.AddOnClick();
+            Assert.Equal(("5", "0"), (dialog.numberLabel.text, dialog.speedUpItemLabel.text));
+            dialog.adjustNumberControl.SubtractOnClick();
+            Assert.Equal("4", dialog.numberLabel.text);
+
+            game.Tap("FactionBattleUI.MyFactionBuff 48");
+            game.Tap("FBBuffBuyDialog.Refresh 48");
+            dialog.adjustNumberControl.AddOnClick();
+            dialog.adjustNumberControl.AddOnClick();
+            Assert.Equal("2", dialog.numberLabel.text);
+            Assert.EndsWith("4.8%[-] + [00bb00]0.2%[-]", dialog.contentLabel.text);
+        }
+    }
+}
