@@ -1,26 +1,51 @@
+using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// The heroes leading one kind of soldier, in its raid army or in its army prepared for a city
-/// attack. Id is the soldier's id as int.
+/// A troop of one soldier kind with the heroes leading it: its raid army, its army prepared for a
+/// city attack, or a troop put together for an event.
 /// </summary>
 public class BaseSoldierStorage : IHeroStorage
 {
-    private SoldierId soldierId;
+    public event Action<Hero> Event_Heros_Changed;
+
+    protected readonly Soldier soldier;
     private List<Hero> heros = new List<Hero>();
 
-    public BaseSoldierStorage(SoldierId soldierId)
+    public BaseSoldierStorage(Soldier soldier)
     {
-        this.soldierId = soldierId;
+        this.soldier = soldier;
     }
 
     public int Id
     {
-        get { return (int)soldierId; }
+        get { return (int)soldier.Id; }
     }
 
-    public List<Hero> Heros
+    public IList<Hero> Heros
     {
         get { return heros; }
+    }
+
+    public int HeroMaxCount
+    {
+        get { return soldier.HeroMaxCount; }
+    }
+
+    /// <summary>
+    /// Soldiers in the troop; below 0 when unknown.
+    /// </summary>
+    public virtual int PopulationCount
+    {
+        get { return soldier.PopulationCount; }
+    }
+
+    public void SetHerosToList(List<Hero> newHeros)
+    {
+        heros = new List<Hero>(newHeros);
+        if (Event_Heros_Changed != null)
+        {
+            Event_Heros_Changed(null);
+        }
     }
 }

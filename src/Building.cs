@@ -102,8 +102,22 @@ public class Building : IHeroStorage
     /// <summary>
     /// The heroes posted to the building.
     /// </summary>
-    public List<Hero> Heros
+    public IList<Hero> Heros
     {
         get { return heros; }
+    }
+
+    public int HeroMaxCount
+    {
+        get { return Constant.CityLevelToHeroMaxCount(City.CityLevel); }
+    }
+
+    public void SetHerosToList(List<Hero> newHeros)
+    {
+        heros = new List<Hero>(newHeros);
+        if (Event_Heros_Changed != null)
+        {
+            Event_Heros_Changed(null);
+        }
     }
 }

@@ -159,4 +159,11 @@ public class DataManager
     {
         return LoadTable(ref fbTaskDatas).Get(id);
     }
+
+    private static SoldierDatas soldierDatas;
+
+    public static SoldierData GetSoldierData(int id)
+    {
+        return LoadTable(ref soldierDatas).Get(id);
+    }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 /// <summary>
 /// One request of a DispatchTaskChain: it sets the heroes of one holder on the server, then in the
@@ -13,7 +14,7 @@ public abstract class DispatchTask
     /// The holder's heroes become the given ones: the others of current are freed, the given ones
     /// leave their former storage and take the state.
     /// </summary>
-    protected static void Post(IHeroStorage storage, List<Hero> current, List<Hero> heros, HeroState state)
+    protected static void Post(IHeroStorage storage, IList<Hero> current, List<Hero> heros, HeroState state)
     {
         foreach (Hero hero in current.ToArray())
         {
@@ -34,10 +35,10 @@ public abstract class DispatchTask
     /// <summary>
     /// The heroes a post would move: those joining and those leaving.
     /// </summary>
-    protected static List<Hero> Moving(List<Hero> current, List<Hero> heros)
+    protected static List<Hero> Moving(IList<Hero> current, List<Hero> heros)
     {
         List<Hero> moving = heros.FindAll(hero => !current.Contains(hero));
-        moving.AddRange(current.FindAll(hero => !heros.Contains(hero)));
+        moving.AddRange(current.Where(hero => !heros.Contains(hero)));
         return moving;
     }
 

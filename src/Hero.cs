@@ -122,4 +122,9 @@ public class Hero
             Event_StateChanged(this);
         }
     }
+
+    public string SpriteNameText
+    {
+        get { return "hero_" + (int)Id; }
+    }
 }

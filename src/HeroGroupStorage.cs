@@ -21,9 +21,19 @@ public class HeroGroupStorage : IHeroStorage
         get { return id; }
     }
 
-    public List<Hero> Heros
+    public IList<Hero> Heros
     {
         get { return heros; }
+    }
+
+    public int HeroMaxCount
+    {
+        get { return Constant.CityLevelToHeroMaxCount(City.CityLevel); }
+    }
+
+    public void SetHerosToList(List<Hero> newHeros)
+    {
+        heros = new List<Hero>(newHeros);
     }
 
     public HeroGroupSaveType SaveType

@@ -94,7 +94,18 @@ public class Player
         IsExchangeActivityOpen = Convert.ToBoolean(player["exchangeOpen"]);
         HasRechargeLimitTimeReward = Convert.ToBoolean(player["rechargeLimitTime"]);
         PaidIds = ((JsonArray)player["paidIds"]).ConvertAll(Convert.ToInt32);
+        Family = Family.Load((JsonObject)player["family"]);
     }
+
+    /// <summary>
+    /// The player's clan.
+    /// </summary>
+    public static Family Family;
+
+    /// <summary>
+    /// The faction battle the player takes part in, sent with its requests.
+    /// </summary>
+    public static int FactionBattleType;
 
     public Action Event_TraderBuyCountChanged;
     public Action Event_TraderRefreshCountChanged;

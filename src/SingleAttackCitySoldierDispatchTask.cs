@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 /// <summary>
 /// Sets the heroes of soldiers' armies prepared for a city attack, in one request.
@@ -15,7 +16,7 @@ public class SingleAttackCitySoldierDispatchTask : DispatchTask
     {
         foreach (var item in releasedHeroLists)
         {
-            mHeroLists[item.Key] = GameSystem.Soldiers[item.Key].AttackCityPreparedSoldierStorage.Heros.FindAll(hero => !item.Value.Contains(hero));
+            mHeroLists[item.Key] = GameSystem.Soldiers[item.Key].AttackCityPreparedSoldierStorage.Heros.Where(hero => !item.Value.Contains(hero)).ToList();
         }
     }
 

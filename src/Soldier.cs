@@ -1,3 +1,5 @@
+using SLGSanGuo.DataClass;
+
 /// <summary>
 /// One kind of soldier and the player's troops of it.
 /// </summary>
@@ -43,7 +45,7 @@ public class Soldier : Population
         {
             if (invadeSoldierStorage == null)
             {
-                invadeSoldierStorage = new BaseSoldierStorage(Id);
+                invadeSoldierStorage = new BaseSoldierStorage(this);
             }
             return invadeSoldierStorage;
         }
@@ -58,9 +60,36 @@ public class Soldier : Population
         {
             if (attackCityPreparedSoldierStorage == null)
             {
-                attackCityPreparedSoldierStorage = new BaseSoldierStorage(Id);
+                attackCityPreparedSoldierStorage = new BaseSoldierStorage(this);
             }
             return attackCityPreparedSoldierStorage;
         }
+    }
+
+    /// <summary>
+    /// Heroes that can lead a troop of this soldier.
+    /// </summary>
+    public int HeroMaxCount;
+
+    /// <summary>
+    /// Position of the troop in an event's line-up, 0 when it has none.
+    /// </summary>
+    public int TempPosition { get; set; }
+
+    public TempSoldierStorage TempSoldierStorage;
+
+    public string SpriteNameText
+    {
+        get { return "soldier_" + (int)Id; }
+    }
+
+    public SoldierData SoldierData
+    {
+        get { return DataManager.GetSoldierData((int)Id); }
+    }
+
+    public int DisplayLevel
+    {
+        get { return Level; }
     }
 }

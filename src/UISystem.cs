@@ -32,6 +32,9 @@ public class UISystem : MonoBehaviour
     public HeroDetailUI heroDetailUI;
     public HeroGroupUI heroGroupUI;
     public ResolveHeroSoulDialog resolveHeroSoulDialog;
+    public FamilyUI familyUI;
+    public HeroChoosingUI heroChoosingUI;
+    public FactionBattleUI factionBattleUI;
 
     private static List<BaseUI> pageStack = new List<BaseUI>();
     private static Dictionary<string, Font> staticFontDict = new Dictionary<string, Font>();
@@ -191,6 +194,8 @@ public class UISystem : MonoBehaviour
             () => instance.workshopUI.Init(),
             () => instance.heroDetailUI.Init(),
             () => instance.heroGroupUI.Init(),
+            () => instance.familyUI.Init(),
+            () => instance.factionBattleUI.Init(),
         });
     }
 
@@ -231,5 +236,12 @@ public class UISystem : MonoBehaviour
         button.name = "FacebookShareButton";
         button.transform.localPosition = localPosition;
         EventDelegate.Add(button.AddComponent<UIButton>().onClick, onClick);
+    }
+
+    /// Describes a kind of soldier.
+    /// </summary>
+    public static void ShowSoldierDescDialog(Soldier soldier)
+    {
+        ShowDialog(TextManager.GetText("soldier_desc_" + (int)soldier.Id), soldier.NameText);
     }
 }

@@ -49,6 +49,7 @@ namespace GameServer
             ShopRoutes.Register(this);
             CityRoutes.Register(this);
             HeroRoutes.Register(this);
+            ClanRoutes.Register(this);
         }
 
         internal static string AssemblyFolder()
