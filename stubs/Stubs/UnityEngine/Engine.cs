@@ -403,21 +403,29 @@ namespace UnityEngine
             if (templates.TryGetValue(path, out template)) return template;
             string file = Path.Combine(ProjectRoot, "Assets", "Resources", path + ".prefab");
             if (!File.Exists(file)) return null;
+            template = BuildTemplate(Path.GetFileName(path), File.ReadAllLines(file));
+            templates[path] = template;
+            return template;
+        }
+
+        /// <summary>An inactive template carrying the named scripts, filled as the inspector would (prefabs, and
+        /// GameObject assets of bundles).</summary>
+        internal static GameObject BuildTemplate(string name, IEnumerable<string> scripts)
+        {
             suspend++;
             try
             {
-                template = new GameObject(Path.GetFileName(path), false) { isTemplate = true };
-                foreach (var line in File.ReadAllLines(file).Select(l => l.Trim()).Where(l => l.Length > 0))
+                var template = new GameObject(name, false) { isTemplate = true };
+                foreach (var line in scripts.Select(l => l.Trim()).Where(l => l.Length > 0))
                 {
                     var type = FindType(line);
-                    if (type == null) { Debug.LogError("Prefab " + path + " names an unknown script " + line); continue; }
+                    if (type == null) { Debug.LogError("Prefab " + name + " names an unknown script " + line); continue; }
                     var script = AddComponent(template, type, false);
                     if (script is MonoBehaviour mb && IsGameType(type)) Fill(mb, new HashSet<Type> { type });
                 }
+                return template;
             }
             finally { suspend--; }
-            templates[path] = template;
-            return template;
         }
 
         internal static Type FindType(string name)
@@ -456,6 +464,61 @@ namespace UnityEngine
                 else if (value == null && Fillable(f.FieldType, chain))
                     f.SetValue(script, Make(f.FieldType, host, f.Name, chain));
             }
+            ApplyLayout(script, host, chain);
+        }
+
+        /// <summary>What a scene or prefab holds beyond the scripts' fields: Assets/Layouts/&lt;Script&gt;.txt, paths
+        /// relative to the script's visible part. "a/b/c" puts an object of that name under a/b (the filled child
+        /// of that name is moved there, else one is made); "a/b: Script …" adds scripts to it; "-a/b" makes it
+        /// inactive; "a/b.member = value" sets a member of the script on a/b that has it (".member": the script's
+        /// own) to a value, or for an object member to the object at that path.</summary>
+        static void ApplyLayout(MonoBehaviour script, Transform host, HashSet<Type> chain)
+        {
+            string file = Path.Combine(ProjectRoot, "Assets", "Layouts", script.GetType().Name + ".txt");
+            if (!File.Exists(file)) return;
+            foreach (var line in File.ReadAllLines(file).Select(l => l.Trim()).Where(l => l.Length > 0 && l[0] != '#'))
+            {
+                string[] sides = line.Split('=');
+                if (sides.Length == 2)
+                {
+                    string left = sides[0].Trim(), right = sides[1].Trim(), member = left.Substring(left.LastIndexOf('.') + 1);
+                    object target = left.StartsWith(".") ? script
+                        : Place(host, left.Substring(0, left.LastIndexOf('.'))).components.First(c => c.GetType().GetField(member) != null);
+                    var field = target.GetType().GetField(member);
+                    var type = field.FieldType;
+                    field.SetValue(target, type == typeof(GameObject) ? Place(host, right)
+                        : typeof(Component).IsAssignableFrom(type) ? Place(host, right).GetComponent(type)
+                        : type.IsEnum ? Enum.Parse(type, right) : Convert.ChangeType(right, type, System.Globalization.CultureInfo.InvariantCulture));
+                    continue;
+                }
+                string[] parts = line.TrimStart('-').Split(':');
+                var go = Place(host, parts[0].Trim());
+                if (line[0] == '-') go.activeSelfValue = false;
+                foreach (var name in parts.Skip(1).SelectMany(p => p.Split(' ', StringSplitOptions.RemoveEmptyEntries)))
+                {
+                    var type = FindType(name);
+                    var added = AddComponent(go, type, false);
+                    if (added is MonoBehaviour mb && IsGameType(type)) Fill(mb, new HashSet<Type>(chain) { type });
+                }
+            }
+        }
+
+        static GameObject Place(Transform host, string path)
+        {
+            var t = host;
+            foreach (var name in path.Split('/'))
+            {
+                var next = t.children.FirstOrDefault(c => c.owner.name == name) ?? host.children.FirstOrDefault(c => c.owner.name == name);
+                if (next == null) next = NewChild(t, name).transform;
+                else if (next.parentValue != t)
+                {
+                    next.parentValue.children.Remove(next);
+                    next.parentValue = t;
+                    t.children.Add(next);
+                }
+                t = next;
+            }
+            return t.owner;
         }
 
         static IEnumerable<FieldInfo> SerializedFields(Type type)

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (not rebuilt): WWW over file:// and http:// URLs, asset bundles in the JSON
-// bundle form { "<asset name>": { "type": "<class>", ...fields } }, and the Android bridge class, which only
-// records its calls since no Android device is here.
+// bundle form { "<asset name>": { "type": "<class>", ...fields } } (a GameObject: its "scripts": [...]), and the
+// Android bridge class, which only records its calls since no Android device is here.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -98,6 +98,9 @@ namespace UnityEngine
             if (!assets.TryGetValue(name, out element)) return null;
             var type = Engine.FindType(element.GetProperty("type").GetString());
             if (type == null) return null;
+            // A GameObject asset (a prefab in the bundle) names the scripts it carries.
+            if (type == typeof(GameObject))
+                return Engine.BuildTemplate(name, element.GetProperty("scripts").EnumerateArray().Select(e => e.GetString()));
             var asset = (Object)element.Deserialize(type, options);
             asset.name = name;
             return asset;
