@@ -73,4 +73,11 @@ public class DataManager
         }
         return table;
     }
+
+    private static FBTaskDatas fbTaskDatas;
+
+    public static FBTaskDatas GetFBTaskDatas()
+    {
+        return LoadTable(ref fbTaskDatas);
+    }
 }

@@ -701,6 +701,14 @@ public class FacebookUI : BaseUI, IDynamicUIRes
                 this.afterLoginAction = null;
             }
         }
+        else
+        {
+            // The queued friend request is dropped and the loading view ends, so the invite tab
+            // can ask again.
+            this.afterLoginAction = null;
+            isRequestingFriendList = false;
+            inviteLoading.SetActive(false);
+        }
     }
 
     public void ShareCallback(string result)
@@ -743,10 +751,18 @@ public class FacebookUI : BaseUI, IDynamicUIRes
                 Debug.Log(data.ToString());
                 JsonArray friends = (JsonArray)data["data"];
                 // Fewer friends than pooled rows: the surplus rows move under the recycle
-                // transform so the wrap content lays out only as many rows as there is data.
-                // Otherwise any previously parked rows are returned to the container.
+                // transform so the wrap content lays out only as many rows as there is data, and
+                // the rows an earlier, shorter list parked come back for the others. Otherwise
+                // every parked row is returned to the container.
                 if (friends.Count < inviteFriendItems.Length)
                 {
+                    for (int i = 0; i < friends.Count; i++)
+                    {
+                        if (inviteFriendItems[i].transform.parent == this.recycleTransform)
+                        {
+                            inviteFriendItems[i].transform.parent = itemContainer.transform;
+                        }
+                    }
                     for (int i = friends.Count; i < inviteFriendItems.Length; i++)
                     {
                         inviteFriendItems[i].transform.parent = recycleTransform;
@@ -816,7 +832,8 @@ public class FacebookUI : BaseUI, IDynamicUIRes
     }
 
     /// <summary>
-    /// Keeps the bundle so that later openings skip the request and call AfterLoadAtlas directly.
+    /// Keeps the bundle while the page is in the queue, so that openings meanwhile skip the
+    /// request; UnLoadAtlas releases it and the next opening loads it again.
     /// </summary>
     private void BundleRequestFinished(string error, string text, AssetBundle recieveBundle)
     {
@@ -832,14 +849,22 @@ public class FacebookUI : BaseUI, IDynamicUIRes
 
     public void UnLoadAtlas()
     {
-        // Sprites are detached before the bundle is unloaded, so none keeps a reference to the
-        // unloaded atlas.
+        // The page's and the share items' sprites are detached before the bundle is unloaded,
+        // so none keeps a reference to the unloaded atlas.
         SetSpriteAtlas(null);
+        foreach (FBShareTaskItem item in shareTaskItems.Values)
+        {
+            foreach (var sprite in item.DynamicSprites)
+            {
+                sprite.atlas = null;
+            }
+        }
 
         if (AssetBundle != null)
         {
             ArtResManager.UnloadAtlasRes(ArtResManager.Activity_Res_Path,
                 AssetBundle, true);
+            AssetBundle = null;
         }
         if (activityAtlas != null)
         {

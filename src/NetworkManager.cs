@@ -260,4 +260,50 @@ public class NetworkManager : MonoBehaviour
         Request("UpdateTurtorialData", msg, callback, false);
     }
     #endregion
+
+    public static void FBGetShareTaskData(string username, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["username"] = username;
+        Request("FBGetShareTaskData", msg, callback);
+    }
+
+    public static void FBAccountBind(string username, string facebookID, string[] inviterIDs, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["username"] = username;
+        msg["facebookID"] = facebookID;
+        msg["inviterIDs"] = new JsonArray(inviterIDs);
+        Request("FBAccountBind", msg, callback);
+    }
+
+    public static void FBInviteFriend(int count, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["count"] = count;
+        Request("FBInviteFriend", msg, callback);
+    }
+
+    public static void FBGetInviteReward(string username, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["username"] = username;
+        Request("FBGetInviteReward", msg, callback);
+    }
+
+    public static void FBCompleteShareTask(int taskId, int kind, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["taskId"] = taskId;
+        msg["kind"] = kind;
+        Request("FBCompleteShareTask", msg, callback);
+    }
+
+    public static void FBGetShareTaskReward(int taskId, int kind, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["taskId"] = taskId;
+        msg["kind"] = kind;
+        Request("FBGetShareTaskReward", msg, callback);
+    }
 }

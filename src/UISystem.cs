@@ -19,6 +19,7 @@ public class UISystem : MonoBehaviour
     public CityUI cityUI;
     public TutorialUI tutorialUI;
     public RechargeUI rechargeUI;
+    public FacebookUI facebookUI;
 
     private static List<BaseUI> pageStack = new List<BaseUI>();
     private static Dictionary<string, Font> staticFontDict = new Dictionary<string, Font>();
@@ -171,6 +172,7 @@ public class UISystem : MonoBehaviour
         {
             () => instance.mainUI.Init(),
             () => instance.cityUI.Init(),
+            () => instance.facebookUI.Init(),
         });
     }
 

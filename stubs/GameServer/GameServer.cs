@@ -46,6 +46,7 @@ namespace GameServer
             Reset();
             StartupRoutes.Register(this);
             LoginRoutes.Register(this);
+            FacebookRoutes.Register(this);
         }
 
         internal static string AssemblyFolder()

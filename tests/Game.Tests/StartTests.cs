@@ -50,7 +50,7 @@ namespace Game.Tests
                 Assert.Contains(TextManager.GetText("loading_text_" + (int)GamePhase.UnzipLocalData), labels);
                 Assert.Contains(sliders, v => v > 0 && v < 1);
                 Assert.True(File.Exists(Path.Combine(game.Persistent, "UI", "Blank2999.unity3d")));
-                Assert.Equal("1", File.ReadAllText(Path.Combine(game.Persistent, "ArtAssetsVersion.txt")));
+                Assert.Equal("2", File.ReadAllText(Path.Combine(game.Persistent, "ArtAssetsVersion.txt")));
                 var copied = File.GetLastWriteTimeUtc(Path.Combine(game.Persistent, "ArtBundles.zip"));
 
                 game.Start();

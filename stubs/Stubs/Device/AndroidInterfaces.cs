@@ -25,4 +25,26 @@ public class AndroidInterfaces
     }
 
     public static void CallLormeVelCompleleTutorial() { Bridge.CallStatic("lormeVelCompleleTutorial"); }
+
+    public static void CallFacebookLogin() { Bridge.CallStatic("facebookLogin"); FacebookSdk.Login(); }
+
+    public static bool CallIsFacebookLogin()
+    {
+        Bridge.CallStatic("isFacebookLogin");
+        return FacebookSdk.LoggedIn;
+    }
+
+    public static void CallFacebookGetInvitableFriends() { Bridge.CallStatic("facebookGetInvitableFriends"); FacebookSdk.GetInvitableFriends(); }
+
+    public static void CallFacebookSendInvitation(string title, string message, string ids)
+    {
+        Bridge.CallStatic("facebookSendInvitation", title, message, ids);
+        FacebookSdk.SendInvitation(title, message, ids);
+    }
+
+    public static void CallFacebookShare(string title, string description)
+    {
+        Bridge.CallStatic("facebookShare", title, description);
+        FacebookSdk.Share(title, description);
+    }
 }

@@ -1,0 +1,4 @@
+public enum sfxClipName
+{
+    sfx_button_press,
+}
