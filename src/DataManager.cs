@@ -166,4 +166,9 @@ public class DataManager
     {
         return LoadTable(ref soldierDatas).Get(id);
     }
+
+    public static FBTaskDatas GetFBTaskDatas()
+    {
+        return LoadTable(ref fbTaskDatas);
+    }
 }

@@ -35,6 +35,7 @@ public class UISystem : MonoBehaviour
     public FamilyUI familyUI;
     public HeroChoosingUI heroChoosingUI;
     public FactionBattleUI factionBattleUI;
+    public FacebookUI facebookUI;
 
     private static List<BaseUI> pageStack = new List<BaseUI>();
     private static Dictionary<string, Font> staticFontDict = new Dictionary<string, Font>();
@@ -196,6 +197,7 @@ public class UISystem : MonoBehaviour
             () => instance.heroGroupUI.Init(),
             () => instance.familyUI.Init(),
             () => instance.factionBattleUI.Init(),
+            () => instance.facebookUI.Init(),
         });
     }
 

@@ -50,6 +50,7 @@ namespace GameServer
             CityRoutes.Register(this);
             HeroRoutes.Register(this);
             ClanRoutes.Register(this);
+            FacebookRoutes.Register(this);
         }
 
         internal static string AssemblyFolder()

@@ -31,6 +31,7 @@ public class AndroidInterfaces
     {
         Bridge.CallStatic("sdkPay", uid, productName, price, order, productId);
     }
+
     /// <summary>The build's distribution channel; this checkout is built for none.</summary>
     public static string CallGetChannel()
     {
@@ -38,5 +39,25 @@ public class AndroidInterfaces
         return string.Empty;
     }
 
-    public static void CallFacebookShare(string title, string description) { Bridge.CallStatic("facebookShare", title, description); }
+    public static void CallFacebookLogin() { Bridge.CallStatic("facebookLogin"); FacebookSdk.Login(); }
+
+    public static bool CallIsFacebookLogin()
+    {
+        Bridge.CallStatic("isFacebookLogin");
+        return FacebookSdk.LoggedIn;
+    }
+
+    public static void CallFacebookGetInvitableFriends() { Bridge.CallStatic("facebookGetInvitableFriends"); FacebookSdk.GetInvitableFriends(); }
+
+    public static void CallFacebookSendInvitation(string title, string message, string ids)
+    {
+        Bridge.CallStatic("facebookSendInvitation", title, message, ids);
+        FacebookSdk.SendInvitation(title, message, ids);
+    }
+
+    public static void CallFacebookShare(string title, string description)
+    {
+        Bridge.CallStatic("facebookShare", title, description);
+        FacebookSdk.Share(title, description);
+    }
 }
