@@ -42,4 +42,17 @@ public class City
         CityClass = Convert.ToInt32(player["cityClass"]);
         CityLevel = Convert.ToInt32(player["cityLevel"]);
     }
+
+    /// <summary>
+    /// The name of a city class (" Village", " Town", ...).
+    /// </summary>
+    public static string GetCityClassText(int cityClass)
+    {
+        return TextManager.GetText("city_class_" + cityClass);
+    }
+
+    public static string GetCityLevelNameText(int level)
+    {
+        return string.Format(TextManager.GetText("city_level"), level);
+    }
 }

@@ -73,4 +73,43 @@ public class DataManager
         }
         return table;
     }
+
+    private static HeroDatas heroDatas;
+    private static VassalDatas vassalDatas;
+    private static RelicPosDatas relicPosDatas;
+    private static Dictionary<int, BuildingLevelDatas> buildingLevelDatas = new Dictionary<int, BuildingLevelDatas>();
+
+    public static HeroDatas GetHeroDatas()
+    {
+        return LoadTable(ref heroDatas);
+    }
+
+    public static HeroData GetHeroData(int id)
+    {
+        return GetHeroDatas().Get(id);
+    }
+
+    public static VassalData GetVassalData(int taxLevel)
+    {
+        return LoadTable(ref vassalDatas).Get(taxLevel);
+    }
+
+    public static RelicPosDatas GetRelicPosDatas()
+    {
+        return LoadTable(ref relicPosDatas);
+    }
+
+    /// <summary>
+    /// The levels of one building: the asset "BuildingLevelDatas&lt;id&gt;" of the bundle.
+    /// </summary>
+    public static BuildingLevelDatas GetBuildingLevelDatas(int buildingId)
+    {
+        BuildingLevelDatas table;
+        if (!buildingLevelDatas.TryGetValue(buildingId, out table))
+        {
+            table = AssetManager.LoadData("BuildingLevelDatas.unity3d", "BuildingLevelDatas" + buildingId) as BuildingLevelDatas;
+            buildingLevelDatas[buildingId] = table;
+        }
+        return table;
+    }
 }

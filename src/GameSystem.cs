@@ -133,4 +133,107 @@ public class GameSystem : MonoBehaviour
             HeroSouls[soul.Id] = soul;
         }
     }
+
+    public static void SetResourceCount(ResourceId id, int count)
+    {
+        Resources[id].ResourceCount = count;
+    }
+
+    /// <summary>
+    /// The robbers from the last robber fetch (or the relic tile's enemies).
+    /// </summary>
+    public static List<Robber> robberDataList = new List<Robber>();
+
+    /// <summary>
+    /// Robbers may have come since the last fetch (the city grew, a random event met them).
+    /// </summary>
+    public static bool HasRobber;
+
+    public static bool HasRobberAlive()
+    {
+        return robberDataList.Exists(r => !r.defeated);
+    }
+
+    /// <summary>
+    /// The troops sent to a fight when none are chosen: every soldier the player has.
+    /// </summary>
+    public static Dictionary<SoldierId, int> normalPkSoldiers
+    {
+        get
+        {
+            Dictionary<SoldierId, int> soldiers = new Dictionary<SoldierId, int>();
+            foreach (Soldier soldier in Soldiers.Values)
+            {
+                if (soldier.PopulationCount > 0)
+                {
+                    soldiers[soldier.Id] = soldier.PopulationCount;
+                }
+            }
+            return soldiers;
+        }
+    }
+
+    /// <summary>
+    /// An army of a fight or an enemy: {armyid, num, begin: {num}}; fromBegin takes the count the
+    /// army had before the fight.
+    /// </summary>
+    public static Soldier ConstructSoldier(JsonObject armyData, bool fromBegin = false)
+    {
+        Soldier soldier = new Soldier((SoldierId)Convert.ToInt32(armyData["armyid"]));
+        JsonObject counts = fromBegin ? (JsonObject)armyData["begin"] : armyData;
+        soldier.PopulationCount = Convert.ToInt32(counts["num"]);
+        return soldier;
+    }
+
+    /// <summary>
+    /// A hero of an enemy army: {heroid, herolv, sWisdom, sLeader, sForce, star}; the trained
+    /// values and the stars are optional.
+    /// </summary>
+    public static Hero ConstructHero(JsonObject heroData)
+    {
+        Hero hero = new Hero((HeroId)Convert.ToInt32(heroData["heroid"]), Convert.ToInt32(heroData["herolv"]), true);
+        object value;
+        if (heroData.TryGetValue("sWisdom", out value))
+        {
+            hero.TrainWisdom = Convert.ToInt32(value);
+        }
+        if (heroData.TryGetValue("sLeader", out value))
+        {
+            hero.TrainLeadership = Convert.ToInt32(value);
+        }
+        if (heroData.TryGetValue("sForce", out value))
+        {
+            hero.TrainForce = Convert.ToInt32(value);
+        }
+        if (heroData.TryGetValue("star", out value))
+        {
+            hero.ELevel = Convert.ToInt32(value);
+        }
+        return hero;
+    }
+
+    /// <summary>
+    /// Each soldier counts one; each hero leading them ten a level plus its trained force.
+    /// </summary>
+    public static int CalculateArmyFightingForce(List<Soldier> soldiers)
+    {
+        int force = 0;
+        foreach (Soldier soldier in soldiers)
+        {
+            force += soldier.PopulationCount;
+            foreach (Hero hero in soldier.InvadeSoldierStorage.Heros)
+            {
+                force += hero.Level * 10 + hero.TrainForce;
+            }
+        }
+        return force;
+    }
+
+    /// <summary>
+    /// Seconds since 1970 (UTC) by the device's clock, which the server's follows.
+    /// </summary>
+    public static double GetCurrentServerTime()
+    {
+        return (DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
+    }
 }

@@ -36,4 +36,27 @@ public class Hero
             }
         }
     }
+
+    public int TrainWisdom;
+    public int TrainLeadership;
+    public int TrainForce;
+    /// <summary>
+    /// The hero's stars.
+    /// </summary>
+    public int ELevel;
+    public bool IsEnemy;
+
+    /// <summary>
+    /// A hero of another side (an enemy's or another player's), not one of the player's.
+    /// </summary>
+    public Hero(HeroId id, int level, bool isEnemy) : this(id)
+    {
+        Level = level;
+        IsEnemy = isEnemy;
+    }
+
+    public SLGSanGuo.DataClass.HeroData HeroData
+    {
+        get { return DataManager.GetHeroData((int)Id); }
+    }
 }

@@ -103,4 +103,17 @@ public class ItemHelper
     {
         return type.ToString().ToLower() + "_" + id;
     }
+
+    /// <summary>
+    /// Rewards given as (item type, (id, count)) pairs, for a reward dialog.
+    /// </summary>
+    public static List<RewardData> ConvertPairDataToRewardData(List<GOLib.ExtendType.Pair<int, GOLib.ExtendType.Pair<int, int>>> pairs)
+    {
+        List<RewardData> rewards = new List<RewardData>();
+        foreach (GOLib.ExtendType.Pair<int, GOLib.ExtendType.Pair<int, int>> pair in pairs)
+        {
+            rewards.Add(new RewardData((ItemType)pair.d1, pair.d2.d1, pair.d2.d2));
+        }
+        return rewards;
+    }
 }

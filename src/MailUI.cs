@@ -283,8 +283,8 @@ public class MailUI : BaseUI
         {
             attachmentRegion.SetActive(true);
             // Arrows are shown only when there are more than 4 rewards, i.e. more than fit in
-            // view. Count here is the number of keys in the rewards object.
-            if (mailData.mailRewards.Count > 4)
+            // view.
+            if ((mailData.mailRewards["type"] as JsonArray).Count > 4)
             {
                 arrowIndicatorItem.UpdateArrow(true, true);
             }
@@ -586,22 +586,23 @@ public class MailUI : BaseUI
                 }
             }
 
-            // 一键领取状态下 展现下一封邮件
-            if (this.isReadingAllAttachmentMail)
-            {
-                // Index 0 was the last one processed. A positive index steps down and reads the
-                // next mail after a short delay.
-                if (readAllAttachmentMailIndex > 0)
-                {
-                    readAllAttachmentMailIndex--;
-                    StartCoroutine(DelayReadNextMail());
-                }
-                else
-                {
-                    ReadFinish();
-                }
-            }
+        }
 
+        // 一键领取状态下 展现下一封邮件
+        // A refused read goes on to the next mail too, so the run always reaches ReadFinish.
+        if (this.isReadingAllAttachmentMail)
+        {
+            // Index 0 was the last one processed. A positive index steps down and reads the
+            // next mail after a short delay.
+            if (readAllAttachmentMailIndex > 0)
+            {
+                readAllAttachmentMailIndex--;
+                StartCoroutine(DelayReadNextMail());
+            }
+            else
+            {
+                ReadFinish();
+            }
         }
     }
     #endregion

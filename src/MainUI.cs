@@ -53,4 +53,14 @@ public class MainUI : BaseUI
     {
         UISystem.Instance.cityUI.SetPageVisible(true);
     }
+
+    public GameObject homeButtonShake;
+
+    /// <summary>
+    /// The home button shakes while robbers are at the city.
+    /// </summary>
+    public void CheckHomeButtonShake()
+    {
+        homeButtonShake.SetActive(GameSystem.HasRobberAlive());
+    }
 }

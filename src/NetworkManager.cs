@@ -260,4 +260,118 @@ public class NetworkManager : MonoBehaviour
         Request("UpdateTurtorialData", msg, callback, false);
     }
     #endregion
+
+    #region Battles and mail
+    /// <summary>
+    /// Troops sent to a fight: {"soldier id": count}.
+    /// </summary>
+    private static JsonObject SoldiersMessage(Dictionary<SoldierId, int> soldiers)
+    {
+        JsonObject troops = new JsonObject();
+        foreach (KeyValuePair<SoldierId, int> pair in soldiers)
+        {
+            troops[((int)pair.Key).ToString()] = pair.Value;
+        }
+        JsonObject msg = new JsonObject();
+        msg["soldiers"] = troops;
+        return msg;
+    }
+
+    public static void GetRobberInfo(Action<JsonObject> callback)
+    {
+        Request("GetRobberInfo", null, callback);
+    }
+
+    public static void InvadeFind(Action<JsonObject> callback)
+    {
+        Request("InvadeFind", null, callback);
+    }
+
+    public static void InvadeFight(Dictionary<SoldierId, int> soldiers, Action<JsonObject> callback)
+    {
+        Request("InvadeFight", SoldiersMessage(soldiers), callback);
+    }
+
+    public static void RobberFight(int robberId, Dictionary<SoldierId, int> soldiers, Action<JsonObject> callback)
+    {
+        JsonObject msg = SoldiersMessage(soldiers);
+        msg["robberId"] = robberId;
+        Request("RobberFight", msg, callback);
+    }
+
+    public static void RelicRobberFight(Dictionary<SoldierId, int> soldiers, Action<JsonObject> callback)
+    {
+        Request("RelicRobberFight", SoldiersMessage(soldiers), callback);
+    }
+
+    public static void TutorialFight(Action<JsonObject> callback)
+    {
+        Request("TutorialFight", null, callback);
+    }
+
+    public static void PkFight(int uid, Dictionary<SoldierId, int> soldiers, Action<JsonObject> callback)
+    {
+        JsonObject msg = SoldiersMessage(soldiers);
+        msg["uid"] = uid;
+        Request("PkFight", msg, callback);
+    }
+
+    public static void RobberSweep(int robberId, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["robberId"] = robberId;
+        Request("RobberSweep", msg, callback);
+    }
+
+    public static void RelicRobberSweep(int robberId, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["robberId"] = robberId;
+        Request("RelicRobberSweep", msg, callback);
+    }
+
+    public static void GetRelicInfo(Action<JsonObject> callback)
+    {
+        Request("GetRelicInfo", null, callback);
+    }
+
+    public static void BuyAP(Action<JsonObject> callback)
+    {
+        Request("BuyAP", null, callback);
+    }
+
+    public static void ViewFormation(int uid, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["uid"] = uid;
+        Request("ViewFormation", msg, callback);
+    }
+
+    public static void KillVassalRebber(int tBid, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["tBid"] = tBid;
+        Request("KillVassalRebber", msg, callback);
+    }
+
+    public static void RequestMailList(Action<JsonObject> callback)
+    {
+        Request("RequestMailList", null, callback);
+    }
+
+    public static void ReadMail(int mailId, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["mailId"] = mailId;
+        Request("ReadMail", msg, callback);
+    }
+
+    public static void PvpReplay(int pkLogId, int mailId, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["pkLogId"] = pkLogId;
+        msg["mailId"] = mailId;
+        Request("PvpReplay", msg, callback);
+    }
+    #endregion
 }

@@ -88,5 +88,38 @@ public class Player
         PlayerName = player["nick"].ToString();
         Vip = Convert.ToInt32(player["vip"]);
         APFloat = Convert.ToSingle(player["ap"]);
+        APBuyTimes = Convert.ToInt32(player["apBuyTimes"]);
+    }
+
+    /// <summary>
+    /// How many times AP was bought today.
+    /// </summary>
+    public static int APBuyTimes;
+    public static int RobberWinTimes;
+
+    /// <summary>
+    /// Diamonds the next AP purchase costs: the price grows with each purchase of the day.
+    /// </summary>
+    public static int BuyAPYuanBaoCost()
+    {
+        return Constant.BUY_AP_PRICE_PARAM * (APBuyTimes + 1);
+    }
+
+    /// <summary>
+    /// Buys AP with diamonds; the reply sets the AP, the diamonds and the purchases of the day.
+    /// </summary>
+    public static void BuyAP()
+    {
+        NetworkManager.BuyAP(BuyAPFinish);
+    }
+
+    private static void BuyAPFinish(JsonObject data)
+    {
+        if (Convert.ToInt32(data["code"]) == NetworkManager.CODE_OK)
+        {
+            GameSystem.SetResourceCount(ResourceId.Diamond, Convert.ToInt32(data["diamond"]));
+            APBuyTimes = Convert.ToInt32(data["apBuyTimes"]);
+            APFloat = Convert.ToSingle(data["ap"]);
+        }
     }
 }

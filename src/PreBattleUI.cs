@@ -428,14 +428,14 @@ public class PreBattleUI : BaseUI
 			{
 				if (GameSystem.Resources[ResourceId.SweepCard].ResourceCount >= 1)
 				{
-					if (UISystem.Instance.remainExplorationUI.currentItem.Type == (int)ExplorationType.REBEL_ARMY)
+					if (UISystem.Instance.remainExplorationUI.currentItem.Type == (int)RelicType.Bandit)
 					{
 						if (UISystem.Instance.remainExplorationUI.CurrentStep < Constant.RELIC_EXPLORATION_STEP_MAX)
 						{
 							NetworkManager.RelicRobberSweep(currentRobberItem.Robber.id, RelicRobberSweepFinish);
 						}
 					}
-					else if (UISystem.Instance.remainExplorationUI.currentItem.Type == (int)ExplorationType.RELIC_BOSS)
+					else if (UISystem.Instance.remainExplorationUI.currentItem.Type == (int)RelicType.Boss)
 					{
 						UISystem.ShowDialog(TextManager.GetText("relic_boss_canot_sweep"));
 					}

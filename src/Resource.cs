@@ -58,4 +58,9 @@ public class Resource
             }
         }
     }
+
+    public void SetCount(int count)
+    {
+        ResourceCount = count;
+    }
 }

@@ -15,4 +15,24 @@ public class Soldier : Population
     {
         get { return TextManager.GetText("soldier_name_" + (int)Id); }
     }
+
+    /// <summary>
+    /// How many heroes can lead this kind of soldier.
+    /// </summary>
+    public int HeroMaxCount;
+
+    public BaseSoldierStorage InvadeSoldierStorage = new BaseSoldierStorage();
+
+    private SoldierResource resource;
+    public Resource Resource
+    {
+        get
+        {
+            if (resource == null)
+            {
+                resource = new SoldierResource(this);
+            }
+            return resource;
+        }
+    }
 }

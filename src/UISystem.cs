@@ -19,6 +19,13 @@ public class UISystem : MonoBehaviour
     public CityUI cityUI;
     public TutorialUI tutorialUI;
     public RechargeUI rechargeUI;
+    public PreBattleUI preBattleUI;
+    public BattleUI battleUI;
+    public MailUI mailUI;
+    public RemainExplorationUI remainExplorationUI;
+    public ArmyGroupUI armyGroupUI;
+    public AttackCityUI attackCityUI;
+    public FamilyUI familyUI;
 
     private static List<BaseUI> pageStack = new List<BaseUI>();
     private static Dictionary<string, Font> staticFontDict = new Dictionary<string, Font>();
@@ -171,6 +178,8 @@ public class UISystem : MonoBehaviour
         {
             () => instance.mainUI.Init(),
             () => instance.cityUI.Init(),
+            () => instance.preBattleUI.Init(),
+            () => instance.mailUI.Init(),
         });
     }
 
@@ -186,4 +195,22 @@ public class UISystem : MonoBehaviour
         TutorialManager.CheckTutorial();
     }
     #endregion
+
+    /// <summary>
+    /// Asks to spend diamonds: the confirm button carries the cost; a dialog with only a confirm
+    /// button also gets a No, so the player can decline.
+    /// </summary>
+    public static void ShowDiamondCostDialog(string content, string title, int diamondCost, ConfirmStyle style, Action<bool> onResult)
+    {
+        ShowDialog(content, title, style == ConfirmStyle.Yes ? ConfirmStyle.YesNo : style, XiaoChanStyle.normal, onResult,
+                   null, string.Format(TextManager.GetText("diamond_cost_"), diamondCost));
+    }
+
+    /// <summary>
+    /// A help tip shown once (the caller records it), pointing at the part it explains.
+    /// </summary>
+    public static void ShowHelpTipOnceDialog(string tip, string title, Transform target)
+    {
+        ShowHelpTipDialog(tip, title);
+    }
 }

@@ -4,5 +4,14 @@ namespace SLGSanGuo.DataClass
     {
         public int Level;
         public int ApPlus;
+        /// <summary>
+        /// How many times a day AP can be bought.
+        /// </summary>
+        public int ApBuyPlus;
+        /// <summary>
+        /// Extra tribute per minute and extra tribute store of each vassal.
+        /// </summary>
+        public int SubTaxSpeedPlus;
+        public int SubTaxStorePlus;
     }
 }

@@ -46,6 +46,8 @@ namespace GameServer
             Reset();
             StartupRoutes.Register(this);
             LoginRoutes.Register(this);
+            BattleRoutes.Register(this);
+            MailRoutes.Register(this);
         }
 
         internal static string AssemblyFolder()

@@ -12,7 +12,7 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        /// <summary>Length of a serialized array field that has no initializer.</summary>
+        /// <summary>Length of a serialized array (or list) field that has no initializer.</summary>
         public const int SerializedArrayLength = 6;
         /// <summary>A script's GameObject field of one of these names holds the script's visible part:
         /// the other filled fields are built under it.</summary>
@@ -452,6 +452,14 @@ namespace UnityEngine
                     for (int i = 0; i < array.Length; i++)
                         if (array.GetValue(i) == null) array.SetValue(Make(element, host, f.Name + i, chain), i);
                     f.SetValue(script, array);
+                }
+                else if (value == null && f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))
+                {
+                    var element = f.FieldType.GetGenericArguments()[0];
+                    if (!Fillable(element, chain)) continue;
+                    var list = (IList)Activator.CreateInstance(f.FieldType);
+                    for (int i = 0; i < SerializedArrayLength; i++) list.Add(Make(element, host, f.Name + i, chain));
+                    f.SetValue(script, list);
                 }
                 else if (value == null && Fillable(f.FieldType, chain))
                     f.SetValue(script, Make(f.FieldType, host, f.Name, chain));

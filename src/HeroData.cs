@@ -1,0 +1,7 @@
+namespace SLGSanGuo.DataClass
+{
+    public class HeroData
+    {
+        public int ID;
+    }
+}
