@@ -502,8 +502,10 @@ public class PreBattleUI : BaseUI
 				case ItemType.Hero:
 					break;
 				}
-				UISystem.ShowRewardDialog(LocalizationTool.GetText("receive"), LocalizationTool.GetText("confirm"), ItemHelper.ConvertPairDataToRewardData(rewardPair), false, string.Empty, RelicSweepConfirmFinish, RelicSweepConfirmFinish);
 			}
+			// One dialog for the whole sweep, also with no rewards, so that closing it always
+			// brings the exploration page back.
+			UISystem.ShowRewardDialog(LocalizationTool.GetText("receive"), LocalizationTool.GetText("confirm"), ItemHelper.ConvertPairDataToRewardData(rewardPair), false, string.Empty, RelicSweepConfirmFinish, RelicSweepConfirmFinish);
 		}
 	}
 

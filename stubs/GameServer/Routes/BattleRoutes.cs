@@ -103,10 +103,20 @@ namespace GameServer
                 return reply;
             });
 
+            // In the tutorial the enemy attacks the player's city: the log has the player as the defender.
             server.On("TutorialFight", body =>
             {
                 var enemy = (JsonObject)state["tutorialEnemy"];
-                return Fight(state, body, 0, Side(enemy["nick"], enemy["icon"], enemy), (JsonObject)enemy["reward"]);
+                var reply = Fight(state, body, 0, Side(enemy["nick"], enemy["icon"], enemy), (JsonObject)enemy["reward"]);
+                var player = reply["attacker"];
+                reply["attacker"] = reply["defender"];
+                reply["defender"] = player;
+                var armys = reply["attack"];
+                reply["attack"] = reply["armys"];
+                reply["armys"] = armys;
+                reply["heros"] = new JsonArray();
+                reply["win"] = 1 - Convert.ToInt32(reply["win"]);
+                return reply;
             });
 
             server.On("ViewFormation", body =>

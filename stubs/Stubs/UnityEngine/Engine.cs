@@ -464,6 +464,23 @@ namespace UnityEngine
                 else if (value == null && Fillable(f.FieldType, chain))
                     f.SetValue(script, Make(f.FieldType, host, f.Name, chain));
             }
+            // An NGUI list sits in its scroll view: a table or grid built here goes inside the script's scroll view
+            // whose name begins most like its own (enemyArmyTable in enemyInfoScrollView).
+            var views = fields.Where(f => f.FieldType == typeof(UIScrollView)).ToList();
+            foreach (var f in fields.Where(f => f.FieldType == typeof(UITable) || f.FieldType == typeof(UIGrid)))
+            {
+                var list = (Component)f.GetValue(script);
+                var view = views.OrderByDescending(v => SharedPrefix(v.Name, f.Name)).FirstOrDefault();
+                if (list != null && list.transform.parent == host && view != null && SharedPrefix(view.Name, f.Name) > 2)
+                    list.transform.parent = ((Component)view.GetValue(script)).transform;
+            }
+        }
+
+        static int SharedPrefix(string a, string b)
+        {
+            int n = 0;
+            while (n < a.Length && n < b.Length && a[n] == b[n]) n++;
+            return n;
         }
 
         static IEnumerable<FieldInfo> SerializedFields(Type type)
