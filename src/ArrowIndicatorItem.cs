@@ -1,16 +1,16 @@
 using UnityEngine;
 
 /// <summary>
-/// The arrows telling that there are pages before and after the one shown.
+/// The arrows beside a paged or scrolled list that tell there is more to the left or right.
 /// </summary>
 public class ArrowIndicatorItem : MonoBehaviour
 {
-    public UISprite previousArrow;
-    public UISprite nextArrow;
+    public GameObject leftArrow;
+    public GameObject rightArrow;
 
-    public void UpdateArrow(bool hasPrevious, bool hasNext)
+    public void UpdateArrow(bool showLeft, bool showRight)
     {
-        previousArrow.gameObject.SetActive(hasPrevious);
-        nextArrow.gameObject.SetActive(hasNext);
+        leftArrow.SetActive(showLeft);
+        rightArrow.SetActive(showRight);
     }
 }

@@ -48,4 +48,9 @@ public class BaseSoldierStorage : IHeroStorage
             Event_Heros_Changed(null);
         }
     }
+
+    public void AddHero(Hero hero)
+    {
+        heros.Add(hero);
+    }
 }

@@ -110,6 +110,24 @@ public class DataManager
         return LoadTable(ref buildingDatas).Get(id);
     }
 
+    private static VassalDatas vassalDatas;
+    private static RelicPosDatas relicPosDatas;
+
+    public static HeroDatas GetHeroDatas()
+    {
+        return LoadTable(ref heroDatas);
+    }
+
+    public static VassalData GetVassalData(int taxLevel)
+    {
+        return LoadTable(ref vassalDatas).Get(taxLevel);
+    }
+
+    public static RelicPosDatas GetRelicPosDatas()
+    {
+        return LoadTable(ref relicPosDatas);
+    }
+
     /// <summary>
     /// The level table of one building; the bundle holds one table a building, named after its id.
     /// </summary>

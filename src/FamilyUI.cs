@@ -7,6 +7,11 @@ public class FamilyUI : BaseUI
 {
     public FamilyArenaContent familyArenaContent;
 
+    /// <summary>
+    /// True while one of its fight logs is replayed.
+    /// </summary>
+    public bool ShowPkLog;
+
     void Start()
     {
         UISystem.Instance.familyUI = this;

@@ -55,13 +55,13 @@ public class MainUI : BaseUI
     }
 
     /// <summary>
-    /// Shown while a hero has news (the home button shakes).
+    /// Shown while the home button shakes: a hero has news, or robbers are at the city.
     /// </summary>
     public GameObject homeButtonShake;
 
     public void CheckHomeButtonShake()
     {
-        bool shake = false;
+        bool shake = GameSystem.HasRobberAlive();
         foreach (Hero hero in GameSystem.Heros.Values)
         {
             shake |= hero.Gained && hero.HasNofity;

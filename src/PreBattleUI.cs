@@ -428,14 +428,14 @@ public class PreBattleUI : BaseUI
 			{
 				if (GameSystem.Resources[ResourceId.SweepCard].ResourceCount >= 1)
 				{
-					if (UISystem.Instance.remainExplorationUI.currentItem.Type == (int)ExplorationType.REBEL_ARMY)
+					if (UISystem.Instance.remainExplorationUI.currentItem.Type == (int)RelicType.Bandit)
 					{
 						if (UISystem.Instance.remainExplorationUI.CurrentStep < Constant.RELIC_EXPLORATION_STEP_MAX)
 						{
 							NetworkManager.RelicRobberSweep(currentRobberItem.Robber.id, RelicRobberSweepFinish);
 						}
 					}
-					else if (UISystem.Instance.remainExplorationUI.currentItem.Type == (int)ExplorationType.RELIC_BOSS)
+					else if (UISystem.Instance.remainExplorationUI.currentItem.Type == (int)RelicType.Boss)
 					{
 						UISystem.ShowDialog(TextManager.GetText("relic_boss_canot_sweep"));
 					}
@@ -502,8 +502,10 @@ public class PreBattleUI : BaseUI
 				case ItemType.Hero:
 					break;
 				}
-				UISystem.ShowRewardDialog(LocalizationTool.GetText("receive"), LocalizationTool.GetText("confirm"), ItemHelper.ConvertPairDataToRewardData(rewardPair), false, string.Empty, RelicSweepConfirmFinish, RelicSweepConfirmFinish);
 			}
+			// One dialog for the whole sweep, also with no rewards, so that closing it always
+			// brings the exploration page back.
+			UISystem.ShowRewardDialog(LocalizationTool.GetText("receive"), LocalizationTool.GetText("confirm"), ItemHelper.ConvertPairDataToRewardData(rewardPair), false, string.Empty, RelicSweepConfirmFinish, RelicSweepConfirmFinish);
 		}
 	}
 

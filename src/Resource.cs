@@ -72,4 +72,9 @@ public class Resource
     {
         get { return GameSystem.resourceDatas.Get((int)Id); }
     }
+
+    public void SetCount(int count)
+    {
+        ResourceCount = count;
+    }
 }

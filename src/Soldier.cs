@@ -92,4 +92,17 @@ public class Soldier : Population
     {
         get { return Level; }
     }
+
+    private SoldierResource resource;
+    public Resource Resource
+    {
+        get
+        {
+            if (resource == null)
+            {
+                resource = new SoldierResource(this);
+            }
+            return resource;
+        }
+    }
 }

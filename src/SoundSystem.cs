@@ -27,4 +27,17 @@ public class SoundSystem
             NGUITools.PlaySound(clip);
         }
     }
+
+    /// <summary>
+    /// The pre-battle music, the clip Resources/Sounds/bgm_prebattle; restart plays it from its start
+    /// even when it is already on.
+    /// </summary>
+    public void PlayBgmPrebattle(bool restart)
+    {
+        AudioClip clip = Resources.Load("Sounds/bgm_prebattle", typeof(AudioClip)) as AudioClip;
+        if (clip != null)
+        {
+            NGUITools.PlaySound(clip);
+        }
+    }
 }

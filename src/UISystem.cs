@@ -36,6 +36,12 @@ public class UISystem : MonoBehaviour
     public HeroChoosingUI heroChoosingUI;
     public FactionBattleUI factionBattleUI;
     public FacebookUI facebookUI;
+    public PreBattleUI preBattleUI;
+    public BattleUI battleUI;
+    public MailUI mailUI;
+    public RemainExplorationUI remainExplorationUI;
+    public ArmyGroupUI armyGroupUI;
+    public AttackCityUI attackCityUI;
 
     private static List<BaseUI> pageStack = new List<BaseUI>();
     private static Dictionary<string, Font> staticFontDict = new Dictionary<string, Font>();
@@ -198,6 +204,8 @@ public class UISystem : MonoBehaviour
             () => instance.familyUI.Init(),
             () => instance.factionBattleUI.Init(),
             () => instance.facebookUI.Init(),
+            () => instance.preBattleUI.Init(),
+            () => instance.mailUI.Init(),
         });
     }
 
@@ -245,5 +253,22 @@ public class UISystem : MonoBehaviour
     public static void ShowSoldierDescDialog(Soldier soldier)
     {
         ShowDialog(TextManager.GetText("soldier_desc_" + (int)soldier.Id), soldier.NameText);
+    }
+
+    /// Asks to spend diamonds: the confirm button carries the cost; a dialog with only a confirm
+    /// button also gets a No, so the player can decline.
+    /// </summary>
+    public static void ShowDiamondCostDialog(string content, string title, int diamondCost, ConfirmStyle style, Action<bool> onResult)
+    {
+        ShowDialog(content, title, style == ConfirmStyle.Yes ? ConfirmStyle.YesNo : style, XiaoChanStyle.normal, onResult,
+                   null, string.Format(TextManager.GetText("diamond_cost_"), diamondCost));
+    }
+
+    /// <summary>
+    /// A help tip shown once (the caller records it), pointing at the part it explains.
+    /// </summary>
+    public static void ShowHelpTipOnceDialog(string tip, string title, Transform target)
+    {
+        ShowHelpTipDialog(tip, title);
     }
 }

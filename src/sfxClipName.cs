@@ -5,4 +5,5 @@ public enum sfxClipName
 {
     sfx_button_press,
     sfx_number_change,
+    sfx_battle1_1,
 }

@@ -51,6 +51,8 @@ namespace GameServer
             HeroRoutes.Register(this);
             ClanRoutes.Register(this);
             FacebookRoutes.Register(this);
+            BattleRoutes.Register(this);
+            MailRoutes.Register(this);
         }
 
         internal static string AssemblyFolder()

@@ -31,8 +31,8 @@ namespace Game.Tests
             game.Until(() => ui.HeroDetailItemList.All(i => i.Hero != null));
             Func<string> shown = () => ui.HeroDetailItemList.Single(i => Mathf.RoundToInt(i.transform.localPosition.x) == Mathf.RoundToInt(ui.scrollView.panel.clipOffset.x)).nameLabel.text;
             Assert.Equal("Zhang Fei", shown());
-            Assert.True(ui.arrowIndicatorItem.previousArrow.gameObject.activeSelf);
-            Assert.False(ui.arrowIndicatorItem.nextArrow.gameObject.activeSelf);
+            Assert.True(ui.arrowIndicatorItem.leftArrow.activeSelf);
+            Assert.False(ui.arrowIndicatorItem.rightArrow.activeSelf);
 
             // A drag to the right by 300 turns back one page; the view springs onto it.
             UICamera.currentTouch.totalDelta = new Vector2(300, 0);
@@ -41,8 +41,8 @@ namespace Game.Tests
             ui.scrollView.onDragFinished();
             game.Until(() => Mathf.Abs(ui.scrollView.panel.clipOffset.x) < 0.5f);
             Assert.Equal("Guan Yu", shown());
-            Assert.False(ui.arrowIndicatorItem.previousArrow.gameObject.activeSelf);
-            Assert.True(ui.arrowIndicatorItem.nextArrow.gameObject.activeSelf);
+            Assert.False(ui.arrowIndicatorItem.leftArrow.activeSelf);
+            Assert.True(ui.arrowIndicatorItem.rightArrow.activeSelf);
 
             game.Tap("HeroDetailUI.HeroLevelUpAnimation");
             Assert.Contains("fx_hero_level_up", game.Screen);
