@@ -536,7 +536,7 @@ public class CityDetailUI : BaseUI
         // player wording in PlayerUpperChanged.
         if (Player.UpperId > 10000)
         {
-            UISystem.Instance.playerInfoUI.EnterMeWithPlayerInfoTypeAndPlayerId(PlayerInfoType.upperCity, Player.UpperId, PKType.FromRank);
+            UISystem.Instance.playerInfoUI.EnterMeWithPlayerInfoTypeAndPlayerId(PlayerInfoType.upperCity, Player.UpperId, PKType.FromRanking);
         }
     }
 

@@ -189,4 +189,14 @@ public class DataManager
     {
         return LoadTable(ref fbTaskDatas);
     }
+
+    private static NPCCityDatas npcCityDatas;
+
+    /// <summary>
+    /// The area of the map with that id.
+    /// </summary>
+    public static NPCCityData GetNPCCityData(int areaId)
+    {
+        return LoadTable(ref npcCityDatas).Get(areaId);
+    }
 }

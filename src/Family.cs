@@ -32,4 +32,14 @@ public class Family
     {
         return Members.Find(m => m.Uid == uid);
     }
+
+    public List<FamilyMember> MemberList
+    {
+        get { return Members; }
+    }
+
+    public bool ContainsPlayer(int uid)
+    {
+        return GetMember(uid) != null;
+    }
 }

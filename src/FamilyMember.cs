@@ -26,7 +26,22 @@ public class FamilyMember
             case FamilyPermission.joinFamilyArena:
                 // The arena line-up is chosen by the leader and the vice leaders.
                 return Role == FamilyRole.Leader || Role == FamilyRole.ViceLeader;
+            case FamilyPermission.kickMember:
+                // The leader and the vice leaders may expel members; only the leader changes ranks.
+                return Role == FamilyRole.Leader || Role == FamilyRole.ViceLeader;
+            case FamilyPermission.appoint:
+                return Role == FamilyRole.Leader;
         }
         return false;
+    }
+
+    public long uid
+    {
+        get { return Uid; }
+    }
+
+    public FamilyRole role
+    {
+        get { return Role; }
     }
 }

@@ -4,4 +4,6 @@
 public enum FamilyPermission
 {
     joinFamilyArena,
+    kickMember,
+    appoint,
 }

@@ -6,4 +6,7 @@ public enum FamilyRole
     Leader = 1,
     ViceLeader = 2,
     Member = 3,
+    // The same ranks under the profile page's names.
+    Owner = Leader,
+    ViceOwner = ViceLeader,
 }

@@ -31,4 +31,10 @@ public class FamilyUI : BaseUI
         FamilyMember me = Player.Family.GetMember(Player.UID);
         return me != null && me.HasPermission(permission);
     }
+
+    /// <summary>
+    /// The emblem chosen for the clan: an icon id, or 999999 for the typed character.
+    /// </summary>
+    public int SelectedFamilyIconId { get; set; }
+    public string SelectedFamilyIconString { get; set; }
 }

@@ -336,4 +336,23 @@ public class GameSystem : MonoBehaviour
     {
         return (DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
     }
+
+    /// <summary>
+    /// Whether the player has soldiers to fight with; without, showTip tells the player so.
+    /// </summary>
+    public bool CheckHasArmy(bool showTip)
+    {
+        foreach (Soldier soldier in Soldiers.Values)
+        {
+            if (soldier.PopulationCount > 0)
+            {
+                return true;
+            }
+        }
+        if (showTip)
+        {
+            UISystem.ShowDialog(TextManager.GetText("no_army"));
+        }
+        return false;
+    }
 }

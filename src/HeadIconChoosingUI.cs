@@ -15,4 +15,19 @@ public class HeadIconChoosingUI : BaseUI
         HeroData hero = heroDatas.list.Find(h => TextManager.GetText("hero_name_" + h.ID) == npcName) ?? heroDatas.list[0];
         return System.Convert.ToInt32("2" + hero.ID);
     }
+
+    void Start()
+    {
+        UISystem.Instance.headIconChoosingUI = this;
+        pageGameObject.SetActive(false);
+    }
+
+    /// <summary>
+    /// Opens the chooser for the player's own head icon; the choice goes to the profile page's
+    /// ChangeMyIcon.
+    /// </summary>
+    public void EnterMeFromHeadIconChoosing()
+    {
+        SetPageVisible(true);
+    }
 }

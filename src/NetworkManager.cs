@@ -653,4 +653,69 @@ public class NetworkManager : MonoBehaviour
         Request("PvpReplay", msg, callback);
     }
     #endregion
+
+    public static void GetPlayerInfo(int uid, int platform, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["uid"] = uid;
+        msg["platform"] = platform;
+        Request("GetPlayerInfo", msg, callback);
+    }
+
+    public static void GetRankingFamilyInfo(int familyId, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["teamid"] = familyId;
+        Request("GetRankingFamilyInfo", msg, callback);
+    }
+
+    public static void BootOutSubCity(int uid, int tBid, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["uid"] = uid;
+        msg["tBid"] = tBid;
+        Request("BootOutSubCity", msg, callback);
+    }
+
+    public static void KickMember(int uid, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["uid"] = uid;
+        Request("KickMember", msg, callback);
+    }
+
+    public static void FamilyAppoint(int uid, FamilyRole role, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["uid"] = uid;
+        msg["role"] = (int)role;
+        Request("FamilyAppoint", msg, callback);
+    }
+
+    public static void ChangeMyHeadIcon(int headIconId, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["icon"] = headIconId;
+        Request("ChangeMyHeadIcon", msg, callback);
+    }
+
+    public static void Rename(string newName, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["nick"] = newName;
+        Request("Rename", msg, callback);
+    }
+
+    public static void UseRenameCard(PropId propId, string newName, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["propId"] = (int)propId;
+        msg["nick"] = newName;
+        Request("UseRenameCard", msg, callback);
+    }
+
+    public static void RandomName(Action<JsonObject> callback)
+    {
+        Request("RandomName", null, callback);
+    }
 }

@@ -200,4 +200,24 @@ public class Player
     /// The recharge packages the player has paid for at least once.
     /// </summary>
     public static List<int> PaidIds = new List<int>();
+
+    public Action Event_FamilyDismissed;
+    public Action Event_FamilyQuited;
+
+    /// <summary>
+    /// The player's clan's id; 0 without a clan.
+    /// </summary>
+    public static int FamilyId
+    {
+        get { return Family != null ? Family.Id : 0; }
+    }
+
+    /// <summary>
+    /// The player's own rank in the clan.
+    /// </summary>
+    public static FamilyRole FamilyRole
+    {
+        get { return Family.GetMember(UID).Role; }
+        set { Family.GetMember(UID).Role = value; }
+    }
 }

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using SLGSanGuo.DataClass;
-using MsgPackTest;
 using SimpleJson;
 using System;
 
@@ -809,7 +808,7 @@ public class PlayerInfoUI : BaseUI
 			mPlayerInfo.Parse(data);
 			// Another player in the same clan as the local player gets no chat button, even though
 			// EnterMeWithPlayerInfoTypeAndPlayerId turned it on before the request.
-			if (mPlayerInfo.playerId != Player.UID && mPlayerInfo.playerFamilyId == Player.FamilyId)
+			if (mPlayerInfo.playerId != Player.UID && Player.FamilyId > 0 && mPlayerInfo.playerFamilyId == Player.FamilyId)
 			{
 				chatToHimButton.SetActive(false);
 			}

@@ -19,6 +19,15 @@ public class UISystem : MonoBehaviour
     public CityUI cityUI;
     public TutorialUI tutorialUI;
     public RechargeUI rechargeUI;
+    public PlayerInfoUI playerInfoUI;
+    public InputNameUI inputNameUI;
+    public InputFamilyIconStringUI inputFamilyIconStringUI;
+    public HeadIconChoosingUI headIconChoosingUI;
+    public NoticeUI noticeUI;
+    public VipUI vipUI;
+    public VassalsUI vassalsUI;
+    public WorldChatUI worldChatUI;
+    public RankingUI rankingUI;
     public ExclusiveShopUI exclusiveShopUI;
     public ExchangeUI exchangeUI;
     public WorkshopUI workshopUI;
@@ -194,6 +203,7 @@ public class UISystem : MonoBehaviour
         {
             () => instance.mainUI.Init(),
             () => instance.cityUI.Init(),
+            () => instance.playerInfoUI.Init(),
             () => instance.exclusiveShopUI.Init(),
             () => instance.exchangeUI.Init(),
             () => instance.rechargeUI.Init(),

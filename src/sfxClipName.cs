@@ -6,4 +6,6 @@ public enum sfxClipName
     sfx_button_press,
     sfx_number_change,
     sfx_battle1_1,
+    sfx_page_1,
+    sfx_page_2,
 }

@@ -46,6 +46,7 @@ namespace GameServer
             Reset();
             StartupRoutes.Register(this);
             LoginRoutes.Register(this);
+            ProfileRoutes.Register(this);
             ShopRoutes.Register(this);
             CityRoutes.Register(this);
             HeroRoutes.Register(this);

@@ -60,4 +60,16 @@ public class AndroidInterfaces
         Bridge.CallStatic("facebookShare", title, description);
         FacebookSdk.Share(title, description);
     }
+
+    /// <summary>WeChat is not on this machine.</summary>
+    public static bool CallIsWXInstalled()
+    {
+        Bridge.CallStatic("isWXInstalled");
+        return false;
+    }
+
+    public static void CallShareWebpageToWX(string url, string title, string description)
+    {
+        Bridge.CallStatic("shareWebpageToWX", url, title, description);
+    }
 }

@@ -50,4 +50,16 @@ public class iOSInterfaces
         }
         receiver.SendMessage(method, message);
     }
+
+    /// <summary>WeChat is not on this machine.</summary>
+    public static bool CallIsWXInstalled()
+    {
+        Calls.Add("isWXInstalled()");
+        return false;
+    }
+
+    public static void CallShareWebpageToWX(string url, string title, string description)
+    {
+        Calls.Add("shareWebpageToWX(" + url + ")");
+    }
 }
