@@ -10,7 +10,7 @@ public class Family
     public int Id;
     public string Name;
     public FamilyArenaState ArenaState;
-    public List<FamilyMember> Members = new List<FamilyMember>();
+    public List<FamilyMember> MemberList = new List<FamilyMember>();
 
     public static Family Load(JsonObject data)
     {
@@ -20,7 +20,7 @@ public class Family
         family.ArenaState = (FamilyArenaState)Convert.ToInt32(data["arenaState"]);
         foreach (JsonObject member in (JsonArray)data["members"])
         {
-            family.Members.Add(FamilyMember.Load(member));
+            family.MemberList.Add(FamilyMember.Load(member));
         }
         return family;
     }
@@ -30,13 +30,9 @@ public class Family
     /// </summary>
     public FamilyMember GetMember(long uid)
     {
-        return Members.Find(m => m.Uid == uid);
+        return MemberList.Find(m => m.uid == uid);
     }
 
-    public List<FamilyMember> MemberList
-    {
-        get { return Members; }
-    }
 
     public bool ContainsPlayer(int uid)
     {

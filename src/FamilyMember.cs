@@ -6,16 +6,16 @@ using SimpleJson;
 /// </summary>
 public class FamilyMember
 {
-    public long Uid;
+    public long uid;
     public string Name;
-    public FamilyRole Role;
+    public FamilyRole role;
 
     public static FamilyMember Load(JsonObject data)
     {
         FamilyMember member = new FamilyMember();
-        member.Uid = Convert.ToInt64(data["uid"]);
+        member.uid = Convert.ToInt64(data["uid"]);
         member.Name = Convert.ToString(data["nick"]);
-        member.Role = (FamilyRole)Convert.ToInt32(data["role"]);
+        member.role = (FamilyRole)Convert.ToInt32(data["role"]);
         return member;
     }
 
@@ -25,23 +25,13 @@ public class FamilyMember
         {
             case FamilyPermission.joinFamilyArena:
                 // The arena line-up is chosen by the leader and the vice leaders.
-                return Role == FamilyRole.Leader || Role == FamilyRole.ViceLeader;
+                return role == FamilyRole.Owner || role == FamilyRole.ViceOwner;
             case FamilyPermission.kickMember:
                 // The leader and the vice leaders may expel members; only the leader changes ranks.
-                return Role == FamilyRole.Leader || Role == FamilyRole.ViceLeader;
+                return role == FamilyRole.Owner || role == FamilyRole.ViceOwner;
             case FamilyPermission.appoint:
-                return Role == FamilyRole.Leader;
+                return role == FamilyRole.Owner;
         }
         return false;
-    }
-
-    public long uid
-    {
-        get { return Uid; }
-    }
-
-    public FamilyRole role
-    {
-        get { return Role; }
     }
 }

@@ -3,10 +3,7 @@
 /// </summary>
 public enum FamilyRole
 {
-    Leader = 1,
-    ViceLeader = 2,
+    Owner = 1,
+    ViceOwner = 2,
     Member = 3,
-    // The same ranks under the profile page's names.
-    Owner = Leader,
-    ViceOwner = ViceLeader,
 }

@@ -217,7 +217,7 @@ public class Player
     /// </summary>
     public static FamilyRole FamilyRole
     {
-        get { return Family.GetMember(UID).Role; }
-        set { Family.GetMember(UID).Role = value; }
+        get { return Family.GetMember(UID).role; }
+        set { Family.GetMember(UID).role = value; }
     }
 }
