@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// One page of the hero detail screen (prefab Prefab/HeroDetailItem): the hero's name and level.
+/// One page of the hero detail screen (prefab Prefab/HeroDetailItem): the hero's name and level; the
+/// shown hero's level-up plays the page's effect.
 /// </summary>
 public class HeroDetailItem : MonoBehaviour
 {
@@ -15,9 +16,25 @@ public class HeroDetailItem : MonoBehaviour
         get { return hero; }
         set
         {
+            if (hero != null)
+            {
+                hero.Event_LevelChanged -= OnHeroLevelUp;
+            }
             hero = value;
+            hero.Event_LevelChanged += OnHeroLevelUp;
+            ShowLevel();
             nameLabel.text = hero.NameText;
-            levelLabel.text = string.Format(TextManager.GetText("hero_level"), hero.Level);
         }
+    }
+
+    private void ShowLevel()
+    {
+        levelLabel.text = string.Format(TextManager.GetText("hero_level"), hero.Level);
+    }
+
+    private void OnHeroLevelUp(Hero levelUpHero)
+    {
+        ShowLevel();
+        UISystem.Instance.heroDetailUI.HeroLevelUpAnimation();
     }
 }

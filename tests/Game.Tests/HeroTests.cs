@@ -26,25 +26,26 @@ namespace Game.Tests
             game.Login();
             var ui = UISystem.Instance.heroDetailUI;
             var heroes = GameSystem.Heros.Values.Where(h => h.Gained).ToList();
-            ui.SetContent(heroes, heroes[1]);
+            ui.SetContent(heroes, heroes[0]);
             ui.SetPageVisible(true);
             game.Until(() => ui.HeroDetailItemList.All(i => i.Hero != null));
             Func<string> shown = () => ui.HeroDetailItemList.Single(i => Mathf.RoundToInt(i.transform.localPosition.x) == Mathf.RoundToInt(ui.scrollView.panel.clipOffset.x)).nameLabel.text;
-            Assert.Equal("Zhang Fei", shown());
-            Assert.True(ui.arrowIndicatorItem.leftArrow.activeSelf);
-            Assert.False(ui.arrowIndicatorItem.rightArrow.activeSelf);
-
-            // A drag to the right by 300 turns back one page; the view springs onto it.
-            UICamera.currentTouch.totalDelta = new Vector2(300, 0);
-            ui.scrollView.onDragStarted();
-            ui.scrollView.MoveRelative(new Vector3(300, 0, 0));
-            ui.scrollView.onDragFinished();
-            game.Until(() => Mathf.Abs(ui.scrollView.panel.clipOffset.x) < 0.5f);
             Assert.Equal("Guan Yu", shown());
             Assert.False(ui.arrowIndicatorItem.leftArrow.activeSelf);
             Assert.True(ui.arrowIndicatorItem.rightArrow.activeSelf);
 
-            game.Tap("HeroDetailUI.HeroLevelUpAnimation");
+            // A drag to the left by 300 turns to the next page; the view springs onto it.
+            UICamera.currentTouch.totalDelta = new Vector2(-300, 0);
+            ui.scrollView.onDragStarted();
+            ui.scrollView.MoveRelative(new Vector3(-300, 0, 0));
+            ui.scrollView.onDragFinished();
+            game.Until(() => Mathf.Abs(ui.scrollView.panel.clipOffset.x - 720) < 0.5f);
+            Assert.Equal("Zhang Fei", shown());
+            Assert.True(ui.arrowIndicatorItem.leftArrow.activeSelf);
+            Assert.False(ui.arrowIndicatorItem.rightArrow.activeSelf);
+
+            Assert.DoesNotContain("fx_hero_level_up", game.Screen);
+            heroes[1].Level++;
             Assert.Contains("fx_hero_level_up", game.Screen);
 
             game.Tap("HeroDetailUI.HeroDetailHelpOnClick");
