@@ -51,10 +51,19 @@ public class Building : IHeroStorage
         {
             if (level != value)
             {
+                bool wasBuilt = level > 0;
                 level = value;
                 if (Event_LevelChanged != null)
                 {
                     Event_LevelChanged(this);
+                }
+                if (!wasBuilt && Event_NewBuilt != null)
+                {
+                    Event_NewBuilt(this);
+                }
+                if (level == 0 && Event_Destroy != null)
+                {
+                    Event_Destroy(this);
                 }
             }
         }
@@ -120,4 +129,10 @@ public class Building : IHeroStorage
             Event_Heros_Changed(null);
         }
     }
+
+    /// <summary>
+    /// Raised when the building gets its first level, and when it falls back to level 0.
+    /// </summary>
+    public Action<Building> Event_NewBuilt;
+    public Action<Building> Event_Destroy;
 }

@@ -860,6 +860,11 @@ public class CityDetailUI : BaseUI
                 subCity.tbid = Convert.ToInt32(subCityJsonObject["tbid"]);
                 City.SubCitys.Add(subCity);
             }
+            RemoveAllSubCity();
+            foreach (SubCity subCity in City.SubCitys)
+            {
+                AddSubCity(subCity);
+            }
 
             // Setting the count may raise the count-changed event. That event resets the timer
             // through SubCityRefresh, so the interval set below must come after this line.

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using SimpleJson;
 using SLGSanGuo.DataClass;
@@ -155,6 +156,7 @@ public class GameSystem : MonoBehaviour
             HeroSouls[soul.Id] = soul;
         }
         LoadHeroPosts((JsonArray)data["heros"]);
+        WatchTotals();
     }
 
     /// <summary>
@@ -354,5 +356,91 @@ public class GameSystem : MonoBehaviour
             UISystem.ShowDialog(TextManager.GetText("no_army"));
         }
         return false;
+    }
+
+    public Action Event_TotalBuildingChanged;
+    public Action Event_TotalPopulationChanged;
+    public Action Event_TotalWorkerChanged;
+    public Action Event_TotalSoldierChanged;
+    public Action Event_OwnedHeroCountChanged;
+
+    public static int GetWorkerCount(WorkerId id)
+    {
+        return Workers[id].PopulationCount;
+    }
+
+    /// <summary>
+    /// The buildings built (level above 0).
+    /// </summary>
+    public static int TotalBuildingCount
+    {
+        get { return Buildings.Values.Count(b => b.Level > 0); }
+    }
+
+    /// <summary>
+    /// The city's people: the civilians and the workers.
+    /// </summary>
+    public static int TotalPopulation
+    {
+        get { return Workers.Values.Sum(w => w.PopulationCount); }
+    }
+
+    public static int TotalWorkerCount
+    {
+        get { return Workers.Values.Where(w => w.Id != WorkerId.Civilian).Sum(w => w.PopulationCount); }
+    }
+
+    public static int TotalSoldierCount
+    {
+        get { return Soldiers.Values.Sum(s => s.PopulationCount); }
+    }
+
+    public static int CurrentOwnedHeroCount
+    {
+        get { return Heros.Values.Count(h => h.Gained); }
+    }
+
+    /// <summary>
+    /// Raises the totals' events when a building's level, a worker's or soldier's count or a
+    /// hero's ownership changes (the houses' level also sets the population limit).
+    /// </summary>
+    private static void WatchTotals()
+    {
+        foreach (Building building in Buildings.Values)
+        {
+            building.Event_LevelChanged += b =>
+            {
+                Raise(Instance.Event_TotalBuildingChanged);
+                if (b.Id == BuildingId.House)
+                {
+                    Raise(Instance.Event_TotalPopulationChanged);
+                }
+            };
+        }
+        foreach (Worker worker in Workers.Values)
+        {
+            worker.Event_PopulationCountChanged += p =>
+            {
+                Raise(Instance.Event_TotalPopulationChanged);
+                Raise(Instance.Event_TotalWorkerChanged);
+            };
+        }
+        foreach (Soldier soldier in Soldiers.Values)
+        {
+            soldier.Event_PopulationCountChanged += p => Raise(Instance.Event_TotalSoldierChanged);
+        }
+        foreach (Hero hero in Heros.Values)
+        {
+            hero.Event_Gain += h => Raise(Instance.Event_OwnedHeroCountChanged);
+            hero.Event_Lose += h => Raise(Instance.Event_OwnedHeroCountChanged);
+        }
+    }
+
+    private static void Raise(Action action)
+    {
+        if (action != null)
+        {
+            action();
+        }
     }
 }

@@ -46,6 +46,10 @@ public class Hero
                 {
                     Event_Gain(this);
                 }
+                else if (!value && Event_Lose != null)
+                {
+                    Event_Lose(this);
+                }
             }
         }
     }
@@ -145,4 +149,6 @@ public class Hero
         Level = level;
         IsEnemy = isEnemy;
     }
+
+    public Action<Hero> Event_Lose;
 }

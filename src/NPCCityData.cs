@@ -7,5 +7,9 @@ namespace SLGSanGuo.DataClass
     {
         public int ID;
         public int State;
+        /// <summary>
+        /// The hero governing a state's capital; 0 for other cities.
+        /// </summary>
+        public int Satrap;
     }
 }

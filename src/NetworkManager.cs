@@ -718,4 +718,9 @@ public class NetworkManager : MonoBehaviour
     {
         Request("RandomName", null, callback);
     }
+
+    public static void GetSubCityInfo(Action<JsonObject> callback)
+    {
+        Request("GetSubCityInfo", null, callback);
+    }
 }

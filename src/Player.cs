@@ -96,6 +96,12 @@ public class Player
         PaidIds = ((JsonArray)player["paidIds"]).ConvertAll(Convert.ToInt32);
         Family = Family.Load((JsonObject)player["family"]);
         APBuyTimes = Convert.ToInt32(player["apBuyTimes"]);
+        UpperPlayerNameText = Convert.ToString(player["upperNick"]);
+        CityNo = Convert.ToInt32(player["area"]);
+        if (Instance.Event_UpperChanged != null)
+        {
+            Instance.Event_UpperChanged();
+        }
     }
 
     /// <summary>
@@ -219,5 +225,43 @@ public class Player
     {
         get { return Family.GetMember(UID).role; }
         set { Family.GetMember(UID).role = value; }
+    }
+
+    public Action Event_UpperChanged;
+    public Action Event_CityNoChanged;
+
+    /// <summary>
+    /// The name of the lord above the player's city: a player, or the governor of an NPC city.
+    /// </summary>
+    public static string UpperPlayerNameText;
+
+    private static int cityNo;
+    /// <summary>
+    /// The area of the map (an NPC city's id) where the player's city stands.
+    /// </summary>
+    public static int CityNo
+    {
+        get { return cityNo; }
+        set
+        {
+            cityNo = value;
+            if (Instance.Event_CityNoChanged != null)
+            {
+                Instance.Event_CityNoChanged();
+            }
+        }
+    }
+
+    /// <summary>
+    /// The state the player's area belongs to.
+    /// </summary>
+    public static string BelongStateText
+    {
+        get { return TextManager.GetText("state_" + DataManager.GetNPCCityData(CityNo).State); }
+    }
+
+    public static string BelongAreaText
+    {
+        get { return TextManager.GetText("npc_city_name_" + CityNo); }
     }
 }

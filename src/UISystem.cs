@@ -19,6 +19,8 @@ public class UISystem : MonoBehaviour
     public CityUI cityUI;
     public TutorialUI tutorialUI;
     public RechargeUI rechargeUI;
+    public CityDetailUI cityDetailUI;
+    public CityLevelUpUI cityLevelUpUI;
     public PlayerInfoUI playerInfoUI;
     public InputNameUI inputNameUI;
     public InputFamilyIconStringUI inputFamilyIconStringUI;
@@ -203,6 +205,7 @@ public class UISystem : MonoBehaviour
         {
             () => instance.mainUI.Init(),
             () => instance.cityUI.Init(),
+            () => instance.cityDetailUI.Init(),
             () => instance.playerInfoUI.Init(),
             () => instance.exclusiveShopUI.Init(),
             () => instance.exchangeUI.Init(),

@@ -1,4 +1,4 @@
-// The servers' stand-in: the city's routes (the workshop's crafting).
+// The servers' stand-in: the city's routes (the workshop's crafting, the sub-city list).
 using System;
 using System.Collections.Generic;
 using SimpleJson;
@@ -38,6 +38,17 @@ namespace GameServer
                 foreach (var pair in made) equipments.Add(new JsonObject { ["eid"] = pair.Key, ["num"] = Add(server, pair.Key, pair.Value) });
                 reply["newResources"] = newResources;
                 reply["equipments"] = equipments;
+                return reply;
+            });
+
+            // The sub-cities are the vassals.
+            server.On("GetSubCityInfo", body =>
+            {
+                var subs = new JsonArray();
+                foreach (JsonObject vassal in (JsonArray)server.State["vassals"])
+                    subs.Add(new JsonObject { ["subNick"] = vassal["nick"], ["subLevel"] = vassal["level"], ["uid"] = vassal["uid"], ["tbid"] = vassal["tbid"] });
+                var reply = GameServer.Ok();
+                reply["subs"] = subs;
                 return reply;
             });
         }
