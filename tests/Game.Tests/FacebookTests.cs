@@ -145,5 +145,24 @@ namespace Game.Tests
             var rows = Page.inviteFriendItems.Where(i => i.transform.parent == Page.wrapContent.transform);
             Assert.Equal(friends.Select(f => f[1]).OrderBy(n => n), rows.Select(i => i.nameLabel.text).OrderBy(n => n));
         }
+
+        [Fact]
+        public void TheCityHeroAndPresetPagesSharesLandInTheShareTaskState()
+        {
+            using var game = new TestGame(start: false);
+            foreach (JsonObject c in (JsonArray)Fb(game)["condition"]) c["count"] = Convert.ToInt32(c["conditionid"]) == 1 ? 21 : 5;
+            game.Start();
+            game.Login();
+            var heroes = GameSystem.Heros.Values.Where(h => h.Gained).ToList();
+            UISystem.Instance.heroDetailUI.SetContent(heroes, heroes[0]);
+            foreach (var (page, task) in new[] { ("CityDetailUI", 20), ("HeroDetailUI", 19), ("HeroGroupUI", 18) })
+            {
+                game.Tap(page + ".ButtonFacebookShareOnClick");
+                game.Until(() => Facebook.ShareTaskStateDict.TryGetValue(task, out int state) && state == 1);
+                Assert.Equal(1, Task(game, task));
+            }
+            Assert.Null(Facebook.SharingTaskData);
+            Assert.Equal(3, FacebookSdk.Sent.Count);
+        }
     }
 }
