@@ -6,6 +6,7 @@
 using System;
 using System.Collections.Generic;
 using SimpleJson;
+using static GameServer.PlayerState;
 
 namespace GameServer
 {
@@ -246,24 +247,6 @@ namespace GameServer
             return reward;
         }
 
-        static JsonObject Resource(JsonObject state, int id)
-        {
-            foreach (JsonObject resource in (JsonArray)state["resources"])
-                if (Convert.ToInt32(resource["id"]) == id) return resource;
-            return null;
-        }
-
-        static int Count(JsonObject state, int resourceId)
-        {
-            return Convert.ToInt32(Resource(state, resourceId)["num"]);
-        }
-
-        static void Add(JsonObject state, int resourceId, int delta)
-        {
-            var resource = Resource(state, resourceId);
-            resource["num"] = Convert.ToInt32(resource["num"]) + delta;
-        }
-
         /// <summary>Takes the AP and sweep cards a fight or sweep costs; a fail reply when the player has too few.</summary>
         static JsonObject Charge(JsonObject state, int ap, int sweepCards)
         {
@@ -273,31 +256,6 @@ namespace GameServer
             player["ap"] = Convert.ToInt32(player["ap"]) - ap;
             Add(state, 7, -sweepCards);
             return null;
-        }
-
-        /// <summary>Credits a reward {type, id, num} to the player: resources (1), diamonds (8), props (9) and
-        /// hero souls (4) by their resource, AP (5).</summary>
-        internal static void Credit(JsonObject state, JsonObject reward)
-        {
-            var types = (JsonArray)reward["type"];
-            for (int i = 0; i < types.Count; i++)
-            {
-                int type = Convert.ToInt32(types[i]);
-                int id = Convert.ToInt32(((JsonArray)reward["id"])[i]);
-                int num = Convert.ToInt32(((JsonArray)reward["num"])[i]);
-                if (type == 1) Add(state, id, num);
-                else if (type == 8) Add(state, 5, num);
-                else if (type == 9 || type == 4)
-                {
-                    foreach (JsonObject item in (JsonArray)state[type == 9 ? "props" : "heroSouls"])
-                        if (Convert.ToInt32(item["id"]) == id) Add(state, Convert.ToInt32(item["rid"]), num);
-                }
-                else if (type == 5)
-                {
-                    var player = (JsonObject)state["player"];
-                    player["ap"] = Convert.ToInt32(player["ap"]) + num;
-                }
-            }
         }
 
         static int Force(JsonArray armys, JsonArray heros)

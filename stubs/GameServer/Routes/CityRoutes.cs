@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using SimpleJson;
+using static GameServer.PlayerState;
 
 namespace GameServer
 {
@@ -29,13 +30,13 @@ namespace GameServer
                     }
                 }
                 foreach (var pair in use)
-                    if (Count(server, pair.Key) < pair.Value) return GameServer.Fail("not enough of resource " + pair.Key);
+                    if (Count(server.State, pair.Key) < pair.Value) return GameServer.Fail("not enough of resource " + pair.Key);
 
                 var reply = GameServer.Ok();
                 var newResources = new JsonObject();
-                foreach (var pair in use) newResources[pair.Key.ToString()] = Add(server, pair.Key, -pair.Value);
+                foreach (var pair in use) newResources[pair.Key.ToString()] = Add(server.State, pair.Key, -pair.Value);
                 var equipments = new JsonArray();
-                foreach (var pair in made) equipments.Add(new JsonObject { ["eid"] = pair.Key, ["num"] = Add(server, pair.Key, pair.Value) });
+                foreach (var pair in made) equipments.Add(new JsonObject { ["eid"] = pair.Key, ["num"] = Add(server.State, pair.Key, pair.Value) });
                 reply["newResources"] = newResources;
                 reply["equipments"] = equipments;
                 return reply;
@@ -51,27 +52,6 @@ namespace GameServer
                 reply["subs"] = subs;
                 return reply;
             });
-        }
-
-        static JsonObject Entry(GameServer server, long id)
-        {
-            foreach (JsonObject resource in (JsonArray)server.State["resources"])
-                if (Convert.ToInt64(resource["id"]) == id) return resource;
-            return null;
-        }
-
-        static long Count(GameServer server, long id)
-        {
-            var entry = Entry(server, id);
-            return entry == null ? 0 : Convert.ToInt64(entry["num"]);
-        }
-
-        /// <summary>Adds to the resource's count and returns the count.</summary>
-        static long Add(GameServer server, long id, long delta)
-        {
-            var entry = Entry(server, id);
-            entry["num"] = Convert.ToInt64(entry["num"]) + delta;
-            return Convert.ToInt64(entry["num"]);
         }
     }
 }

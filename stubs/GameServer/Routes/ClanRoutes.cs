@@ -2,6 +2,7 @@
 // bag of strategy props.
 using System;
 using SimpleJson;
+using static GameServer.PlayerState;
 
 namespace GameServer
 {
@@ -35,8 +36,8 @@ namespace GameServer
                 var reward = (JsonObject)arena()["reward"];
                 var reply = GameServer.Ok();
                 foreach (var pair in reward) reply[pair.Key] = pair.Value;
-                if (Convert.ToInt32(reward["type"]) == 1) Resource(server, Convert.ToInt32(reward["rid"]))["num"] =
-                    Convert.ToInt64(Resource(server, Convert.ToInt32(reward["rid"]))["num"]) + Convert.ToInt64(reward["num"]);
+                if (Convert.ToInt32(reward["type"]) == 1) Row(server.State, "resources", Convert.ToInt32(reward["rid"]))["num"] =
+                    Convert.ToInt64(Row(server.State, "resources", Convert.ToInt32(reward["rid"]))["num"]) + Convert.ToInt64(reward["num"]);
                 return reply;
             });
 
@@ -74,7 +75,7 @@ namespace GameServer
                 long count = Convert.ToInt64(body["count"]);
                 JsonObject stock = null;
                 foreach (JsonObject prop in (JsonArray)server.State["props"])
-                    if (Convert.ToInt32(prop["id"]) == propId) stock = Resource(server, Convert.ToInt32(prop["rid"]));
+                    if (Convert.ToInt32(prop["id"]) == propId) stock = Row(server.State, "resources", Convert.ToInt32(prop["rid"]));
                 JsonObject entry = BagEntry(battle(), propId);
                 if (stock == null || Convert.ToInt64(stock["num"]) < count || Convert.ToInt64(entry["num"]) + count < 0)
                     return TrickFail("not enough props");
@@ -100,13 +101,6 @@ namespace GameServer
                 reply["team"] = battle()["team"];
                 return reply;
             });
-        }
-
-        static JsonObject Resource(GameServer server, int id)
-        {
-            foreach (JsonObject resource in (JsonArray)server.State["resources"])
-                if (Convert.ToInt32(resource["id"]) == id) return resource;
-            return null;
         }
 
         static JsonObject BagEntry(JsonObject battle, int propId)

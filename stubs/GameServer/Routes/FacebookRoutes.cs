@@ -3,6 +3,7 @@
 using System;
 using System.Linq;
 using SimpleJson;
+using static GameServer.PlayerState;
 
 namespace GameServer
 {
@@ -40,7 +41,7 @@ namespace GameServer
                 if (fb().ContainsKey("account")) return reply;
                 fb()["account"] = body["facebookID"];
                 fb()["inviters"] = body["inviterIDs"];
-                reply["reward"] = Credit(server, (JsonObject)fb()["bindReward"]);
+                reply["reward"] = Credit(server.State, (JsonObject)fb()["bindReward"]);
                 return reply;
             });
 
@@ -84,30 +85,9 @@ namespace GameServer
                 if (flag(t) != 1) return GameServer.Fail("the task has no reward to claim");
                 t["flag"] = 2;
                 var reply = GameServer.Ok();
-                reply["reward"] = Credit(server, (JsonObject)t["reward"]);
+                reply["reward"] = Credit(server.State, (JsonObject)t["reward"]);
                 return reply;
             });
-        }
-
-        /// <summary>Adds a reward {type:[],id:[],num:[]} to the player's state: resources (1), diamonds (8), AP (5).</summary>
-        static JsonObject Credit(GameServer server, JsonObject reward)
-        {
-            var types = (JsonArray)reward["type"];
-            for (int i = 0; i < types.Count; i++)
-            {
-                int type = Convert.ToInt32(types[i]), id = Convert.ToInt32(((JsonArray)reward["id"])[i]), num = Convert.ToInt32(((JsonArray)reward["num"])[i]);
-                if (type == 5)
-                {
-                    var player = (JsonObject)server.State["player"];
-                    player["ap"] = Convert.ToDouble(player["ap"]) + num;
-                    continue;
-                }
-                if (type != 1 && type != 8) continue;
-                int resourceId = type == 8 ? 5 : id;
-                var resource = ((JsonArray)server.State["resources"]).Cast<JsonObject>().First(r => Convert.ToInt32(r["id"]) == resourceId);
-                resource["num"] = Convert.ToInt64(resource["num"]) + num;
-            }
-            return reward;
         }
     }
 }

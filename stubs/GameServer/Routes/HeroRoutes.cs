@@ -3,6 +3,7 @@
 using System;
 using System.Linq;
 using SimpleJson;
+using static GameServer.PlayerState;
 
 namespace GameServer
 {
@@ -37,12 +38,12 @@ namespace GameServer
             server.On("ResolveHeroSoul", body =>
             {
                 int hero = Convert.ToInt32(body["soulid"]), count = Convert.ToInt32(body["count"]);
-                var soul = Row(server, "heroSouls", hero);
-                var shards = soul == null ? null : Row(server, "resources", Convert.ToInt32(soul["rid"]));
+                var soul = Row(server.State, "heroSouls", hero);
+                var shards = soul == null ? null : Row(server.State, "resources", Convert.ToInt32(soul["rid"]));
                 if (shards == null || count <= 0 || count > Convert.ToInt32(shards["num"])) return GameServer.Fail("not enough shards");
                 int essence = count * Convert.ToInt32(((JsonObject)server.State["heroSoulResolve"])[hero.ToString()]);
                 shards["num"] = Convert.ToInt32(shards["num"]) - count;
-                var essenceRow = Row(server, "resources", 8);
+                var essenceRow = Row(server.State, "resources", 8);
                 essenceRow["num"] = Convert.ToInt32(essenceRow["num"]) + essence;
                 var reply = GameServer.Ok();
                 reply["soulid"] = hero;
@@ -50,11 +51,6 @@ namespace GameServer
                 reply["reward"] = new JsonObject { ["type"] = new JsonArray { 1 }, ["id"] = new JsonArray { 8 }, ["num"] = new JsonArray { essence } };
                 return reply;
             });
-        }
-
-        static JsonObject Row(GameServer server, string section, int id)
-        {
-            return ((JsonArray)server.State[section]).Cast<JsonObject>().FirstOrDefault(r => Convert.ToInt32(r["id"]) == id);
         }
 
         static bool Holds(JsonObject hero, int state, int sid)

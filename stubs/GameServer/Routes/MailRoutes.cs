@@ -27,7 +27,7 @@ namespace GameServer
                 if (Convert.ToInt32(mail["state"]) != 2 && Convert.ToInt32(mail["hasAttach"]) == 1)
                 {
                     var reward = (JsonObject)mail["reward"];
-                    BattleRoutes.Credit(state, reward);
+                    PlayerState.Credit(state, reward);
                     reply["reward"] = SimpleJson.SimpleJson.DeserializeObject(reward.ToString());
                 }
                 mail["state"] = 2;

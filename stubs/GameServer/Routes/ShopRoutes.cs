@@ -3,6 +3,7 @@
 using System;
 using System.Linq;
 using SimpleJson;
+using static GameServer.PlayerState;
 
 namespace GameServer
 {
@@ -25,7 +26,7 @@ namespace GameServer
                 if (Num(diamond, "num") < Num(good, "price")) return GameServer.Fail("not enough diamonds");
                 diamond["num"] = Num(diamond, "num") - Num(good, "price");
                 player["nTraderBuy"] = Num(player, "nTraderBuy") + 1;
-                Credit(state, Num(good, "type"), Num(good, "goods"), Num(good, "num"));
+                CreditItem(state, Num(good, "type"), Num(good, "goods"), Num(good, "num"));
                 var reply = GameServer.Ok();
                 reply["reward"] = new JsonObject { ["type"] = new JsonArray { good["type"] }, ["id"] = new JsonArray { good["goods"] }, ["num"] = new JsonArray { good["num"] } };
                 reply["leftDiamond"] = diamond["num"];
@@ -108,22 +109,5 @@ namespace GameServer
         }
 
         static long Num(JsonObject row, string key) { return Convert.ToInt64(row[key]); }
-
-        static JsonObject Row(JsonObject state, string section, long id)
-        {
-            return ((JsonArray)state[section]).Cast<JsonObject>().First(r => Num(r, "id") == id);
-        }
-
-        /// <summary>Adds a good of the game's item kinds to the state: a resource (1), a hero (2) or soldiers (3).</summary>
-        static void Credit(JsonObject state, long type, long id, long num)
-        {
-            switch (type)
-            {
-                case 1: var resource = Row(state, "resources", id); resource["num"] = Num(resource, "num") + num; break;
-                case 2: Row(state, "heros", id)["gained"] = true; break;
-                case 3: var soldier = Row(state, "soldiers", id); soldier["num"] = Num(soldier, "num") + num; break;
-                default: throw new NotSupportedException("item type " + type);
-            }
-        }
     }
 }
