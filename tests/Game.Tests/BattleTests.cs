@@ -12,17 +12,6 @@ namespace Game.Tests
         static BattleUI Battle { get { return UISystem.Instance.battleUI; } }
         static int Count(ResourceId id) { return GameSystem.Resources[id].ResourceCount; }
 
-        static TestGame Start(Action<JsonObject> seed = null)
-        {
-            var game = new TestGame(start: false);
-            if (seed != null) seed(game.Server.State);
-            game.Start();
-            game.Login();
-            return game;
-        }
-
-        static JsonObject ServerPlayer(TestGame game) { return (JsonObject)game.Server.State["player"]; }
-
         /// <summary>Taps to close the once-only help tip the page opens with.</summary>
         static void CloseTip(TestGame game)
         {
@@ -39,7 +28,7 @@ namespace Game.Tests
         [Fact]
         public void ARaidFindsACityAndTheTroopsSentWinIt()
         {
-            using var game = Start();
+            using var game = TestGame.LoggedIn();
             int food = Count(ResourceId.Food);
 
             game.Tap("PreBattleUI.BattleType Invade");
@@ -72,14 +61,14 @@ namespace Game.Tests
             Assert.Equal(32, Player.AP);
             Assert.Equal(food + 400, Count(ResourceId.Food));
             Assert.Equal(2, Battle.rewardGrid.GetChildList().Count);
-            Assert.Equal(32, Convert.ToInt32(ServerPlayer(game)["ap"]));
+            Assert.Equal(32, Convert.ToInt32(game.ServerPlayer["ap"]));
             Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions));
         }
 
         [Fact]
         public void WithTooLittleApTheAttackOffersApForDiamonds()
         {
-            using var game = Start(state => ((JsonObject)state["player"])["ap"] = 5);
+            using var game = TestGame.LoggedIn(state => ((JsonObject)state["player"])["ap"] = 5);
             game.Tap("PreBattleUI.BattleType Invade");
             game.Tap("PreBattleUI.ButtonSearchOnClick");
             CloseTip(game);
@@ -100,7 +89,7 @@ namespace Game.Tests
         [Fact]
         public void ApCannotBeBoughtPastTheVipAllowanceOrTheDiamonds()
         {
-            using var game = Start(state =>
+            using var game = TestGame.LoggedIn(state =>
             {
                 ((JsonObject)state["player"])["apBuyTimes"] = 3;
             });
@@ -133,7 +122,7 @@ namespace Game.Tests
         [Fact]
         public void RobbersAreListedBossFirstAndAreBeatenOrSwept()
         {
-            using var game = Start();
+            using var game = TestGame.LoggedIn();
             game.Tap("PreBattleUI.BattleType AttackRobber");
             game.Tap("PreBattleUI.ButtonSearchOnClick");
             CloseTip(game);
@@ -174,7 +163,7 @@ namespace Game.Tests
         [Fact]
         public void WithNoRobberAliveTheSearchSaysSo()
         {
-            using var game = Start(state =>
+            using var game = TestGame.LoggedIn(state =>
             {
                 foreach (JsonObject robber in (JsonArray)state["robbers"]) robber["isWin"] = 1;
             });
@@ -188,7 +177,7 @@ namespace Game.Tests
     
         static TestGame ExploreRelic()
         {
-            var game = Start();
+            var game = TestGame.LoggedIn();
             game.Tap("RemainExplorationUI.SetPageVisible true");
             game.Until(() => UISystem.Instance.remainExplorationUI.currentItem != null);
             game.Tap("RemainExplorationUI.ButtonFightOnClick");
@@ -236,7 +225,7 @@ namespace Game.Tests
         [Fact]
         public void TheRelicBossCannotBeSwept()
         {
-            using var game = Start(state => ((JsonObject)state["relic"])["step"] = 3);
+            using var game = TestGame.LoggedIn(state => ((JsonObject)state["relic"])["step"] = 3);
             game.Tap("RemainExplorationUI.SetPageVisible true");
             game.Until(() => UISystem.Instance.remainExplorationUI.currentItem != null);
             game.Tap("RemainExplorationUI.ButtonFightOnClick");
@@ -249,7 +238,7 @@ namespace Game.Tests
         [Fact]
         public void TheTutorialFightIsSentAndItsResultShows()
         {
-            using var game = Start();
+            using var game = TestGame.LoggedIn();
             int money = Count(ResourceId.Money);
             game.Tap("PreBattleUI.BattleType Tutorial");
             game.Tap("BattleUI.BattleFieldPrepare 0 1 24 \"Liu Bei\" \"Zhang Jiao\"");
@@ -264,7 +253,7 @@ namespace Game.Tests
         [Fact]
         public void APkTakesTheFormationAndFightsIt()
         {
-            using var game = Start();
+            using var game = TestGame.LoggedIn();
             JsonObject formation = null;
             NetworkManager.ViewFormation(10005, reply => formation = reply);
             game.Until(() => formation != null);
@@ -283,7 +272,7 @@ namespace Game.Tests
         [Fact]
         public void ARequiredResourceTurnsRedWhileThePlayerHasLess()
         {
-            using var game = Start();
+            using var game = TestGame.LoggedIn();
             RequiredResourceItem item = Pre.rewardResources[0];
             item.Resource = GameSystem.Resources[ResourceId.Diamond];
             item.RequiredAmount = 600;
@@ -296,7 +285,7 @@ namespace Game.Tests
         [Fact]
         public void AVassalsTributeGrowsPerWholeMinuteUpToItsStore()
         {
-            using var game = Start();
+            using var game = TestGame.LoggedIn();
             double now = GameSystem.GetCurrentServerTime();
             var vassal = new Vassal { taxLevel = 1, vassalResourceId = ResourceId.Food, taxStartTime = (long)((now - 150) * 1000) };
 
@@ -309,7 +298,7 @@ namespace Game.Tests
         [Fact]
         public void KillingAVassalsRobbersLeavesOnlyThoseItMayKeep()
         {
-            using var game = Start();
+            using var game = TestGame.LoggedIn();
             var vassal = new Vassal { tBid = 31, robberCount = 6 };
             int killed = 0;
             vassal.Event_Robber_Killed += () => killed++;

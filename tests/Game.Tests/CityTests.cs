@@ -17,14 +17,6 @@ namespace Game.Tests
             return game;
         }
 
-        static long ServerCount(TestGame game, ResourceId id)
-        {
-            lock (game.Server.StateLock)
-                foreach (JsonObject resource in (JsonArray)game.Server.State["resources"])
-                    if ((long)resource["id"] == (long)id) return (long)resource["num"];
-            return -1;
-        }
-
         static void TapTile(TestGame game, BuildingId id)
         {
             UISystem.Instance.cityUI.buildingItems[(int)id - 1].GetComponent<UIButton>().OnClick();
@@ -63,8 +55,8 @@ namespace Game.Tests
 
             game.Tap("SaveDialog.SaveButtonOnClick");
             game.Until(() => WorkShop.Instance.newEquips.Count == 0);
-            Assert.Equal(22, ServerCount(game, ResourceId.Brick));
-            Assert.Equal(1996, ServerCount(game, ResourceId.Stone));
+            Assert.Equal(22, game.ServerCount(ResourceId.Brick));
+            Assert.Equal(1996, game.ServerCount(ResourceId.Stone));
             Assert.Contains("changeNumberLabel: +2", game.Screen);
             Assert.False(UISystem.Instance.saveDialog.pageGameObject.activeInHierarchy);
         }
@@ -110,7 +102,7 @@ namespace Game.Tests
             Assert.Equal(20, GameSystem.GetResourceCount(ResourceId.Brick));
             Assert.Equal(2000, GameSystem.GetResourceCount(ResourceId.Stone));
             Assert.Contains("numberLabel: Stock: 20", game.Screen);
-            Assert.Equal(20, ServerCount(game, ResourceId.Brick));
+            Assert.Equal(20, game.ServerCount(ResourceId.Brick));
         }
 
         [Fact]

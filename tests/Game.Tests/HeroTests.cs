@@ -8,11 +8,6 @@ namespace Game.Tests
 {
     public class HeroTests
     {
-        static JsonObject Row(TestGame game, string section, int id)
-        {
-            return ((JsonArray)game.Server.State[section]).Cast<JsonObject>().First(r => Convert.ToInt32(r["id"]) == id);
-        }
-
         static JsonObject Preset(TestGame game, int line)
         {
             var entry = ((JsonArray)game.Server.State["heroGroups"]).Cast<JsonObject>().First(g => Convert.ToInt32(g["lineid"]) == line);
@@ -103,8 +98,8 @@ namespace Game.Tests
             Assert.Empty(GameSystem.Buildings[BuildingId.Field].Heros);
             Assert.Equal(new[] { GameSystem.Heros[(HeroId)2] }, GameSystem.Soldiers[SoldierId.Archer].InvadeSoldierStorage.Heros);
             Assert.Empty(GameSystem.Soldiers[SoldierId.Infantry].InvadeSoldierStorage.Heros);
-            Assert.Equal("2 3", Row(game, "heros", 1)["state"] + " " + Row(game, "heros", 1)["sid"]);
-            Assert.Equal("2 2", Row(game, "heros", 2)["state"] + " " + Row(game, "heros", 2)["sid"]);
+            Assert.Equal("2 3", game.ServerRow("heros", 1)["state"] + " " + game.ServerRow("heros", 1)["sid"]);
+            Assert.Equal("2 2", game.ServerRow("heros", 2)["state"] + " " + game.ServerRow("heros", 2)["sid"]);
         }
 
         [Fact]
@@ -144,7 +139,7 @@ namespace Game.Tests
             game.Until(() => !dialog.IsVisible);
             Assert.Equal(1, GameSystem.HeroSouls[(HeroId)3].Count);
             Assert.Equal(110, GameSystem.GetResourceCount(ResourceId.SoulEssence));
-            Assert.Equal("1 110", Row(game, "resources", 203)["num"] + " " + Row(game, "resources", 8)["num"]);
+            Assert.Equal("1 110", game.ServerRow("resources", 203)["num"] + " " + game.ServerRow("resources", 8)["num"]);
         }
     }
 }

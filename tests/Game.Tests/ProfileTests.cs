@@ -9,18 +9,7 @@ namespace Game.Tests
     {
         static PlayerInfoUI Info { get { return UISystem.Instance.playerInfoUI; } }
 
-        static TestGame Start(Action<JsonObject> seed = null)
-        {
-            var game = new TestGame(start: false);
-            if (seed != null) seed(game.Server.State);
-            game.Start();
-            game.Login();
-            return game;
-        }
-
-        static JsonObject ServerPlayer(TestGame game) { return (JsonObject)game.Server.State["player"]; }
-
-        static JsonArray Members(TestGame game) { return (JsonArray)((JsonObject)ServerPlayer(game)["family"])["members"]; }
+        static JsonArray Members(TestGame game) { return (JsonArray)((JsonObject)game.ServerPlayer["family"])["members"]; }
 
         static int Role(TestGame game, int uid)
         {
@@ -41,7 +30,7 @@ namespace Game.Tests
         [Fact]
         public void ARankedPlayersProfileShowsTheServersDataAndHandsHimToTheChat()
         {
-            using var game = Start();
+            using var game = TestGame.LoggedIn();
             Open(game, "rankInfo", 10005);
 
             Assert.Equal("Cao Ren", Info.playerNameLabel.text);
@@ -65,7 +54,7 @@ namespace Game.Tests
         [Fact]
         public void AChallengeFromAProfileReachesTheBattlePageWithTheEnemysArmiesAndItsResult()
         {
-            using var game = Start();
+            using var game = TestGame.LoggedIn();
             Open(game, "rankInfo", 10005);
             game.Tap("PlayerInfoUI.ButtonPKOnClick");
             BattleUI battle = UISystem.Instance.battleUI;
@@ -83,7 +72,7 @@ namespace Game.Tests
         [Fact]
         public void OwnProfileShowsTheUidAndChangesTheHeadIconOnTheServer()
         {
-            using var game = Start();
+            using var game = TestGame.LoggedIn();
             Open(game, "mine", 10001);
             Assert.Equal("UID: 10001", Info.uidLabel.text);
             Assert.Equal("Governor", Info.positionLabel.text);
@@ -93,7 +82,7 @@ namespace Game.Tests
             Assert.True(UISystem.Instance.headIconChoosingUI.IsVisible);
             game.Tap("PlayerInfoUI.ChangeMyIcon 5");
             game.Until(() => Player.HeadIconId == 5);
-            Assert.Equal(5L, Convert.ToInt64(ServerPlayer(game)["icon"]));
+            Assert.Equal(5L, Convert.ToInt64(game.ServerPlayer["icon"]));
             Assert.Equal("head_icon_5", Info.playerHeadIconItem.iconSprite.spriteName);
             Assert.False(UISystem.Instance.headIconChoosingUI.IsVisible);
 
@@ -109,7 +98,7 @@ namespace Game.Tests
         [Fact]
         public void TheClansProfileAndAViceLeaderWhoMayExpelButNotAppoint()
         {
-            using var game = Start();
+            using var game = TestGame.LoggedIn();
             game.Tap("PlayerInfoUI.EnterMeWithFamilyId 1");
             game.Until(() => Info.familyNameLabel.text == "Peach Garden");
             Assert.Equal(new[] { "Brothers in arms", "Guan Yu", "2", "4/20", "5", "No.4", "22800", "???", "310", "Clan ID: 1" },
@@ -132,7 +121,7 @@ namespace Game.Tests
         [Fact]
         public void TheLeaderDemotesAViceLeaderAndHandsTheClanOver()
         {
-            using var game = Start(state =>
+            using var game = TestGame.LoggedIn(state =>
             {
                 var members = (JsonArray)((JsonObject)((JsonObject)state["player"])["family"])["members"];
                 ((JsonObject)members[0])["role"] = 1;
@@ -160,7 +149,7 @@ namespace Game.Tests
         [Fact]
         public void BootingASubCityOutFromItsProfileRemovesIt()
         {
-            using var game = Start();
+            using var game = TestGame.LoggedIn();
             var vassal = new Vassal { playerId = 10007, tBid = 31, playerName = "Sun Ce", currrentLevel = 4 };
             UISystem.Instance.vassalsUI.vassals.Add(vassal);
             Info.EnterMeWithPlayerInfoTypeAndPlayerId(PlayerInfoType.subCity, 10007, PKType.FromRanking, vassal);
@@ -177,7 +166,7 @@ namespace Game.Tests
         [Fact]
         public void ARenameCardRenamesWithARandomNameButNotWithATooShortOne()
         {
-            using var game = Start();
+            using var game = TestGame.LoggedIn();
             InputNameUI input = UISystem.Instance.inputNameUI;
             Assert.False(input.IsVisible);
             game.Tap("InputNameUI.RenameType UseRenameCard");
@@ -195,7 +184,7 @@ namespace Game.Tests
             game.Tap("InputNameUI.ButtonConfirmOnClick");
             game.Until(() => Player.PlayerName == "Ma Chao");
             Assert.Equal(0, GameSystem.Props[PropId.RenamingProp].PropCount);
-            Assert.Equal("Ma Chao", ServerPlayer(game)["nick"]);
+            Assert.Equal("Ma Chao", game.ServerPlayer["nick"]);
             Assert.Equal("Your name has changed.", game.Dialog.contentLabel.text);
             Assert.False(input.IsVisible);
             Assert.Equal("Ma Chao", UISystem.Instance.mainUI.playerNameLabel.text);
@@ -204,7 +193,7 @@ namespace Game.Tests
         [Fact]
         public void TheFirstNameRenamesAndGoesOnWithTheTutorial()
         {
-            using var game = Start(state => state["tutorial"] = "8;2;0");
+            using var game = TestGame.LoggedIn(state => state["tutorial"] = "8;2;0");
             game.Tap("InputNameUI.RenameType NewName");
             game.Tap("InputNameUI.SetPageVisible true");
             game.Tap("InputNameUI.ButtonCloseOnClick");
@@ -214,14 +203,14 @@ namespace Game.Tests
             game.Tap("InputNameUI.ButtonConfirmOnClick");
             game.Until(() => Player.PlayerName == "Xu Shu");
             Assert.Equal(9, TutorialManager.CurrentIndex);
-            Assert.Equal("Xu Shu", ServerPlayer(game)["nick"]);
+            Assert.Equal("Xu Shu", game.ServerPlayer["nick"]);
             Assert.False(UISystem.Instance.inputNameUI.IsVisible);
         }
 
         [Fact]
         public void ATakenNameShowsTheServersMessage()
         {
-            using var game = Start();
+            using var game = TestGame.LoggedIn();
             game.Tap("InputNameUI.RenameType NewName");
             game.Tap("InputNameUI.playerNameInput \"Guan Yu\"");
             game.Tap("InputNameUI.ButtonConfirmOnClick");
@@ -233,7 +222,7 @@ namespace Game.Tests
         [Fact]
         public void AClanEmblemTakesOneCharacter()
         {
-            using var game = Start();
+            using var game = TestGame.LoggedIn();
             InputFamilyIconStringUI input = UISystem.Instance.inputFamilyIconStringUI;
             game.Tap("InputFamilyIconStringUI.SetPageVisible true");
             game.Tap("InputFamilyIconStringUI.playerNameInput AB");
@@ -251,7 +240,7 @@ namespace Game.Tests
         [Fact]
         public void ChatRowsFollowTheMessagesKindAndAreReused()
         {
-            using var game = Start();
+            using var game = TestGame.LoggedIn();
             WorldChatUI chat = UISystem.Instance.worldChatUI;
             ChatAgentItem agent = chat.chatAgentItems[0];
             agent.CommonChatData = new CommonChatData { uid = 10002, name = "Guan Yu", content = "Hello", chatType = ChatType.world };
@@ -275,7 +264,7 @@ namespace Game.Tests
         [Fact]
         public void AClanlessPlayerMayChatWithAnotherClanlessPlayer()
         {
-            using var game = Start(state => ((JsonObject)state["player"])["family"] = new JsonObject
+            using var game = TestGame.LoggedIn(state => ((JsonObject)state["player"])["family"] = new JsonObject
                 { ["id"] = 0, ["name"] = "", ["arenaState"] = 0, ["members"] = new JsonArray() });
             Open(game, "rankInfo", 10007);
             Assert.Equal("Clan: none", Info.playerFamilyLabel.text);

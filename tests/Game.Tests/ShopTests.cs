@@ -8,15 +8,7 @@ namespace Game.Tests
 {
     public class ShopTests
     {
-        static JsonObject Row(TestGame game, string section, long id)
-        {
-            lock (game.Server.StateLock)
-                return ((JsonArray)game.Server.State[section]).Cast<JsonObject>().First(r => Convert.ToInt64(r["id"]) == id);
-        }
-
-        static long Diamonds(TestGame game) { lock (game.Server.StateLock) return Convert.ToInt64(Row(game, "resources", 5)["num"]); }
-
-        static JsonObject PlayerState(TestGame game) { return (JsonObject)game.Server.State["player"]; }
+        static long Diamonds(TestGame game) { return game.ServerCount(ResourceId.Diamond); }
 
         [Fact]
         public void ExclusiveShopListsTheGoodsOfTheCityLevelAndABuyCreditsTheGood()
@@ -38,7 +30,7 @@ namespace Game.Tests
             Assert.Contains("diamondLabel: 300", game.Screen);
             Assert.Contains("Buys left: 9", game.Screen);
             Assert.Equal(300, Diamonds(game));
-            Assert.Equal(true, Row(game, "heros", 3)["gained"]);
+            Assert.Equal(true, game.ServerRow("heros", 3)["gained"]);
             game.Tap("ExclusiveShopItem[2].ItemOnClick");
             Assert.Equal("You already have this hero", game.Dialog.contentLabel.text);
 
@@ -50,7 +42,7 @@ namespace Game.Tests
         public void WithTooFewDiamondsTheShopOffersTheRechargePage()
         {
             using var game = new TestGame(start: false);
-            Row(game, "resources", 5)["num"] = 25L;
+            game.ServerRow("resources", 5)["num"] = 25L;
             game.Start();
             game.Login();
             game.Tap("ExclusiveShopUI.SetPageVisible true");
@@ -67,7 +59,7 @@ namespace Game.Tests
         public void WithNoBuysLeftAPaidResetRestoresThem()
         {
             using var game = new TestGame(start: false);
-            PlayerState(game)["nTraderBuy"] = 10L;
+            game.ServerPlayer["nTraderBuy"] = 10L;
             game.Start();
             game.Login();
             game.Tap("ExclusiveShopUI.SetPageVisible true");
@@ -82,7 +74,7 @@ namespace Game.Tests
             Assert.Contains("Resets left: 1", game.Screen);
             Assert.Contains("diamondLabel: 490", game.Screen);
             Assert.Equal(490, Diamonds(game));
-            Assert.Equal(1L, PlayerState(game)["nTraderReset"]);
+            Assert.Equal(1L, game.ServerPlayer["nTraderReset"]);
         }
 
         [Fact]
@@ -115,7 +107,7 @@ namespace Game.Tests
         public void AClosedExchangeActivityClosesItsPage()
         {
             using var game = new TestGame(start: false);
-            PlayerState(game)["exchangeOpen"] = false;
+            game.ServerPlayer["exchangeOpen"] = false;
             game.Start();
             game.Login();
             game.Tap("ExchangeUI.SetPageVisible true");
@@ -160,7 +152,7 @@ namespace Game.Tests
             game.Until(() => iOSInterfaces.Calls.Contains("recieveProduct(receipt:diamond_pack_1:T1)"));
 
             Assert.Equal(500 + 60 + 60, Diamonds(game));
-            lock (game.Server.StateLock) Assert.Contains(1001L, (JsonArray)PlayerState(game)["paidIds"]);
+            lock (game.Server.StateLock) Assert.Contains(1001L, (JsonArray)game.ServerPlayer["paidIds"]);
         }
     }
 }

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using UnityPlayer;
 using UnityEngine;
+using SimpleJson;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -72,6 +73,29 @@ namespace Game.Tests
             UntilLoginPage();
             Tap("InitialUI.StartButtonOnClick");
             Until(() => UISystem.CurrentPage != null && UISystem.CurrentPage == UISystem.Instance.cityUI);
+        }
+
+        /// <summary>A game logged in, after seed changed the server's state.</summary>
+        public static TestGame LoggedIn(Action<JsonObject> seed = null)
+        {
+            var game = new TestGame(start: false);
+            if (seed != null) seed(game.Server.State);
+            game.Start();
+            game.Login();
+            return game;
+        }
+
+        public JsonObject ServerPlayer { get { return (JsonObject)Server.State["player"]; } }
+
+        /// <summary>The row of that id in a section of the server's state.</summary>
+        public JsonObject ServerRow(string section, long id)
+        {
+            lock (Server.StateLock) return GameServer.PlayerState.Row(Server.State, section, id);
+        }
+
+        public long ServerCount(ResourceId id)
+        {
+            lock (Server.StateLock) return GameServer.PlayerState.Count(Server.State, (long)id);
         }
 
         public DialogUI Dialog
