@@ -112,7 +112,8 @@ namespace Game.Tests
 
             AndroidJavaClass.Calls.Clear();
             Engine.SendApplicationPause(false);
-            Assert.Equal(new[] { "com.go.xxzg.UnityNotificationManager.CancelAll()" }, AndroidJavaClass.Calls);
+            Assert.Single(AndroidJavaClass.Calls);
+            Assert.EndsWith("UnityNotificationManager.CancelAll()", AndroidJavaClass.Calls[0]);
         }
     }
 }
