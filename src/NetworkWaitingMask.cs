@@ -7,11 +7,9 @@ using UnityEngine;
 public class NetworkWaitingMask
 {
     public static bool IsShowing { get; private set; }
-    public static string CurrentTag { get; private set; }
 
     public static void ShowMask(bool show, string tag)
     {
         IsShowing = show;
-        CurrentTag = show ? tag : null;
     }
 }
