@@ -19,7 +19,7 @@ namespace Game.Tests
         static void Open(TestGame game, string type, int uid, string from = "FromRanking")
         {
             game.Tap("PlayerInfoUI.EnterMeWithPlayerInfoTypeAndPlayerId " + type + " " + uid + " " + from);
-            game.Until(() => Info.playerNameLabel.text != "");
+            game.Until(() => !NetworkWaitingMask.IsShowing && Info.playerNameLabel.text != "");
         }
 
         static void Yes(TestGame game)
