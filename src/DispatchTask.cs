@@ -42,6 +42,24 @@ public abstract class DispatchTask
         return moving;
     }
 
+    /// <summary>
+    /// Takes a post's reply: on OK the holder's heroes become the given ones and none failed, else the
+    /// heroes the post would have moved failed.
+    /// </summary>
+    protected static void Finish(SimpleJson.JsonObject data, IHeroStorage storage, IList<Hero> current, List<Hero> heros,
+                                 HeroState state, Action<List<Hero>> onFinished)
+    {
+        if (IsOk(data))
+        {
+            Post(storage, current, heros, state);
+            onFinished(null);
+        }
+        else
+        {
+            onFinished(Moving(current, heros));
+        }
+    }
+
     protected static bool IsOk(SimpleJson.JsonObject data)
     {
         return Convert.ToInt32(data["code"]) == NetworkManager.CODE_OK;

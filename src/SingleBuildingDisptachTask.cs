@@ -18,17 +18,6 @@ public class SingleBuildingDisptachTask : DispatchTask
     public override void Run(Action<List<Hero>> onFinished)
     {
         Building building = GameSystem.Buildings[mBuildingId];
-        NetworkManager.DispatchBuildingHeros(mBuildingId, mHeroList, data =>
-        {
-            if (IsOk(data))
-            {
-                Post(building, building.Heros, mHeroList, HeroState.InBuilding);
-                onFinished(null);
-            }
-            else
-            {
-                onFinished(Moving(building.Heros, mHeroList));
-            }
-        });
+        NetworkManager.DispatchBuildingHeros(mBuildingId, mHeroList, data => Finish(data, building, building.Heros, mHeroList, HeroState.InBuilding, onFinished));
     }
 }

@@ -16,17 +16,6 @@ public class SingleFamilyTeamDispatchTask : DispatchTask
     public override void Run(Action<List<Hero>> onFinished)
     {
         List<Hero> team = new List<Hero>(GameSystem.Heros.Values).FindAll(hero => hero.State == HeroState.FamilyTeamIdle);
-        NetworkManager.DispatchFamilyTeamHeros(mHeroList, data =>
-        {
-            if (IsOk(data))
-            {
-                Post(null, team, mHeroList, HeroState.FamilyTeamIdle);
-                onFinished(null);
-            }
-            else
-            {
-                onFinished(Moving(team, mHeroList));
-            }
-        });
+        NetworkManager.DispatchFamilyTeamHeros(mHeroList, data => Finish(data, null, team, mHeroList, HeroState.FamilyTeamIdle, onFinished));
     }
 }

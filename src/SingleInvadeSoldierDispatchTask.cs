@@ -18,17 +18,6 @@ public class SingleInvadeSoldierDispatchTask : DispatchTask
     public override void Run(Action<List<Hero>> onFinished)
     {
         BaseSoldierStorage storage = GameSystem.Soldiers[mSoldierId].InvadeSoldierStorage;
-        NetworkManager.DispatchInvadeHeros(mSoldierId, mHeroList, data =>
-        {
-            if (IsOk(data))
-            {
-                Post(storage, storage.Heros, mHeroList, HeroState.InArmy);
-                onFinished(null);
-            }
-            else
-            {
-                onFinished(Moving(storage.Heros, mHeroList));
-            }
-        });
+        NetworkManager.DispatchInvadeHeros(mSoldierId, mHeroList, data => Finish(data, storage, storage.Heros, mHeroList, HeroState.InArmy, onFinished));
     }
 }
