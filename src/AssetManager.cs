@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using System.Collections;
 using SimpleJson;
@@ -286,7 +287,7 @@ public class AssetManager
 			}
 			else
 			{
-				CopyStandaloneResource();
+				CopyStandaloneResource(first);
 			}
 			updateArtVersion();
 		} else {
@@ -421,12 +422,12 @@ public class AssetManager
 		}
 	}
 	
-	private static void CopyStandaloneResource()
+	private static void CopyStandaloneResource(bool first)
 	{
 		Debug.Log("复制Editor版的Assets");
 		
 		string[] resourceArray = Directory.GetFiles(STREAMING_ASSETS_PATH, "*.unity3d",
-				SearchOption.AllDirectories);
+				SearchOption.AllDirectories).Where(file => first || !file.Contains("DataClass")).ToArray();
 		
 		string artZipFile = STREAMING_ASSETS_PATH + "/ArtBundles.zip";
 		string artZipFilePath = PERSISTENT_DATA_PATH + "/ArtBundles.zip";

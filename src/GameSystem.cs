@@ -90,8 +90,6 @@ public class GameSystem : MonoBehaviour
             resource.ProduceRate = Convert.ToInt32(item["rate"]);
             Resources[resource.Id] = resource;
         }
-        // Crafting not yet saved stays on top of the counts the server sent.
-        WorkShop.Instance.ResumeChangeAfterResourceSync(new List<ResourceId>(Resources.Keys));
 
         Buildings = new Dictionary<BuildingId, Building>();
         foreach (BuildingId id in Enum.GetValues(typeof(BuildingId)))

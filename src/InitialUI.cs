@@ -116,6 +116,10 @@ public class InitialUI : MonoBehaviour
         Constant.Initialize();
         Constant.SyncGlobalData((JsonObject)data["global"]);
         TutorialManager.LoadServerData((JsonObject)data["tutorial"]);
+        if (!NetworkManager.Instance.neverEnterGame && GameSystem.Instance.Event_ReenterGame_Finished != null)
+        {
+            GameSystem.Instance.Event_ReenterGame_Finished();
+        }
         NetworkManager.Instance.neverEnterGame = false;
         CoroutineTool.DoCoroutine(InitHelper.RunInit(UISystem.Instance.EnterMainPage), null);
     }

@@ -147,7 +147,8 @@ public class NetworkManager : MonoBehaviour
     #region Game server
     /// <summary>
     /// Connects to a game server; onConnected runs on the main thread with the handshake reply. A
-    /// refused connection shows the network error dialog, whose confirm tries again.
+    /// refused connection, or one closed before the handshake's reply, shows the network error dialog,
+    /// whose confirm tries again.
     /// </summary>
     public void ConnectGameServer(string host, int port, Action<JsonObject> onConnected)
     {
@@ -155,10 +156,22 @@ public class NetworkManager : MonoBehaviour
         reconnectAction = () => ConnectGameServer(host, port, onConnected);
         NetworkWaitingMask.ShowMask(true, "ConnectGameServer");
         AdvancedPomeloClient newClient = new AdvancedPomeloClient(host, port, OnUnableConnect, null);
-        newClient.on("disconnect", data => RunOnMainThread(() => OnLoseConnect(newClient)));
+        bool handshaken = false;
+        newClient.on("disconnect", data => RunOnMainThread(() =>
+        {
+            if (!handshaken && client == newClient)
+            {
+                OnUnableConnect("closed before the handshake");
+            }
+            else
+            {
+                OnLoseConnect(newClient);
+            }
+        }));
         client = newClient;
         client.connect(new JsonObject(), data => RunOnMainThread(() =>
         {
+            handshaken = true;
             NetworkWaitingMask.ShowMask(false, "ConnectGameServer");
             onConnected(data);
         }));
@@ -184,17 +197,23 @@ public class NetworkManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The connection closed: every request still waiting gets a no-response reply.
+    /// The connection closed: every request still waiting gets a no-response reply; a game entered
+    /// connects and logs in again while EnableAutoReconnect is set.
     /// </summary>
     private void OnLoseConnect(AdvancedPomeloClient lostClient)
     {
-        if (client == lostClient)
+        bool lost = client == lostClient;
+        if (lost)
         {
             client = null;
         }
         foreach (CallBackItem item in pendingItems.ToArray())
         {
             Finish(item, NoResponse());
+        }
+        if (lost && EnableAutoReconnect && !neverEnterGame)
+        {
+            TryReconnect();
         }
     }
 

@@ -71,9 +71,12 @@ namespace UnityPlayer
                 ?? throw new ArgumentException("No script " + target.Groups[1].Value);
             string member = target.Groups[3].Value;
             var args = tokens.Skip(1).ToArray();
+            // Only what the game's scripts and the NGUI widgets declare, never the engine's own members
+            Func<MemberInfo, bool> tappable = m => m.DeclaringType.Assembly == game
+                || m.DeclaringType.Assembly == typeof(UIButton).Assembly && m.DeclaringType.Namespace == null;
 
             var method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
-                .Where(m => m.Name == member && m.GetParameters().Length >= args.Length && m.GetParameters().Count(p => !p.IsOptional) <= args.Length)
+                .Where(m => m.Name == member && tappable(m) && m.GetParameters().Length >= args.Length && m.GetParameters().Count(p => !p.IsOptional) <= args.Length)
                 .OrderBy(m => m.GetParameters().Length).FirstOrDefault();
             Func<bool, object> instance = isStatic => isStatic ? null : Instance(type, target.Groups[2].Success ? int.Parse(target.Groups[2].Value) : 0);
             if (method != null)
@@ -85,6 +88,8 @@ namespace UnityPlayer
             }
             var field = type.GetField(member, BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static);
             var property = type.GetProperty(member, BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static);
+            if (field != null && !tappable(field)) field = null;
+            if (property != null && !tappable(property)) property = null;
             var valueType = field?.FieldType ?? property?.PropertyType ?? throw new ArgumentException("No member " + member + " on " + type.Name);
             var owner = instance(field != null ? field.IsStatic : property.GetMethod.IsStatic);
             string text = string.Join(" ", args);

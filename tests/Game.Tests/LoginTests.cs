@@ -51,9 +51,33 @@ namespace Game.Tests
             game.Until(() => game.Dialog != null);
             Assert.Equal(TextManager.GetText("network_error"), game.Dialog.contentLabel.text);
 
+            // A server that closes the connection before the handshake's reply ends the same way.
+            game.Server.On("sys.handshake", body => { game.Server.StopGameServer(); return null; });
+            game.Server.StartGameServer();
+            game.Tap("DialogUI.YesButtonOnClick");
+            game.Until(() => game.Dialog != null);
+            Assert.Equal(TextManager.GetText("network_error"), game.Dialog.contentLabel.text);
+
+            game.Server.On("sys.handshake", body => GameServer.GameServer.Ok());
             game.Server.StartGameServer();
             game.Tap("DialogUI.YesButtonOnClick");
             game.Until(() => UISystem.CurrentPage == UISystem.Instance.cityUI);
+        }
+
+        [Fact]
+        public void ALostConnectionLogsInAgainAndDropsTheUnsavedCrafting()
+        {
+            using var game = new TestGame();
+            game.Login();
+            game.Tap("WorkshopUI.SetPageVisible true");
+            game.Tap("AdjustNumberControl.PlusButtonOnClick");
+            Assert.True(UISystem.Instance.saveDialog.pageGameObject.activeInHierarchy);
+
+            game.Server.StopGameServer();
+            game.Server.StartGameServer();
+            game.Until(() => WorkShop.Instance.newEquips.Count == 0 && UISystem.CurrentPage == UISystem.Instance.cityUI);
+            Assert.False(UISystem.Instance.saveDialog.pageGameObject.activeInHierarchy);
+            Assert.Equal(20, GameSystem.GetResourceCount(ResourceId.Brick));
         }
 
         [Fact]
@@ -93,15 +117,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void OnAndroidPauseSchedulesTheRemindersAndResumeCancelsThem()
+        public void OnAndroidTheDeviceCopiesTheDataAndPauseSchedulesTheReminders()
         {
-            using var game = new TestGame();
+            // An empty persistent folder: the device's copier puts the packaged data there.
+            using var game = new TestGame(platform: RuntimePlatform.Android);
             game.Login();
-            Engine.SendApplicationPause(true);
-            Assert.DoesNotContain(AndroidJavaClass.Calls, c => c.Contains("Notification"));
-
-            game.Start(RuntimePlatform.Android);
-            game.Login();
+            Assert.Contains(AndroidJavaClass.Calls, c => c.EndsWith("startCopyAssetBundles(True)"));
             AndroidJavaClass.Calls.Clear();
             Engine.SendApplicationPause(true);
             var calls = AndroidJavaClass.Calls;
@@ -114,6 +135,11 @@ namespace Game.Tests
             Engine.SendApplicationPause(false);
             Assert.Single(AndroidJavaClass.Calls);
             Assert.EndsWith("UnityNotificationManager.CancelAll()", AndroidJavaClass.Calls[0]);
+
+            game.Start();
+            game.Login();
+            Engine.SendApplicationPause(true);
+            Assert.DoesNotContain(AndroidJavaClass.Calls, c => c.Contains("Notification"));
         }
     }
 }

@@ -86,6 +86,14 @@ namespace Game.Tests
             Assert.Equal(File.ReadAllText(bundle), File.ReadAllText(Path.Combine(game.Persistent, "DataClass", "TextDatas.unity3d")));
             Assert.Equal("2", File.ReadAllText(Path.Combine(game.Persistent, "AssetBundleVersion.txt")));
             Assert.Contains("cityLevelLabel: Level 3", game.Screen);
+
+            // A damaged art zip is unpacked again; the installed data stays for the next start.
+            File.AppendAllText(Path.Combine(game.Persistent, "ArtBundles.zip"), "damaged");
+            game.Start();
+            game.Login();
+            game.Start();
+            game.Login();
+            Assert.Contains("cityLevelLabel: Level 3", game.Screen);
         }
 
         [Fact]

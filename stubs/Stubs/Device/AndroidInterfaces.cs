@@ -1,5 +1,6 @@
 // Stand-in for the Android bridge (no Android device here): each call goes through AndroidJavaClass, which
 // records it; the answers are what the device would give for the files of this checkout.
+using System;
 using System.IO;
 using UnityEngine;
 
@@ -15,7 +16,22 @@ public class AndroidInterfaces
         return Application.persistentDataPath;
     }
 
-    public static void CallStartCopyAssetBundles(bool first) { Bridge.CallStatic("startCopyAssetBundles", first); }
+    /// <summary>The device's copier: the packaged bundles (the data ones on the first copy only) and the art zip
+    /// go to the persistent folder; then it answers AssetManager.CopyAssetBundleFinish, as the native one does.</summary>
+    public static void CallStartCopyAssetBundles(bool first)
+    {
+        Bridge.CallStatic("startCopyAssetBundles", first);
+        string from = Application.streamingAssetsPath, to = CallGetPersistPath();
+        foreach (var file in Directory.GetFiles(from, "*.unity3d", SearchOption.AllDirectories))
+        {
+            if (!first && file.Contains("DataClass")) continue;
+            string copy = Path.Combine(to, Path.GetRelativePath(from, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.Copy(file, copy, true);
+        }
+        File.Copy(Path.Combine(from, "ArtBundles.zip"), Path.Combine(to, "ArtBundles.zip"), true);
+        Type.GetType("AssetManager, Game").GetMethod("CopyAssetBundleFinish").Invoke(null, null);
+    }
 
     public static long CallGetAssetsFileSize(string assetName)
     {

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (not rebuilt): WWW over file:// and http:// URLs, asset bundles in the JSON
 // bundle form { "<asset name>": { "type": "<class>", ...fields } } (a GameObject: its "scripts": [...]), and the
-// Android bridge class, which only records its calls since no Android device is here.
+// Android bridge class, which records its calls and writes them to the log since no Android device is here.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -125,7 +125,7 @@ namespace UnityEngine
 
     public class AndroidJavaClass : IDisposable
     {
-        /// <summary>Every call made through an Android bridge class, as "class.method(arg,...)".</summary>
+        /// <summary>Every call made through an Android bridge class, as "class.method(arg,...)"; each is also logged.</summary>
         public static List<string> Calls = new List<string>();
         readonly string className;
 
@@ -143,7 +143,9 @@ namespace UnityEngine
 
         void Record(string methodName, object[] args)
         {
-            lock (Calls) Calls.Add(className + "." + methodName + "(" + string.Join(",", args) + ")");
+            string call = className + "." + methodName + "(" + string.Join(",", args) + ")";
+            lock (Calls) Calls.Add(call);
+            Debug.Log("Android: " + call);
         }
 
         public void Dispose() { }
