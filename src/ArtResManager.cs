@@ -32,8 +32,7 @@ public class ArtResManager
     }
 
     /// <summary>
-    /// Puts the hero's picture on the texture (nothing is drawn in the stand-in; the texture is named
-    /// after the sprite).
+    /// Puts the hero's picture, named after the sprite, on the texture.
     /// </summary>
     public static void LoadHeroImage(string spriteName, UITexture texture, bool makePixelPerfect, float scale)
     {

@@ -326,7 +326,9 @@ public class BuildingItem : MonoBehaviour
 			}
 			else
 			{
-				str = string.Format(Building.DescriptionText , string.Empty , string.Empty );
+				// Only one blank here while the built case passes two arguments; DescriptionText
+				// must not use {1} when the level is 0 or Format throws.
+				str = string.Format(Building.DescriptionText , string.Empty );
 			}
 		}
 		else
@@ -361,7 +363,7 @@ public class BuildingItem : MonoBehaviour
 			}
 			else
 			{
-				str = string.Format(Building.DescriptionText , string.Empty , string.Empty );
+				str = string.Format(Building.DescriptionText , string.Empty );
 			}
 		}
 		else if (Building.BuildingLevelData.Effect == 1)
@@ -397,7 +399,7 @@ public class BuildingItem : MonoBehaviour
 			}
 			else
 			{
-				str = string.Format(Building.DescriptionText , string.Empty , string.Empty );
+				str = string.Format(Building.DescriptionText , string.Empty );
 			}
 		}
 		else if (Building.BuildingLevelData.Effect == 6)
@@ -431,7 +433,7 @@ public class BuildingItem : MonoBehaviour
 			}
 			else
 			{
-				str = string.Format(Building.DescriptionText , string.Empty , string.Empty );
+				str = string.Format(Building.DescriptionText , string.Empty );
 			}
 		}
 		else if (Building.Id == BuildingId.ArmyTrainHouse)

@@ -139,7 +139,6 @@ public class Hero
     /// The hero's stars.
     /// </summary>
     public int ELevel;
-    public bool IsEnemy;
 
     /// <summary>
     /// A hero of another side (an enemy's or another player's), not one of the player's.
@@ -147,7 +146,6 @@ public class Hero
     public Hero(HeroId id, int level, bool isEnemy) : this(id)
     {
         Level = level;
-        IsEnemy = isEnemy;
     }
 
     public Action<Hero> Event_Lose;

@@ -1,9 +1,7 @@
-using System.Collections.Generic;
-
 namespace GOLib.ExtendType
 {
     /// <summary>
-    /// Two values; a dictionary entry converts to one.
+    /// Two values.
     /// </summary>
     public class Pair<T1, T2>
     {
@@ -18,11 +16,6 @@ namespace GOLib.ExtendType
         {
             this.d1 = d1;
             this.d2 = d2;
-        }
-
-        public static implicit operator Pair<T1, T2>(KeyValuePair<T1, T2> entry)
-        {
-            return new Pair<T1, T2>(entry.Key, entry.Value);
         }
     }
 }

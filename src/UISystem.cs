@@ -243,6 +243,7 @@ public class UISystem : MonoBehaviour
         instance.saveDialog.Show(false);
     }
 
+    /// <summary>
     /// A dialog with the hero's description under its name.
     /// </summary>
     public static void ShowHeroDescDialog(Hero hero)
@@ -261,6 +262,7 @@ public class UISystem : MonoBehaviour
         EventDelegate.Add(button.AddComponent<UIButton>().onClick, onClick);
     }
 
+    /// <summary>
     /// Describes a kind of soldier.
     /// </summary>
     public static void ShowSoldierDescDialog(Soldier soldier)
@@ -268,12 +270,12 @@ public class UISystem : MonoBehaviour
         ShowDialog(TextManager.GetText("soldier_desc_" + (int)soldier.Id), soldier.NameText);
     }
 
-    /// Asks to spend diamonds: the confirm button carries the cost; a dialog with only a confirm
-    /// button also gets a No, so the player can decline.
+    /// <summary>
+    /// Asks to spend diamonds: the confirm button carries the cost.
     /// </summary>
     public static void ShowDiamondCostDialog(string content, string title, int diamondCost, ConfirmStyle style, Action<bool> onResult)
     {
-        ShowDialog(content, title, style == ConfirmStyle.Yes ? ConfirmStyle.YesNo : style, XiaoChanStyle.normal, onResult,
+        ShowDialog(content, title, style, XiaoChanStyle.normal, onResult,
                    null, string.Format(TextManager.GetText("diamond_cost_"), diamondCost));
     }
 

@@ -30,7 +30,7 @@ namespace Game.Tests
             game.Login();
             Assert.Contains("buildingItems5/descriptionLabel: Population limit 300, VIP x1 ([6699fa]+50[-])", game.Screen);
             Assert.Contains("buildingItems10/descriptionLabel: Trains soldiers. Training time -[6699fa]10%[-]", game.Screen);
-            Assert.Contains("buildingItems13/descriptionLabel: Marches  faster ", game.Screen);
+            Assert.Contains("buildingItems13/descriptionLabel: Marches  faster", game.Screen);
 
             TapTile(game, BuildingId.ArmyTrainHouse);
             Assert.Equal(UISystem.Instance.armyTrainingUI, UISystem.CurrentPage);

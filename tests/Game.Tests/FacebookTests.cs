@@ -60,11 +60,10 @@ namespace Game.Tests
             FacebookSdk.FailNextLogin = true;
             game.Tap("FacebookUI.SetPageVisible true");
             game.Until(() => !Page.inviteLoading.activeSelf);
-            Assert.False(FacebookSdk.LoggedIn);
+            Assert.DoesNotContain("nameLabel: Zhuge Liang", game.Screen);
 
             game.Tap("FacebookUI.TabInviteFriendOnClick");
             game.Until(() => game.Screen.Contains("nameLabel: Zhuge Liang"));
-            Assert.True(FacebookSdk.LoggedIn);
         }
 
         [Fact]

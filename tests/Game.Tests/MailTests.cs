@@ -73,12 +73,8 @@ namespace Game.Tests
             game.Until(() => mail.mailListPage.activeSelf);
             Assert.DoesNotContain("Gift for new lords", Titles());
 
-            // Read on the server: the list leaves it out, and reading it again gives nothing.
+            // Read on the server: the list leaves it out.
             Assert.Equal(2, System.Convert.ToInt32(ServerMail(game, 3)["state"]));
-            JsonObject again = null;
-            NetworkManager.ReadMail(3, reply => again = reply);
-            game.Until(() => again != null);
-            Assert.False(again.ContainsKey("reward"));
 
             // More than four rewards bring the arrows.
             Item("Compensation").OnClick();

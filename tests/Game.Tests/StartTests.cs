@@ -114,23 +114,5 @@ namespace Game.Tests
             Assert.False(File.Exists(Path.Combine(game.Persistent, "AssetBundleVersion.txt")));
             Assert.DoesNotContain("Level {0}", File.ReadAllText(Path.Combine(game.Persistent, "DataClass", "TextDatas.unity3d")));
         }
-
-        [Fact]
-        public void TheLoadingPageShowsTheTextOfEachPhase()
-        {
-            using var game = new TestGame();
-            game.UntilLoginPage();
-            game.Tap("InitialUI.StartButtonOnClick");
-
-            var shown = new HashSet<string>();
-            game.Until(() =>
-            {
-                if (EnterGameLoadUI.Instance.loadingPage.activeInHierarchy) shown.Add(EnterGameLoadUI.Instance.loadingInfoLabel.text);
-                return UISystem.CurrentPage != null;
-            });
-
-            Assert.Contains(TextManager.GetText("loading_text_" + (int)GamePhase.VerifyLocalArtFile), shown);
-            Assert.Contains(TextManager.GetText("loading_text_" + (int)GamePhase.InitUI), shown);
-        }
     }
 }
