@@ -1,14 +1,23 @@
+using System;
+using System.Collections.Generic;
+using SimpleJson;
 using UnityEngine;
 
 /// <summary>
 /// The clan arena part of the clan page: the phase, the own line-up and the clan's selection
-/// dialogs, and the battles' details.
+/// dialogs, and the arena's battles, one row each, with their details.
 /// </summary>
 public class FamilyArenaContent : MonoBehaviour
 {
     public FamilyArenaArmyConfigDialog armyConfigDialog;
     public FamilyArenaArmySelectDialog armySelectDialog;
     public UIButtonStateEx armyConfigButton;
+    public UIGrid resultGrid;
+    public Transform recycle;
+
+    GameObject mResultItemPrefab;
+    List<FamilyArenaBattleResultItem> mUsedResultItemList = new List<FamilyArenaBattleResultItem>();
+    List<FamilyArenaBattleResultItem> mRecycledResultItemList = new List<FamilyArenaBattleResultItem>();
 
     public FamilyArenaState FamilyArenaState
     {
@@ -19,6 +28,7 @@ public class FamilyArenaContent : MonoBehaviour
     {
         armyConfigDialog.Init();
         armySelectDialog.Init();
+        mResultItemPrefab = Resources.Load("Prefab/FamilyArenaBattleResultItem") as GameObject;
         SetCanArmyConfig(FamilyArenaState == FamilyArenaState.joining);
     }
 
@@ -38,6 +48,31 @@ public class FamilyArenaContent : MonoBehaviour
     public void SetCanArmyConfig(bool canConfig)
     {
         armyConfigButton.Press = canConfig;
+    }
+
+    /// <summary>
+    /// Lists the arena's battles from the server, numbered by their place in the list.
+    /// </summary>
+    public void GetBattleResult()
+    {
+        NetworkManager.GetFamilyArenaBattleResult(GetBattleResultCallback);
+    }
+
+    void GetBattleResultCallback(JsonObject data)
+    {
+        if (Convert.ToInt32(data["code"]) != NetworkManager.CODE_OK)
+        {
+            return;
+        }
+        JsonArray battles = (JsonArray)data["battles"];
+        PrefabHelper.AdjustPrefabItemCount<FamilyArenaBattleResultItem>(battles.Count, recycle, resultGrid.transform, mUsedResultItemList, mRecycledResultItemList, mResultItemPrefab);
+        for (int i = 0; i < battles.Count; i++)
+        {
+            FamilyArenaBattleResultData result = FamilyArenaBattleResultData.Parse((JsonObject)battles[i]);
+            result.index = i + 1;
+            mUsedResultItemList[i].Reset(result);
+        }
+        resultGrid.Reposition();
     }
 
     /// <summary>

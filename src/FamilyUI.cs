@@ -24,6 +24,18 @@ public class FamilyUI : BaseUI
     }
 
     /// <summary>
+    /// Showing the page lists the arena's battles.
+    /// </summary>
+    public override void SetPageVisible(bool visible, int popStackCount = 0, int changeVisibleCount = 0)
+    {
+        base.SetPageVisible(visible, popStackCount, changeVisibleCount);
+        if (visible)
+        {
+            familyArenaContent.GetBattleResult();
+        }
+    }
+
+    /// <summary>
     /// Whether the player's rank in the clan allows it.
     /// </summary>
     public bool CheckHasPermission(FamilyPermission permission)

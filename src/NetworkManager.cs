@@ -463,11 +463,40 @@ public class NetworkManager : MonoBehaviour
         Request("SetFamilyArenaArmySelect", msg, callback);
     }
 
+    /// <summary>
+    /// The clan arena's battles: one record a battle.
+    /// </summary>
+    public static void GetFamilyArenaBattleResult(Action<JsonObject> callback)
+    {
+        Request("GetFamilyArenaBattleResult", null, callback);
+    }
+
     public static void GetFactionBattleTrickBagData(int type, Action<JsonObject> callback)
     {
         JsonObject msg = new JsonObject();
         msg["type"] = type;
         Request("GetFactionBattleTrickBagData", msg, callback);
+    }
+
+    /// <summary>
+    /// The faction battle's phase, the player's troop and leadership, and the faction's buff.
+    /// </summary>
+    public static void GetFactionBattleInfo(int type, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["type"] = type;
+        Request("GetFactionBattleInfo", msg, callback);
+    }
+
+    /// <summary>
+    /// Buys count units of the faction's buff with diamonds.
+    /// </summary>
+    public static void BuyFactionBattleBuff(int count, int type, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["count"] = count;
+        msg["type"] = type;
+        Request("BuyFactionBattleBuff", msg, callback);
     }
 
     /// <summary>

@@ -7,10 +7,9 @@ namespace Game.Tests
 {
     public class ClanTests
     {
-        static TestGame LoggedIn(string page)
+        static TestGame LoggedIn(string page, System.Action<JsonObject> battle = null)
         {
-            var game = new TestGame();
-            game.Login();
+            var game = TestGame.LoggedIn(s => battle?.Invoke((JsonObject)s["factionBattle"]));
             game.Tap(page + ".SetPageVisible true");
             return game;
         }
@@ -93,35 +92,32 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ArenaResultRowShowsTheWinnerAndAsksForTheBattle()
+        public void ClanPageListsTheArenaBattlesAndShowsABattlesDetail()
         {
             using var game = LoggedIn("FamilyUI");
-            var prefab = Resources.Load("Prefab/FamilyArenaBattleResultItem") as GameObject;
-            var item = NGUITools.AddChild(UISystem.Instance.familyUI.familyArenaContent.gameObject, prefab).GetComponent<FamilyArenaBattleResultItem>();
-            var record = SimpleJson.SimpleJson.DeserializeObject<JsonObject>("{\"nick1\":\"Cao Cao\",\"teamid1\":\"1-7\",\"nick2\":\"Sun Quan\",\"teamid2\":2,\"result\":1}");
+            var grid = UISystem.Instance.familyUI.familyArenaContent.resultGrid;
+            game.Until(() => grid.transform.childCount == 3);
+            var item = grid.GetComponentsInChildren<FamilyArenaBattleResultItem>()[1];
 
-            item.Reset(FamilyArenaBattleResultData.Parse(record));
-
-            Assert.Equal(new[] { "-", "Cao Cao", "Win", "Sun Quan", "Lose" }, new[] { item.indexLabel, item.attackerLabel, item.attackerWinLabel, item.defencerLabel, item.defencerWinLabel }.Select(l => l.text));
-            Assert.Equal(Constant.ColorByteToFloat(25, 161, 54), item.attackerWinLabel.effectColor);
-            Assert.Equal(Constant.ColorByteToFloat(255, 100, 0), item.defencerWinLabel.effectColor);
-            game.Tap("FamilyArenaBattleResultItem.ItemOnClick");
-            Assert.Equal("Team 1-7 attacked team 2", game.Dialog.contentLabel.text);
+            Assert.Equal(new[] { "2", "Wei", "Lose", "Peach Garden", "Win" }, new[] { item.indexLabel, item.attackerLabel, item.attackerWinLabel, item.defencerLabel, item.defencerWinLabel }.Select(l => l.text));
+            Assert.Equal(Constant.ColorByteToFloat(255, 100, 0), item.attackerWinLabel.effectColor);
+            Assert.Equal(Constant.ColorByteToFloat(25, 161, 54), item.defencerWinLabel.effectColor);
+            game.Tap("FamilyArenaBattleResultItem[1].ItemOnClick");
+            Assert.Equal("Team s2-3 attacked team s1-1", game.Dialog.contentLabel.text);
         }
 
         [Fact]
-        public void BattleFieldLanesMarchFightAndWithdraw()
+        public void BattleFieldLanesMarchFightAndWithdrawInTheOperatePhase()
         {
-            using var game = LoggedIn("FactionBattleUI");
+            using var game = LoggedIn("FactionBattleUI", b => b["phase"] = 1);
             game.Tap("FactionBattleBattleFieldPage.SetNight true");
             var field = FactionBattleBattleFieldPage.instance;
             Assert.Equal((Color)new Color32(60, 60, 60, 255), field.blueSky.color);
             Assert.False(field.clouds.activeSelf);
 
-            game.Tap("FactionBattleBattleFieldPage.ShowArmys true");
             var left = field.leftArmys[0];
             var right = field.rightArmys[0];
-            Assert.StartsWith("soldier_", left.soldierSprite.spriteName);
+            game.Until(() => left.soldierSprite.spriteName.StartsWith("soldier_"));
             game.Until(() => field.warSmokes[0].isPlaying);
             Assert.InRange(left.transform.localPosition.x, -150f, -100f);
             game.Until(() => !left.gameObject.activeSelf || !right.gameObject.activeSelf);
@@ -138,13 +134,8 @@ namespace Game.Tests
             var row = FactionBattleUI.instance.teamApplyPage.trickPropItems[1];
             game.Until(() => row.TrickNumber == 2);
             Assert.Equal("Inspire Bag", row.trickNameLabel.text);
+            Assert.False(FactionBattleBattleFieldPage.instance.armyContainers[0].activeSelf);
 
-            game.Tap("FactionBattleUI.CurrentPhase Operate");
-            row.adjustNumberControl.PlusButtonOnClick();
-            Assert.Equal(TextManager.GetText("fb_add_out_of_place"), game.Dialog.contentLabel.text);
-            game.Tap("DialogUI.YesButtonOnClick");
-
-            game.Tap("FactionBattleUI.CurrentPhase Join");
             row.adjustNumberControl.PlusButtonOnClick();
             row.adjustNumberControl.PlusButtonOnClick();
             row.adjustNumberControl.PlusButtonOnClick();
@@ -163,47 +154,70 @@ namespace Game.Tests
         [Fact]
         public void OnlyALeaderUsesABagPropAndTheBattleFollowsTheReply()
         {
-            using var game = LoggedIn("FactionBattleUI");
+            using var game = LoggedIn("FactionBattleUI", b => { b["phase"] = 1; b["leader"] = false; b["hourArrive"] = 1; });
             var speed = FactionBattleUI.instance.teamApplyPage.trickPropItems[3];
             game.Until(() => speed.TrickNumber == 1);
-            game.Tap("FactionBattleUI.CurrentPhase Operate");
+            Assert.Equal("Arrives in 1 h", FactionBattleUI.instance.arrivePromptLabel.text);
+            speed.adjustNumberControl.PlusButtonOnClick();
+            Assert.Equal(TextManager.GetText("fb_add_out_of_place"), game.Dialog.contentLabel.text);
+            game.Tap("DialogUI.YesButtonOnClick");
             speed.ItemOnClick();
             Assert.Equal(TextManager.GetText("fb_not_leader"), game.Dialog.contentLabel.text);
             game.Tap("DialogUI.YesButtonOnClick");
 
-            game.Tap("FBMyInfo.iAmLeader true");
+            lock (game.Server.StateLock) ((JsonObject)game.Server.State["factionBattle"])["leader"] = true;
+            game.Tap("FactionBattleUI.SetPageVisible true");
+            game.Until(() => FactionBattleUI.FBMyInfo.iAmLeader);
+            game.Tap("FactionBattleTrickItem[1].ItemOnClick");
+            Assert.Equal(TextManager.GetText("fb_use_only_at_site"), game.Dialog.contentLabel.text);
+            game.Tap("DialogUI.YesButtonOnClick");
             speed.ItemOnClick();
             Assert.Equal("Speed Bag", game.Dialog.titleLabel.text);
             game.Tap("DialogUI.YesButtonOnClick");
             game.Until(() => speed.TrickNumber == 0);
-            Assert.Equal("Arrives in 4 h", FactionBattleUI.instance.arrivePromptLabel.text);
+            Assert.Equal("Arrives in 0 h", FactionBattleUI.instance.arrivePromptLabel.text);
             speed.ItemOnClick();
             Assert.Equal(TextManager.GetText("trick_not_enough"), game.Dialog.contentLabel.text);
             game.Tap("DialogUI.YesButtonOnClick");
 
-            game.Tap("FBMyInfo.troopState AtSite");
+            game.Tap("FactionBattleUI.SetPageVisible true");
+            game.Until(() => FactionBattleUI.FBMyInfo.troopState == FactionTroopState.AtSite);
             game.Tap("FactionBattleTrickItem[1].ItemOnClick");
             game.Tap("DialogUI.YesButtonOnClick");
             game.Until(() => FactionBattleUI.instance.teamApplyPage.teamItems[0].inspireTotalLabel.text == "11");
         }
 
         [Fact]
-        public void BuffDialogCountStaysWithinTheDiamondsAndTheCap()
+        public void BuffUnitsAreBoughtWithinTheDiamonds()
         {
             using var game = LoggedIn("FactionBattleUI");
             var dialog = FactionBattleUI.instance.buffBuyDialog;
-            game.Tap("FactionBattleUI.MyFactionBuff 20");
-            game.Tap("FBBuffBuyDialog.Refresh 20");
+            game.Until(() => FactionBattleUI.instance.buffLabel.text == "Faction buff: 2%");
+            game.Tap("FactionBattleUI.BuffOnClick");
             Assert.Equal("Faction buff: [00bb00]2%[-] + [00bb00]0.1%[-]", dialog.contentLabel.text);
             Assert.Equal("400", dialog.speedUpItemLabel.text);
 
             for (int i = 0; i < 5; i++) dialog.adjustNumberControl.PlusButtonOnClick();
             Assert.Equal(("5", "0"), (dialog.numberLabel.text, dialog.speedUpItemLabel.text));
             dialog.adjustNumberControl.MinusButtonOnClick();
-            Assert.Equal("4", dialog.numberLabel.text);
+            game.Tap("FBBuffBuyDialog.OnClick");
+            game.Until(() => !dialog.IsVisible);
+            Assert.Equal("Faction buff: 2.4%", FactionBattleUI.instance.buffLabel.text);
+            Assert.Equal("100", UISystem.Instance.mainUI.diamondLabel.text);
+            Assert.Equal(100, game.ServerCount(ResourceId.Diamond));
 
-            game.Tap("FactionBattleUI.MyFactionBuff 48");
-            game.Tap("FBBuffBuyDialog.Refresh 48");
+            game.Tap("FactionBattleUI.BuffOnClick");
+            dialog.adjustNumberControl.PlusButtonOnClick();
+            Assert.Equal(("1", "0"), (dialog.numberLabel.text, dialog.speedUpItemLabel.text));
+        }
+
+        [Fact]
+        public void BuffDialogCountStaysWithinTheCap()
+        {
+            using var game = LoggedIn("FactionBattleUI", b => b["buff"] = 48);
+            var dialog = FactionBattleUI.instance.buffBuyDialog;
+            game.Until(() => FactionBattleUI.instance.MyFactionBuff == 48);
+            game.Tap("FactionBattleUI.BuffOnClick");
             dialog.adjustNumberControl.PlusButtonOnClick();
             dialog.adjustNumberControl.PlusButtonOnClick();
             Assert.Equal("2", dialog.numberLabel.text);

@@ -1,5 +1,5 @@
-// The servers' stand-in: the clan arena (the own line-up, the clan's selection) and the faction team's
-// bag of strategy props.
+// The servers' stand-in: the clan arena (the own line-up, the clan's selection, the battles) and the faction
+// battle (its phase, the player's troop, the team's bag of strategy props, the faction's buff).
 using System;
 using SimpleJson;
 using static GameServer.PlayerState;
@@ -13,6 +13,8 @@ namespace GameServer
             JsonObject arena() => (JsonObject)server.State["familyArena"];
             JsonObject family() => (JsonObject)((JsonObject)server.State["player"])["family"];
             JsonObject battle() => (JsonObject)server.State["factionBattle"];
+            JsonObject global() => (JsonObject)server.State["global"];
+            var started = DateTime.UtcNow;
 
             server.On("GetFamilyArenaArmyConfig", body =>
             {
@@ -67,6 +69,36 @@ namespace GameServer
                 return GameServer.Ok();
             });
 
+            server.On("GetFamilyArenaBattleResult", body =>
+            {
+                var reply = GameServer.Ok();
+                reply["battles"] = arena()["battles"];
+                return reply;
+            });
+
+            server.On("GetFactionBattleInfo", body =>
+            {
+                // The join phase (0) lasts joinSeconds from the stand-in's start; then the battle operates (1).
+                if ((DateTime.UtcNow - started).TotalSeconds >= Convert.ToDouble(battle()["joinSeconds"])) battle()["phase"] = 1;
+                var reply = GameServer.Ok();
+                foreach (var key in new[] { "phase", "leader", "troopState", "hourArrive", "buff" }) reply[key] = battle()[key];
+                return reply;
+            });
+
+            server.On("BuyFactionBattleBuff", body =>
+            {
+                long count = Convert.ToInt64(body["count"]);
+                long cost = count * Convert.ToInt64(global()["factionBuffPrice"]);
+                long buff = Convert.ToInt64(battle()["buff"]) + count;
+                if (count <= 0 || buff > Convert.ToInt64(global()["factionBuffTotal"])) return GameServer.Fail("beyond the buff's limit");
+                if (Count(server.State, 5) < cost) return GameServer.Fail("not enough diamonds");
+                battle()["buff"] = buff;
+                var reply = GameServer.Ok();
+                reply["buff"] = buff;
+                reply["leftDiamond"] = Add(server.State, 5, -cost);
+                return reply;
+            });
+
             server.On("GetFactionBattleTrickBagData", body => Bag(server));
 
             server.On("AddFactionBattleTrickBag", body =>
@@ -91,13 +123,14 @@ namespace GameServer
                 JsonObject entry = BagEntry(battle(), propId);
                 if (Convert.ToInt64(entry["num"]) < count) return TrickFail("the bag has not enough props");
                 entry["num"] = Convert.ToInt64(entry["num"]) - count;
-                // 3002 inspires the faction, 3004 speeds the troop up by an hour, 3005 is the sneak.
+                // 3002 inspires the faction, 3004 speeds the troop up by an hour (at 0 it is at the site), 3005 is the sneak.
                 if (propId == 3002) battle()["inspireTotal"] = Convert.ToInt64(battle()["inspireTotal"]) + count;
                 if (propId == 3004) battle()["hourArrive"] = Math.Max(0, Convert.ToInt64(battle()["hourArrive"]) - count);
+                if (propId == 3004 && Convert.ToInt64(battle()["hourArrive"]) == 0) battle()["troopState"] = 1;
                 if (propId == 3005) ((JsonObject)battle()["team"])["nSneakPropUsed"] = 1;
                 var reply = Bag(server);
                 reply["inspireTotal"] = battle()["inspireTotal"];
-                reply["hourArrive"] = battle()["hourArrive"];
+                if (propId == 3004) reply["hourArrive"] = battle()["hourArrive"];
                 reply["team"] = battle()["team"];
                 return reply;
             });
