@@ -85,7 +85,8 @@ public class BattleUI : BaseUI
     /// <summary>
     /// The fight reply (or a fight log): {win (the attacker won), attacker and defender {nick,
     /// icon}, attack (the attacker's armies), heros and armys (the defender's), reward,
-    /// newAPValue}; each army {armyid, num, begin: {num}}. A refused fight can be sent again.
+    /// newAPValue, relicWinEnemy (a won relic fight: the relic enemies beaten)}; each army {armyid,
+    /// num, begin: {num}}. A refused fight can be sent again.
     /// </summary>
     public void FightCallback(JsonObject data, BattleType type)
     {
@@ -146,7 +147,13 @@ public class BattleUI : BaseUI
             else if (type == BattleType.RelicExploration)
             {
                 UISystem.Instance.remainExplorationUI.RemoveExplorationItem();
+                UISystem.Instance.remainExplorationUI.WinEnemy = Convert.ToInt32(data["relicWinEnemy"]);
             }
+        }
+        // The tutorial's fight step is over when its fight is.
+        if (!replay && type == BattleType.Tutorial && TutorialManager.CurrentIndex == TutorialManager.Index_StartFightVSZhangJiao)
+        {
+            TutorialManager.NextStep();
         }
         fightButton.SetActive(false);
         resultPanel.SetActive(true);

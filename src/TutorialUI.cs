@@ -12,6 +12,7 @@ public class TutorialUI : BaseUI
     {
         UISystem.Instance.tutorialUI = this;
         pageGameObject.SetActive(false);
+        TutorialManager.Instance.Event_AfterIndexChange += ShowStep;
     }
 
     public void StartTutorial()
@@ -32,7 +33,9 @@ public class TutorialUI : BaseUI
     }
 
     /// <summary>
-    /// At the go-to-building step the tap stands for reaching the building, which unlocks it.
+    /// At the go-to-building step the tap stands for reaching the building, which unlocks it. At the
+    /// enter-battle step it opens the battle page for the tutorial fight against Zhang Jiao (hero 4);
+    /// the fight's end moves the step on from the fight step.
     /// </summary>
     public void NextButtonOnClick()
     {
@@ -40,7 +43,12 @@ public class TutorialUI : BaseUI
         {
             TutorialManager.UnlockGoToBuilding();
         }
+        if (TutorialManager.CurrentIndex == TutorialManager.Index_EnterBattle)
+        {
+            string enemy = TextManager.GetText("hero_name_4");
+            UISystem.Instance.preBattleUI.BattleType = BattleType.Tutorial;
+            UISystem.Instance.battleUI.BattleFieldPrepare(0, Player.HeadIconId, HeadIconChoosingUI.TranslateNPCNameToHeadiconId(enemy), Player.PlayerName, enemy);
+        }
         TutorialManager.NextStep();
-        ShowStep();
     }
 }

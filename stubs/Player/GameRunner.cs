@@ -63,6 +63,11 @@ namespace UnityPlayer
         public void Tap(string line)
         {
             var tokens = Regex.Matches(line, "\"([^\"]*)\"|(\\S+)").Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value).ToArray();
+            if (tokens[0] == "drag")
+            {
+                Drag(tokens);
+                return;
+            }
             var target = Regex.Match(tokens[0], @"^(\w+)(?:\[(\d+)\])?\.(\w+)$");
             if (!target.Success) throw new ArgumentException("A tap is Type.Member or Type[i].Member: " + tokens[0]);
             // A game script, else an NGUI widget (a UIButton the game wired at run time)
@@ -96,6 +101,23 @@ namespace UnityPlayer
             }
             else if (field != null) field.SetValue(owner, Convert(text, valueType));
             else property.SetValue(owner, Convert(text, valueType));
+        }
+
+        /// <summary>"drag Type.field dx [dy]" (or Type[i].field): a finger drags the scroll view held by the
+        /// script's field by dx, dy, as NGUI passes a drag on: press, one move by the touch's delta, release.</summary>
+        void Drag(string[] tokens)
+        {
+            var target = Regex.Match(tokens.Length > 2 ? tokens[1] : "", @"^(\w+)(?:\[(\d+)\])?\.(\w+)$");
+            if (!target.Success) throw new ArgumentException("A drag is: drag Type.field dx [dy]");
+            var type = game.GetTypes().FirstOrDefault(t => t.Name == target.Groups[1].Value) ?? throw new ArgumentException("No script " + target.Groups[1].Value);
+            var field = type.GetField(target.Groups[3].Value) ?? throw new ArgumentException("No field " + target.Groups[3].Value + " on " + type.Name);
+            var view = (UIScrollView)field.GetValue(Instance(type, target.Groups[2].Success ? int.Parse(target.Groups[2].Value) : 0));
+            var delta = new Vector2((float)Convert(tokens[2], typeof(float)), tokens.Length > 3 ? (float)Convert(tokens[3], typeof(float)) : 0f);
+            UICamera.currentTouch.delta = delta;
+            UICamera.currentTouch.totalDelta = delta;
+            view.Press(true);
+            view.Drag();
+            view.Press(false);
         }
 
         static object Instance(Type type, int index)

@@ -49,6 +49,7 @@ namespace Game.Tests
             Assert.Equal("400", Pre.rewardResources[0].numberLabel.text);
             Assert.False(Pre.rewardResources[2].gameObject.activeSelf);
             Assert.Contains("Infantry", Pre.enemyArmyTable.GetComponentsInChildren<ArmySimpleInfoItem>().Select(i => i.nameLabel.text));
+            Assert.DoesNotContain("RobberDetailItem", game.Screen);
 
             game.Tap("PreBattleUI.ButtonAttackOnClick");
             Assert.False(Pre.IsVisible);
@@ -104,16 +105,6 @@ namespace Game.Tests
             Assert.Equal("Not enough diamonds", game.Dialog.contentLabel.text);
         }
     
-        /// <summary>Swipes the robber list by whole pages (negative: to the next robber).</summary>
-        static void Swipe(int pages)
-        {
-            UIScrollView view = Pre.robberDetailScrollView;
-            UICamera.currentTouch.totalDelta = new Vector2(pages * 300, 0);
-            view.onDragStarted();
-            view.MoveRelative(new Vector3(pages * 720, 0, 0));
-            view.onDragFinished();
-        }
-
         static string[] ArmyOf(RobberDetailItem item)
         {
             return item.armyTable.GetChildList().Select(t => t.GetComponent<ArmySimpleInfoItem>()).Select(i => i.nameLabel.text + " " + i.countLabel.text).ToArray();
@@ -131,9 +122,11 @@ namespace Game.Tests
             Assert.Equal("Yellow Turban Zhang Jiao", PreBattleUI.currentRobberItem.nameLabel.text);
             Assert.Equal(new[] { "Cavalry 500", "Zhang Jiao Lv.10", "Infantry 300" }, ArmyOf(PreBattleUI.currentRobberItem));
             Assert.Equal("x50", PreBattleUI.currentRobberItem.reward2.countLabel.text);
+            Assert.Equal("Rename Card", PreBattleUI.currentRobberItem.reward1.nameLabel.text);
+            Assert.DoesNotContain("enemyNameLabel", game.Screen);
             Assert.True(Pre.arrowIndicatorItem.rightArrow.activeSelf);
 
-            Swipe(-1);
+            game.Tap("drag PreBattleUI.robberDetailScrollView -300");
             Assert.Equal("Robber Zhang Bao", PreBattleUI.currentRobberItem.nameLabel.text);
             Assert.Equal("Food", PreBattleUI.currentRobberItem.reward1.nameLabel.text);
             Assert.True(Pre.arrowIndicatorItem.leftArrow.activeSelf);
@@ -150,7 +143,7 @@ namespace Game.Tests
             Assert.Equal("The robber boss can't be swept", game.Dialog.contentLabel.text);
             game.Tap("DialogUI.YesButtonOnClick");
             int money = Count(ResourceId.Money), food = Count(ResourceId.Food);
-            Swipe(-1);
+            game.Tap("drag PreBattleUI.robberDetailScrollView -300");
             game.Tap("PreBattleUI.ButtonSweepOnClick");
             game.Until(() => Count(ResourceId.SweepCard) == 2);
             Assert.Equal(money + 500, Count(ResourceId.Money));
@@ -172,6 +165,8 @@ namespace Game.Tests
             game.Until(() => game.Dialog != null);
 
             Assert.Equal("There are no robbers at your city", game.Dialog.contentLabel.text);
+            Assert.Equal("Go", game.Dialog.yesLabel.text);
+            Assert.DoesNotContain("noLabel", game.Screen);
             Assert.False(Pre.IsVisible);
         }
     
@@ -220,6 +215,7 @@ namespace Game.Tests
             lock (game.Server.StateLock) Assert.Equal(2, Convert.ToInt32(((JsonObject)game.Server.State["relic"])["winEnemy"]));
             game.Tap("BattleUI.ButtonCloseOnClick");
             Assert.Same(UISystem.Instance.remainExplorationUI, UISystem.CurrentPage);
+            Assert.Contains("winEnemyLabel: 2", game.Screen);
         }
 
         [Fact]
@@ -236,18 +232,22 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheTutorialFightIsSentAndItsResultShows()
+        public void TheTutorialOpensItsFightAndMovesOnWithItsEnd()
         {
-            using var game = TestGame.LoggedIn();
+            using var game = TestGame.LoggedIn(state => state["tutorial"] = "13;2;0");
             int money = Count(ResourceId.Money);
-            game.Tap("PreBattleUI.BattleType Tutorial");
-            game.Tap("BattleUI.BattleFieldPrepare 0 1 24 \"Liu Bei\" \"Zhang Jiao\"");
+            game.Tap("TutorialUI.NextButtonOnClick");
+            Assert.True(Battle.IsVisible);
+            Assert.Equal("Zhang Jiao", Battle.peerNameLabel.text);
+            while (TutorialManager.CurrentIndex < TutorialManager.Index_StartFightVSZhangJiao) game.Tap("TutorialUI.NextButtonOnClick");
             Fight(game);
 
             Assert.Equal("Victory", Battle.resultLabel.text);
-            Assert.Equal("Zhang Jiao", Battle.peerNameLabel.text);
             Assert.Equal(money + 500, Count(ResourceId.Money));
             Assert.Equal(42, Player.AP);
+            Assert.Equal(TutorialManager.Index_EndBattle, TutorialManager.CurrentIndex);
+            Assert.Equal(TextManager.GetText("tutorial_23"), UISystem.Instance.tutorialUI.contentLabel.text);
+            game.Until(() => "23;2;0".Equals(game.Server.State["tutorial"]));
         }
 
         [Fact]

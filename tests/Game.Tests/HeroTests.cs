@@ -30,10 +30,7 @@ namespace Game.Tests
             Assert.True(ui.arrowIndicatorItem.rightArrow.activeSelf);
 
             // A drag to the left by 300 turns to the next page; the view springs onto it.
-            UICamera.currentTouch.totalDelta = new Vector2(-300, 0);
-            ui.scrollView.onDragStarted();
-            ui.scrollView.MoveRelative(new Vector3(-300, 0, 0));
-            ui.scrollView.onDragFinished();
+            game.Tap("drag HeroDetailUI.scrollView -300");
             game.Until(() => Mathf.Abs(ui.scrollView.panel.clipOffset.x - 720) < 0.5f);
             Assert.Equal("Zhang Fei", shown());
             Assert.True(ui.arrowIndicatorItem.leftArrow.activeSelf);

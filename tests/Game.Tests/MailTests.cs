@@ -63,6 +63,7 @@ namespace Game.Tests
 
             Item("Gift for new lords").OnClick();
             Assert.Equal("Some supplies to start with.", mail.mailContentLabel.text);
+            Assert.DoesNotContain("mailTable", game.Screen);
             Assert.Equal(2, mail.attachmentGrid.GetChildList().Count);
             Assert.False(mail.arrowIndicatorItem.rightArrow.activeSelf);
             Assert.Equal("Claim", mail.confirmButtonLabel.text);
@@ -72,6 +73,7 @@ namespace Game.Tests
             Assert.Contains("+1000", game.Screen);
             game.Until(() => mail.mailListPage.activeSelf);
             Assert.DoesNotContain("Gift for new lords", Titles());
+            Assert.DoesNotContain("mailContentLabel", game.Screen);
 
             // Read on the server: the list leaves it out, and reading it again gives nothing.
             Assert.Equal(2, System.Convert.ToInt32(ServerMail(game, 3)["state"]));

@@ -84,7 +84,11 @@ namespace GameServer
                 if (tile == null) return GameServer.Fail("no enemy on the tile");
                 var enemy = (JsonObject)((JsonArray)tile["enemy"])[0];
                 var reply = Fight(state, body, Global(state, "apRobberCut"), Side(enemy["nick"], enemy["icon"], enemy), (JsonObject)tile["reward"]);
-                if (Convert.ToInt32(reply["win"]) == 1) ClearRelicTile(state, tile);
+                if (Convert.ToInt32(reply["win"]) == 1)
+                {
+                    ClearRelicTile(state, tile);
+                    reply["relicWinEnemy"] = ((JsonObject)state["relic"])["winEnemy"];
+                }
                 return reply;
             });
 

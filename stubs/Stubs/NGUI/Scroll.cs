@@ -15,6 +15,7 @@ public class UIScrollView : MonoBehaviour
 
     UIPanel mPanel;
     Vector3 mMomentum = Vector3.zero;
+    bool mDragStarted;
 
     /// <summary>The panel on the same object, added when missing (NGUI requires it).</summary>
     public UIPanel panel
@@ -72,6 +73,34 @@ public class UIScrollView : MonoBehaviour
         co.x -= relative.x;
         co.y -= relative.y;
         panel.clipOffset = co;
+    }
+
+    /// <summary>A touch on the view went down (true) or up (false), as UIDragScrollView passes it on: a press
+    /// stops the view; the release ends a started drag (onDragFinished).</summary>
+    public void Press(bool pressed)
+    {
+        if (!NGUITools.GetActive(this)) return;
+        if (pressed)
+        {
+            mMomentum = Vector3.zero;
+            DisableSpring();
+            mDragStarted = false;
+        }
+        else if (mDragStarted && onDragFinished != null) onDragFinished();
+    }
+
+    /// <summary>The pressed touch moved by UICamera.currentTouch.delta: the first move starts the drag
+    /// (onDragStarted); the content follows the touch along the directions the view moves in.</summary>
+    public void Drag()
+    {
+        if (!NGUITools.GetActive(this)) return;
+        if (!mDragStarted)
+        {
+            mDragStarted = true;
+            if (onDragStarted != null) onDragStarted();
+        }
+        Vector2 delta = UICamera.currentTouch.delta;
+        MoveRelative(new Vector3(canMoveHorizontally ? delta.x : 0f, canMoveVertically ? delta.y : 0f, 0f));
     }
 
     public void DisableSpring()
