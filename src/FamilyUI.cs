@@ -1,4 +1,6 @@
+using System;
 using UnityEngine;
+using SimpleJson;
 
 /// <summary>
 /// The clan page; its arena part is familyArenaContent.
@@ -21,6 +23,27 @@ public class FamilyUI : BaseUI
     public void Init()
     {
         familyArenaContent.Init();
+    }
+
+    /// <summary>
+    /// Showing the page loads the player's clan again, so its members and ranks follow an expel,
+    /// an appoint or a handover.
+    /// </summary>
+    public override void SetPageVisible(bool visible, int popStackCount = 0, int changeVisibleCount = 0)
+    {
+        base.SetPageVisible(visible, popStackCount, changeVisibleCount);
+        if (visible)
+        {
+            NetworkManager.GetFamilyInfo(GetFamilyInfoFinish);
+        }
+    }
+
+    private void GetFamilyInfoFinish(JsonObject data)
+    {
+        if (Convert.ToInt32(data["code"]) == NetworkManager.CODE_OK)
+        {
+            Player.Family = Family.Load((JsonObject)data["family"]);
+        }
     }
 
     /// <summary>

@@ -39,6 +39,7 @@ public class NetworkManager : MonoBehaviour
 
     private AdvancedPomeloClient client;
     private Action reconnectAction;
+    private readonly Dictionary<string, Action<JsonObject>> pushHandlers = new Dictionary<string, Action<JsonObject>>();
     private readonly List<CallBackItem> pendingItems = new List<CallBackItem>();
     private readonly Queue<Action> mainThreadActions = new Queue<Action>();
 
@@ -156,12 +157,34 @@ public class NetworkManager : MonoBehaviour
         NetworkWaitingMask.ShowMask(true, "ConnectGameServer");
         AdvancedPomeloClient newClient = new AdvancedPomeloClient(host, port, OnUnableConnect, null);
         newClient.on("disconnect", data => RunOnMainThread(() => OnLoseConnect(newClient)));
+        foreach (KeyValuePair<string, Action<JsonObject>> pair in pushHandlers)
+        {
+            Listen(newClient, pair.Key, pair.Value);
+        }
         client = newClient;
         client.connect(new JsonObject(), data => RunOnMainThread(() =>
         {
             NetworkWaitingMask.ShowMask(false, "ConnectGameServer");
             onConnected(data);
         }));
+    }
+
+    /// <summary>
+    /// The handler gets each message the game server pushes on the route, on the main thread, on
+    /// this connection and the later ones.
+    /// </summary>
+    public static void OnPush(string route, Action<JsonObject> handler)
+    {
+        Instance.pushHandlers[route] = handler;
+        if (Instance.client != null)
+        {
+            Instance.Listen(Instance.client, route, handler);
+        }
+    }
+
+    private void Listen(AdvancedPomeloClient pomeloClient, string route, Action<JsonObject> handler)
+    {
+        pomeloClient.on(route, data => RunOnMainThread(() => handler(data)));
     }
 
     public void Disconnect()
@@ -722,5 +745,21 @@ public class NetworkManager : MonoBehaviour
     public static void GetSubCityInfo(Action<JsonObject> callback)
     {
         Request("GetSubCityInfo", null, callback);
+    }
+
+    public static void GetFamilyInfo(Action<JsonObject> callback)
+    {
+        Request("GetFamilyInfo", null, callback);
+    }
+
+    /// <summary>
+    /// A chat message to the player of that uid, or to everyone with 0.
+    /// </summary>
+    public static void Chat(string content, int toUid, Action<JsonObject> callback)
+    {
+        JsonObject msg = new JsonObject();
+        msg["content"] = content;
+        msg["toUid"] = toUid;
+        Request("Chat", msg, callback);
     }
 }

@@ -1,20 +1,25 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
+using SimpleJson;
 
 /// <summary>
-/// The chat page: its rows (each an agent hosting a row of the message's kind, taken from the
-/// page's pool) and the player the next message goes to.
+/// The chat page: the typed text goes to the player chosen, else to everyone; each message the
+/// game server pushes shows in a row (an agent hosting a row of the message's kind, taken from
+/// the page's pool), the newest at the end.
 /// </summary>
 public class WorldChatUI : BaseUI
 {
     public ChatAgentItem[] chatAgentItems;
     public UILabel chatTargetLabel;
+    public UIInput chatInput;
     /// <summary>
     /// Holds the rows not in use.
     /// </summary>
     public Transform recycle;
 
     private List<CommonChatItem> recycledChatItems = new List<CommonChatItem>();
+    private List<CommonChatData> messages = new List<CommonChatData>();
 
     public int ChatToUid { get; private set; }
 
@@ -22,6 +27,51 @@ public class WorldChatUI : BaseUI
     {
         UISystem.Instance.worldChatUI = this;
         pageGameObject.SetActive(false);
+        NetworkManager.OnPush("onChat", ReceiveChat);
+    }
+
+    /// <summary>
+    /// An empty text is not sent; a sent one leaves the input.
+    /// </summary>
+    public void ButtonSendOnClick()
+    {
+        string content = chatInput.value.Trim();
+        if (content.Length == 0)
+        {
+            return;
+        }
+        SoundSystem.Instance.PlayUISFX(sfxClipName.sfx_button_press);
+        NetworkManager.Chat(content, ChatToUid, SendChatFinish);
+    }
+
+    private void SendChatFinish(JsonObject data)
+    {
+        if (Convert.ToInt32(data["code"]) == NetworkManager.CODE_OK)
+        {
+            chatInput.value = string.Empty;
+        }
+    }
+
+    private void ReceiveChat(JsonObject data)
+    {
+        CommonChatData message = new CommonChatData();
+        message.uid = Convert.ToInt32(data["uid"]);
+        message.name = Convert.ToString(data["nick"]);
+        message.content = Convert.ToString(data["content"]);
+        message.chatType = (ChatType)Convert.ToInt32(data["chatType"]);
+        messages.Add(message);
+        if (messages.Count > chatAgentItems.Length)
+        {
+            messages.RemoveAt(0);
+        }
+        for (int i = 0; i < chatAgentItems.Length; i++)
+        {
+            chatAgentItems[i].gameObject.SetActive(i < messages.Count);
+            if (i < messages.Count)
+            {
+                chatAgentItems[i].CommonChatData = messages[i];
+            }
+        }
     }
 
     public void SetToPageShowState()

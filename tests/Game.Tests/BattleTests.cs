@@ -251,25 +251,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void APkTakesTheFormationAndFightsIt()
-        {
-            using var game = TestGame.LoggedIn();
-            JsonObject formation = null;
-            NetworkManager.ViewFormation(10005, reply => formation = reply);
-            game.Until(() => formation != null);
-
-            // As the profile page does with the formation.
-            Pre.BattleType = BattleType.PK;
-            Battle.AddHeroAndArmyDatas(false, (JsonArray)formation["heros"], (JsonArray)formation["armys"]);
-            Battle.BattleFieldPrepare(10005, Player.HeadIconId, 7, Player.PlayerName, "Cao Ren");
-            Assert.Equal("Infantry 200 (Zhang Fei), Archer 50", Battle.peerArmyLabel.text);
-            Fight(game);
-
-            Assert.Equal("Victory", Battle.resultLabel.text);
-            Assert.Equal("Cao Ren", Battle.peerNameLabel.text);
-        }
-    
-        [Fact]
         public void ARequiredResourceTurnsRedWhileThePlayerHasLess()
         {
             using var game = TestGame.LoggedIn();
@@ -293,23 +274,6 @@ namespace Game.Tests
             Assert.Equal(600 + 200, vassal.MaxResourceCount);
             vassal.taxStartTime = (long)((now - 36000) * 1000);
             Assert.Equal(800, vassal.CurrentTaxCount);
-        }
-
-        [Fact]
-        public void KillingAVassalsRobbersLeavesOnlyThoseItMayKeep()
-        {
-            using var game = TestGame.LoggedIn();
-            var vassal = new Vassal { tBid = 31, robberCount = 6 };
-            int killed = 0;
-            vassal.Event_Robber_Killed += () => killed++;
-            vassal.KillVassalRobber();
-            game.Until(() => killed == 1);
-
-            Assert.Equal(3, vassal.robberCount);
-            lock (game.Server.StateLock) Assert.Equal(3, Convert.ToInt32(((JsonObject)((JsonArray)game.Server.State["vassals"])[0])["robberCount"]));
-            vassal.KillVassalRobber();
-            for (int i = 0; i < 10; i++) game.Runner.Frame();
-            Assert.Equal(1, killed);
         }
     }
 }

@@ -81,6 +81,7 @@ namespace Game.Tests
             game.Login();
             Assert.Equal(4, TutorialManager.CurrentIndex);
             Assert.True(UISystem.Instance.tutorialUI.IsVisible);
+            Assert.Equal("Build a Field on this lot.", UISystem.Instance.tutorialUI.contentLabel.text);
 
             game.Tap("TutorialUI.NextButtonOnClick");
             game.Until(() => !TutorialManager.IsUploading);

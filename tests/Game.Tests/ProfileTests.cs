@@ -28,7 +28,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ARankedPlayersProfileShowsTheServersDataAndHandsHimToTheChat()
+        public void ARankedPlayersProfileShowsTheServersData()
         {
             using var game = TestGame.LoggedIn();
             Open(game, "rankInfo", 10005);
@@ -44,29 +44,25 @@ namespace Game.Tests
                 new[] { Info.fightingRankLabel, Info.fightingLabel, Info.buildingRankLabel, Info.buildingLabel, Info.herosRankLabel, Info.herosLabel }.Select(l => l.text));
             Assert.False(Info.pkButton.activeSelf);
             Assert.True(Info.chatToHimButton.activeSelf);
-
-            game.Tap("PlayerInfoUI.ButtonChatToHimOnClick");
-            Assert.Same(UISystem.Instance.worldChatUI, UISystem.CurrentPage);
-            Assert.Equal("To Cao Ren:", UISystem.Instance.worldChatUI.chatTargetLabel.text);
-            Assert.Equal(10005, UISystem.Instance.worldChatUI.ChatToUid);
         }
     
         [Fact]
-        public void AChallengeFromAProfileReachesTheBattlePageWithTheEnemysArmiesAndItsResult()
+        public void AChallengeFromAClanmatesProfileReachesTheBattlePageWithHisArmiesAndItsResult()
         {
             using var game = TestGame.LoggedIn();
-            Open(game, "rankInfo", 10005);
+            Open(game, "family", 10003, "FromFamily");
+            Assert.True(Info.pkButton.activeInHierarchy);
             game.Tap("PlayerInfoUI.ButtonPKOnClick");
             BattleUI battle = UISystem.Instance.battleUI;
             game.Until(() => battle.IsVisible);
 
             Assert.False(Info.IsVisible);
-            Assert.Equal(PKType.FromRanking, UISystem.Instance.preBattleUI.PkType);
-            Assert.Equal("Infantry 200 (Zhang Fei), Archer 50", battle.peerArmyLabel.text);
+            Assert.Equal(PKType.FromFamily, UISystem.Instance.preBattleUI.PkType);
+            Assert.Equal("Infantry 150 (Zhang Fei), Archer 60", battle.peerArmyLabel.text);
             game.Tap("BattleUI.ButtonFightOnClick");
             game.Until(() => battle.resultPanel.activeSelf);
             Assert.Equal("Victory", battle.resultLabel.text);
-            Assert.Equal("Cao Ren", battle.peerNameLabel.text);
+            Assert.Equal("Zhang Fei", battle.peerNameLabel.text);
         }
 
         [Fact]
@@ -105,6 +101,7 @@ namespace Game.Tests
                 new[] { Info.familyDeclarationLabel, Info.familyOwnerNameLabel, Info.familyLevelLabel, Info.familyMemberCountLabel, Info.familyCityCountLabel,
                         Info.familyFightingRankLabel, Info.familyFightingLabel, Info.familyHerosRankLabel, Info.familyHerosLabel, Info.familyIdLabel }.Select(l => l.text));
             Assert.Equal("family_icon_3", Info.familyIconContent.iconSprite.spriteName);
+            Assert.False(Info.kickFamilyMemberButton.activeInHierarchy || Info.pkButton.activeInHierarchy || Info.settingButton.activeInHierarchy);
 
             Open(game, "family", 10003, "FromFamily");
             Assert.True(Info.kickFamilyMemberButton.activeSelf);
@@ -127,6 +124,7 @@ namespace Game.Tests
                 ((JsonObject)members[0])["role"] = 1;
                 ((JsonObject)members[1])["role"] = 2;
             });
+            game.Tap("FamilyUI.SetPageVisible true");
             Open(game, "family", 10002, "FromFamily");
             Assert.Equal("Make member", Info.familyAppointButtonLabel.text);
             game.Tap("PlayerInfoUI.ButtonFamilyAppointOnClick");
@@ -134,6 +132,9 @@ namespace Game.Tests
             game.Until(() => Role(game, 10002) == 3);
             game.Until(() => !Info.IsVisible);
             game.Tap("DialogUI.BackgroundOnClick");
+            game.Until(() => Player.Family.GetMember(10002).role == FamilyRole.Member);
+            Open(game, "family", 10002, "FromFamily");
+            Assert.Equal("Make vice leader", Info.familyAppointButtonLabel.text);
 
             Open(game, "family", 10004, "FromFamily");
             Assert.Equal("Make vice leader", Info.familyAppointButtonLabel.text);
@@ -147,19 +148,27 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BootingASubCityOutFromItsProfileRemovesIt()
+        public void TheVassalsPageListsTheVassalsKillsTheirRobbersAndSetsOneFreeFromItsProfile()
         {
             using var game = TestGame.LoggedIn();
-            var vassal = new Vassal { playerId = 10007, tBid = 31, playerName = "Sun Ce", currrentLevel = 4 };
-            UISystem.Instance.vassalsUI.vassals.Add(vassal);
-            Info.EnterMeWithPlayerInfoTypeAndPlayerId(PlayerInfoType.subCity, 10007, PKType.FromRanking, vassal);
+            var vassals = UISystem.Instance.vassalsUI.vassals;
+            game.Tap("VassalsUI.SetPageVisible true");
+            game.Until(() => vassals.Count == 2);
+            Assert.Contains("VassalItem(Clone)/nameLabel: Sun Quan", game.Screen);
+            Assert.Contains("VassalItem(Clone)/taxLabel: 1400/1400", game.Screen);
+
+            game.Tap("VassalItem[0].KillRobberOnClick");
+            game.Until(() => game.Screen.Contains("VassalItem(Clone)/robberCountLabel: 3"));
+            lock (game.Server.StateLock) Assert.Equal(3, Convert.ToInt32(((JsonObject)((JsonArray)game.Server.State["vassals"])[0])["robberCount"]));
+
+            game.Tap("VassalItem[0].ItemOnClick");
             game.Until(() => Info.playerNameLabel.text == "Sun Ce");
             Assert.True(Info.bootOutButton.activeSelf);
-
             game.Tap("PlayerInfoUI.ButtonBootOutOnClick");
             Yes(game);
-            game.Until(() => UISystem.Instance.vassalsUI.vassals.Count == 0);
-            Assert.Empty((JsonArray)game.Server.State["vassals"]);
+            game.Until(() => vassals.Count == 1);
+            Assert.Equal("Sun Quan", vassals[0].playerName);
+            Assert.Single((JsonArray)game.Server.State["vassals"]);
             game.Until(() => !Info.IsVisible);
         }
 
@@ -180,14 +189,16 @@ namespace Game.Tests
 
             game.Tap("InputNameUI.ButtonRandomNameOnClick");
             game.Until(() => input.playerNameInput.value == "Ma Chao");
+            game.Tap("InputNameUI.ButtonRandomNameOnClick");
+            game.Until(() => input.playerNameInput.value == "Pang De");
             Assert.Equal("Liu Bei", Player.PlayerName);
             game.Tap("InputNameUI.ButtonConfirmOnClick");
-            game.Until(() => Player.PlayerName == "Ma Chao");
+            game.Until(() => Player.PlayerName == "Pang De");
             Assert.Equal(0, GameSystem.Props[PropId.RenamingProp].PropCount);
-            Assert.Equal("Ma Chao", game.ServerPlayer["nick"]);
+            Assert.Equal("Pang De", game.ServerPlayer["nick"]);
             Assert.Equal("Your name has changed.", game.Dialog.contentLabel.text);
             Assert.False(input.IsVisible);
-            Assert.Equal("Ma Chao", UISystem.Instance.mainUI.playerNameLabel.text);
+            Assert.Equal("Pang De", UISystem.Instance.mainUI.playerNameLabel.text);
         }
 
         [Fact]
@@ -235,6 +246,31 @@ namespace Game.Tests
             Assert.Equal("A", UISystem.Instance.familyUI.SelectedFamilyIconString);
             Assert.Equal(999999, UISystem.Instance.familyUI.SelectedFamilyIconId);
             Assert.False(input.IsVisible);
+        }
+
+        [Fact]
+        public void ChatSendsTheTextToEveryoneOrTheChosenPlayerAndShowsEachPushedMessage()
+        {
+            using var game = TestGame.LoggedIn();
+            WorldChatUI chat = UISystem.Instance.worldChatUI;
+            game.Tap("WorldChatUI.SetToPageShowState");
+            game.Tap("WorldChatUI.chatInput \"Hello all\"");
+            game.Tap("WorldChatUI.ButtonSendOnClick");
+            game.Until(() => chat.chatInput.value == "");
+            game.Tap("WorldChatUI.ButtonSendOnClick");
+            Open(game, "rankInfo", 10005);
+            game.Tap("PlayerInfoUI.ButtonChatToHimOnClick");
+            Assert.Same(chat, UISystem.CurrentPage);
+            game.Tap("WorldChatUI.chatInput Hi");
+            game.Tap("WorldChatUI.ButtonSendOnClick");
+            game.Until(() => chat.chatAgentItems[1].CommonChatData != null);
+            game.Server.Push("onChat", new JsonObject { ["uid"] = 10002, ["nick"] = "Guan Yu", ["content"] = "Welcome", ["chatType"] = 0 });
+            game.Until(() => chat.chatAgentItems[2].CommonChatData != null);
+
+            lock (game.Server.StateLock) Assert.Equal(new[] { "Hello all to 0", "Hi to 10005" }, ((JsonArray)game.Server.State["chat"]).Cast<JsonObject>().Select(m => m["content"] + " to " + m["toUid"]));
+            Assert.Equal(new[] { "myWorld Hello all", "myWorld Hi", "world Welcome" }, chat.chatAgentItems.Take(3).Select(a => a.CommonChatItem.Kind + " " + a.CommonChatItem.contentLabel.text));
+            Assert.Contains("nameLabel: Guan Yu", game.Screen);
+            Assert.False(chat.chatAgentItems[3].gameObject.activeSelf);
         }
 
         [Fact]

@@ -197,10 +197,14 @@ namespace GameServer
             return null;
         }
 
+        /// <summary>Another player's formation, from what the state holds of that player: its troops and heroes.</summary>
         static JsonObject Formation(JsonObject state, JsonObject body)
         {
-            object formation;
-            return ((JsonObject)state["formations"]).TryGetValue(Convert.ToString(body["uid"]), out formation) ? (JsonObject)formation : null;
+            var records = ProfileRoutes.Records(state, Convert.ToInt64(body["uid"]));
+            var armys = ProfileRoutes.Find(records, "armys");
+            if (armys == null) return null;
+            return new JsonObject { ["nick"] = ProfileRoutes.Find(records, "nick"), ["icon"] = ProfileRoutes.Find(records, "icon"),
+                                    ["heros"] = ProfileRoutes.Find(records, "heros") ?? new JsonArray(), ["armys"] = armys };
         }
 
         /// <summary>The current relic tile, while it has enemies.</summary>

@@ -42,12 +42,18 @@ namespace GameServer
                 return reply;
             });
 
-            // The sub-cities are the vassals.
+            // The sub-cities are the vassals, with their tribute (level, resource, since when: taxMinutes before the first
+            // look, then kept) and robbers.
             server.On("GetSubCityInfo", body =>
             {
                 var subs = new JsonArray();
                 foreach (JsonObject vassal in (JsonArray)server.State["vassals"])
-                    subs.Add(new JsonObject { ["subNick"] = vassal["nick"], ["subLevel"] = vassal["level"], ["uid"] = vassal["uid"], ["tbid"] = vassal["tbid"] });
+                {
+                    if (!vassal.ContainsKey("taxTime"))
+                        vassal["taxTime"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() - Convert.ToInt64(vassal["taxMinutes"]) * 60000;
+                    subs.Add(new JsonObject { ["subNick"] = vassal["nick"], ["subLevel"] = vassal["level"], ["uid"] = vassal["uid"], ["tbid"] = vassal["tbid"],
+                                              ["taxlv"] = vassal["taxlv"], ["taxResID"] = vassal["taxResID"], ["taxTime"] = vassal["taxTime"], ["robberCount"] = vassal["robberCount"] });
+                }
                 var reply = GameServer.Ok();
                 reply["subs"] = subs;
                 return reply;

@@ -1,5 +1,5 @@
 // The servers' stand-in: players' and the clan's profiles, the clan's management (expel, rank, hand over),
-// vassals set free, the player's head icon and name.
+// vassals set free, the player's head icon and name, chat messages.
 // Another player is whatever the state holds of that uid: a formation (formations), a clan member, a vassal.
 using System;
 using System.Collections.Generic;
@@ -48,6 +48,14 @@ namespace GameServer
                 return reply;
             });
 
+            // The player's clan, in the login's form.
+            server.On("GetFamilyInfo", body =>
+            {
+                var reply = GameServer.Ok();
+                reply["family"] = family();
+                return reply;
+            });
+
             server.On("BootOutSubCity", body =>
             {
                 var vassals = (JsonArray)state["vassals"];
@@ -60,7 +68,7 @@ namespace GameServer
                 return GameServer.Fail("no such vassal");
             });
 
-            // The leader and the vice leaders expel those of a lower rank.
+            // The leader and the vice leaders expel those of a lower rank; an expelled member stays a player of the world.
             server.On("KickMember", body =>
             {
                 var me = Member(family(), Convert.ToInt64(player()["uid"]));
@@ -69,6 +77,7 @@ namespace GameServer
                 if (Convert.ToInt32(me["role"]) > 2 || Convert.ToInt32(member["role"]) <= Convert.ToInt32(me["role"]))
                     return GameServer.Fail("no permission");
                 ((JsonArray)family()["members"]).Remove(member);
+                ((JsonObject)state["formations"])[Convert.ToString(member["uid"])] = member;
                 return GameServer.Ok();
             });
 
@@ -134,6 +143,15 @@ namespace GameServer
                 reply["name"] = name;
                 return reply;
             });
+
+            // A message to a player (toUid) or to everyone (0) is kept and pushed to every connected player, the sender too.
+            server.On("Chat", body =>
+            {
+                var message = new JsonObject { ["uid"] = player()["uid"], ["nick"] = player()["nick"], ["content"] = body["content"], ["toUid"] = body["toUid"], ["chatType"] = 0 };
+                ((JsonArray)state["chat"]).Add(message);
+                server.Push("onChat", message);
+                return GameServer.Ok();
+            });
         }
 
         static JsonObject Member(JsonObject family, long uid)
@@ -145,7 +163,7 @@ namespace GameServer
 
         /// <summary>What the state holds of the player of that uid: the player, its formation, its clan
         /// membership, its vassal.</summary>
-        static List<JsonObject> Records(JsonObject state, long uid)
+        internal static List<JsonObject> Records(JsonObject state, long uid)
         {
             var records = new List<JsonObject>();
             var player = (JsonObject)state["player"];
@@ -159,7 +177,7 @@ namespace GameServer
             return records;
         }
 
-        static object Find(List<JsonObject> records, string key)
+        internal static object Find(List<JsonObject> records, string key)
         {
             object value;
             foreach (var record in records)
