@@ -1,4 +1,6 @@
+using System;
 using UnityEngine;
+using SimpleJson;
 
 /// <summary>
 /// The clan page; its arena part is familyArenaContent.
@@ -24,14 +26,24 @@ public class FamilyUI : BaseUI
     }
 
     /// <summary>
-    /// Showing the page lists the arena's battles.
+    /// Showing the page loads the player's clan again, so its members and ranks follow an expel,
+    /// an appoint or a handover, and lists the arena's battles.
     /// </summary>
     public override void SetPageVisible(bool visible, int popStackCount = 0, int changeVisibleCount = 0)
     {
         base.SetPageVisible(visible, popStackCount, changeVisibleCount);
         if (visible)
         {
+            NetworkManager.GetFamilyInfo(GetFamilyInfoFinish);
             familyArenaContent.GetBattleResult();
+        }
+    }
+
+    private void GetFamilyInfoFinish(JsonObject data)
+    {
+        if (Convert.ToInt32(data["code"]) == NetworkManager.CODE_OK)
+        {
+            Player.Family = Family.Load((JsonObject)data["family"]);
         }
     }
 
