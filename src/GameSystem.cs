@@ -123,16 +123,6 @@ public class GameSystem : MonoBehaviour
             hero.Gained = Convert.ToBoolean(item["gained"]);
             Heros[hero.Id] = hero;
         }
-        foreach (JsonObject item in (JsonArray)data["buildings"])
-        {
-            if (item.ContainsKey("heros"))
-            {
-                foreach (object heroId in (JsonArray)item["heros"])
-                {
-                    Buildings[(BuildingId)Convert.ToInt32(item["id"])].Heros.Add(Heros[(HeroId)Convert.ToInt32(heroId)]);
-                }
-            }
-        }
 
         Workers = new Dictionary<WorkerId, Worker>();
         foreach (JsonObject item in (JsonArray)data["workers"])

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using SLGSanGuo.DataClass;
 
 /// <summary>
@@ -107,18 +108,19 @@ public class Hero
     }
 
     /// <summary>
-    /// Moves the hero from its storage's list to the new storage's list (either may be null).
+    /// Moves the hero from its storage's list to the new storage's list (either may be null), each
+    /// through the storage's setter so that its holders hear of it.
     /// </summary>
     public void SetState(HeroState newState, IHeroStorage newStorage)
     {
         if (heroStorage != null)
         {
-            heroStorage.Heros.Remove(this);
+            heroStorage.SetHerosToList(heroStorage.Heros.Where(h => h != this).ToList());
         }
         heroStorage = newStorage;
         if (newStorage != null)
         {
-            newStorage.Heros.Add(this);
+            newStorage.SetHerosToList(new List<Hero>(newStorage.Heros) { this });
         }
         state = newState;
         if (Event_StateChanged != null)

@@ -59,7 +59,10 @@ public class ItemHelper
                 GameSystem.HeroSouls[(HeroId)data.Id].Count += data.Count;
                 return GameSystem.HeroSouls[(HeroId)data.Id].Resource;
             case ItemType.Hero:
-                GameSystem.Heros[(HeroId)data.Id].Gained = true;
+                // A hero gained starts at level 1.
+                Hero hero = GameSystem.Heros[(HeroId)data.Id];
+                hero.Level = Math.Max(hero.Level, 1);
+                hero.Gained = true;
                 return null;
             case ItemType.Soldier:
                 GameSystem.Soldiers[(SoldierId)data.Id].PopulationCount += data.Count;

@@ -45,7 +45,7 @@ namespace GameServer
             switch (type)
             {
                 case 1: Add(state, id, num); break;
-                case 2: Row(state, "heros", id)["gained"] = true; break;
+                case 2: var hero = Row(state, "heros", id); hero["gained"] = true; hero["level"] = Math.Max(Convert.ToInt64(hero["level"]), 1); break;
                 case 3: var soldier = Row(state, "soldiers", id); soldier["num"] = Convert.ToInt64(soldier["num"]) + num; break;
                 case 4: Add(state, Convert.ToInt64(Row(state, "heroSouls", id)["rid"]), num); break;
                 case 5: player["ap"] = Convert.ToInt64(player["ap"]) + num; break;

@@ -153,8 +153,7 @@ namespace Game.Tests
             foreach (JsonObject c in (JsonArray)Fb(game)["condition"]) c["count"] = Convert.ToInt32(c["conditionid"]) == 1 ? 21 : 5;
             game.Start();
             game.Login();
-            var heroes = GameSystem.Heros.Values.Where(h => h.Gained).ToList();
-            UISystem.Instance.heroDetailUI.SetContent(heroes, heroes[0]);
+            game.Tap("HeroUI.HeroOnClick 2");
             foreach (var (page, task) in new[] { ("CityDetailUI", 20), ("HeroDetailUI", 19), ("HeroGroupUI", 18) })
             {
                 game.Tap(page + ".ButtonFacebookShareOnClick");

@@ -19,10 +19,10 @@ namespace Game.Tests
         {
             using var game = new TestGame();
             game.Login();
+            game.Tap("HeroUI.SetPageVisible true");
+            Assert.Contains("herosLabel: Guan Yu, Zhang Fei", game.Screen);
+            game.Tap("HeroUI.HeroOnClick 1");
             var ui = UISystem.Instance.heroDetailUI;
-            var heroes = GameSystem.Heros.Values.Where(h => h.Gained).ToList();
-            ui.SetContent(heroes, heroes[0]);
-            ui.SetPageVisible(true);
             game.Until(() => ui.HeroDetailItemList.All(i => i.Hero != null));
             Func<string> shown = () => ui.HeroDetailItemList.Single(i => Mathf.RoundToInt(i.transform.localPosition.x) == Mathf.RoundToInt(ui.scrollView.panel.clipOffset.x)).nameLabel.text;
             Assert.Equal("Guan Yu", shown());
@@ -40,7 +40,7 @@ namespace Game.Tests
             Assert.False(ui.arrowIndicatorItem.rightArrow.activeSelf);
 
             Assert.DoesNotContain("fx_hero_level_up", game.Screen);
-            heroes[1].Level++;
+            GameSystem.Heros[(HeroId)2].Level++;
             Assert.Contains("fx_hero_level_up", game.Screen);
 
             game.Tap("HeroDetailUI.HeroDetailHelpOnClick");
@@ -50,7 +50,10 @@ namespace Game.Tests
         [Fact]
         public void PresetsAreSavedRenamedAndHiddenAcrossLogins()
         {
-            using var game = new TestGame();
+            using var game = new TestGame(start: false);
+            game.ServerRow("heros", 2)["state"] = (int)HeroState.InArmy;
+            game.ServerRow("heros", 2)["sid"] = (int)SoldierId.Infantry;
+            game.Start();
             game.Login();
             game.Tap("HeroGroupUI.EnterMeFormInvadePage");
             game.Tap("HeroGroupButtonItem[1].ButtonOnClick");
@@ -83,7 +86,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ApplyingAPresetFreesAndPostsTheHeroes()
+        public void ApplyingAPresetFreesAndPostsTheHeroesAndTheTilesLoseTheirBonus()
         {
             using var game = new TestGame();
             game.Login();
@@ -95,9 +98,11 @@ namespace Game.Tests
             var guanYu = GameSystem.Heros[(HeroId)1];
             Assert.Equal(HeroState.InArmy, guanYu.State);
             Assert.Same(GameSystem.Soldiers[SoldierId.Cavalry].InvadeSoldierStorage, guanYu.IHeroStorage);
-            Assert.Empty(GameSystem.Buildings[BuildingId.Field].Heros);
+            Assert.Empty(GameSystem.Buildings[BuildingId.House].Heros);
             Assert.Equal(new[] { GameSystem.Heros[(HeroId)2] }, GameSystem.Soldiers[SoldierId.Archer].InvadeSoldierStorage.Heros);
-            Assert.Empty(GameSystem.Soldiers[SoldierId.Infantry].InvadeSoldierStorage.Heros);
+            Assert.Empty(GameSystem.Buildings[BuildingId.ArmyTrainHouse].Heros);
+            Assert.Contains("buildingItems5/descriptionLabel: Population limit 300, VIP x1 \n", game.Screen);
+            Assert.Contains("buildingItems10/descriptionLabel: Trains soldiers. \n", game.Screen);
             Assert.Equal("2 3", game.ServerRow("heros", 1)["state"] + " " + game.ServerRow("heros", 1)["sid"]);
             Assert.Equal("2 2", game.ServerRow("heros", 2)["state"] + " " + game.ServerRow("heros", 2)["sid"]);
         }

@@ -27,6 +27,7 @@ namespace Game.Tests
             game.Until(() => Player.TraderBuyCount == 1);
 
             Assert.True(GameSystem.Heros[(HeroId)3].Gained);
+            Assert.Equal("1 1", GameSystem.Heros[(HeroId)3].Level + " " + game.ServerRow("heros", 3)["level"]);
             Assert.Contains("diamondLabel: 300", game.Screen);
             Assert.Contains("Buys left: 9", game.Screen);
             Assert.Equal(300, Diamonds(game));
