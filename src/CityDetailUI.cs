@@ -731,9 +731,7 @@ public class CityDetailUI : BaseUI
             cityLevelUpBuildingItems[i].gameObject.SetActive(false);
         }
         cityNameLabel.text = string.Format("{0}{1}", Player.PlayerName, City.CityClassText);
-        // The preview button uses the level table's count minus one as the top level, not the
-        // Level field used above.
-        buttonPreviewUpgrade.SetActive(City.CityLevel < DataManager.GetCityLevelDatas().list.Count - 1);
+        buttonPreviewUpgrade.SetActive(City.CityLevel < cityLevelDatas[cityLevelDatas.Count - 1].Level);
     }
 
     private void RefreshSubCityRequireInfo()

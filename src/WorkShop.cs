@@ -225,10 +225,11 @@ public class WorkShop
 		}
 		else if(NetworkManager.CODE_FAILED == code)
 		{
-			// A failed save rolls back local resources and resets the workshop UI before
-			// reconnecting.
+			// A failed save rolls back local resources, resets the workshop UI and hides the save
+			// bar before reconnecting.
 			CancelProduceEquip();
 			UISystem.Instance.workshopUI.ResetEquipments();
+			UISystem.CloseSaveDialog();
 			NetworkManager.Instance.TryReconnect();
 		}
 	}

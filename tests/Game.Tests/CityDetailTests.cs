@@ -48,5 +48,17 @@ namespace Game.Tests
             Assert.Same(UISystem.Instance.cityLevelUpUI, UISystem.CurrentPage);
             Assert.Equal("city level 4 Town", UISystem.Instance.cityLevelUpUI.cityLevelLabel.text);
         }
+
+        [Fact]
+        public void ThePreviewShowsUpToTheLevelBelowTheTop()
+        {
+            using var game = TestGame.LoggedIn(state => ((JsonObject)state["player"])["cityLevel"] = 11);
+            game.Tap("CityDetailUI.SetPageVisible true");
+            Assert.True(Page.buttonPreviewUpgrade.activeSelf);
+            game.Tap("CityDetailUI.PreviewLevelUpButtonOnClick");
+            Assert.Equal("city level 12 City", UISystem.Instance.cityLevelUpUI.cityLevelLabel.text);
+            City.CityLevel = 12;
+            Assert.False(Page.buttonPreviewUpgrade.activeSelf);
+        }
     }
 }

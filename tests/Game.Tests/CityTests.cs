@@ -103,6 +103,7 @@ namespace Game.Tests
             Assert.Equal(2000, GameSystem.GetResourceCount(ResourceId.Stone));
             Assert.Contains("numberLabel: Stock: 20", game.Screen);
             Assert.Equal(20, game.ServerCount(ResourceId.Brick));
+            Assert.False(UISystem.Instance.saveDialog.pageGameObject.activeInHierarchy);
         }
 
         [Fact]
