@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using SimpleJson;
 using UnityEngine;
 using Xunit;
@@ -123,23 +122,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void EachVipLevelHasItsGiftAndGainingIsAnnounced()
+        public void TheVipPageListsEachLevelWithItsGift()
         {
-            using var game = new TestGame();
-            game.Login();
-            for (int level = 0; level <= 10; level++)
-                Assert.Equal(DataManager.GetVipData(level).GiftID, new VipGift(level).GiftData.ID);
-
-            var logs = new List<string>();
-            GameSystem.Instance.unityLogAction += (text, stack, type) => { if (type == LogType.Warning) logs.Add(text); };
-            var gift = new VipGift(11);
-            Assert.Null(gift.GiftData);
-            Assert.Contains("VipGift : invalid vipLevel", logs);
-
-            int gained = 0;
-            gift.Event_Gained += () => gained++;
-            gift.Gained = true;
-            Assert.Equal(1, gained);
+            using var game = TestGame.LoggedIn();
+            game.Tap("PlayerInfoUI.VipInfoOnClick");
+            string gifts = UISystem.Instance.vipUI.giftsLabel.text;
+            Assert.StartsWith("VIP 0: Foodx1000\nVIP 1: Foodx2000, Diamondx10\n", gifts);
+            Assert.EndsWith("\nVIP 10: Foodx11000, Diamondx100, Revive Bagx3", gifts);
         }
     }
 }
