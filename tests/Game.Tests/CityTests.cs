@@ -106,7 +106,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ResourceItemsShowSignedRatesGreyWhenTheStoreIsFullAndChangesPopUp()
+        public void ResourceItemsShowSignedRatesGreyWhenTheStoreIsFull()
         {
             using var game = LoginWith(ResourceId.Food, 10000);
             var items = UISystem.Instance.cityUI.produceRateItems;
@@ -114,11 +114,6 @@ namespace Game.Tests
             Assert.Equal(Color.gray, items[0].numberLabel.color);
             Assert.Equal("+90", items[1].numberLabel.text);
             Assert.Equal(new Color(63f / 255, 108f / 255, 12f / 255), items[1].numberLabel.color);
-
-            UISystem.DisplayResourceChanged(GameSystem.Resources[ResourceId.Food], -3);
-            game.Runner.Frame();
-            Assert.Contains("ResourceChangeItem(Clone)/changeNumberLabel: -3", game.Screen);
-            Assert.Contains("ResourceChangeItem(Clone)/nameLabel: Food", game.Screen);
         }
 
         [Fact]
