@@ -8,7 +8,6 @@ using SimpleJson;
 public class Family
 {
     public int Id;
-    public string Name;
     public FamilyArenaState ArenaState;
     public List<FamilyMember> MemberList = new List<FamilyMember>();
 
@@ -16,7 +15,6 @@ public class Family
     {
         Family family = new Family();
         family.Id = Convert.ToInt32(data["id"]);
-        family.Name = Convert.ToString(data["name"]);
         family.ArenaState = (FamilyArenaState)Convert.ToInt32(data["arenaState"]);
         foreach (JsonObject member in (JsonArray)data["members"])
         {

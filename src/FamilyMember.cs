@@ -7,14 +7,12 @@ using SimpleJson;
 public class FamilyMember
 {
     public long uid;
-    public string Name;
     public FamilyRole role;
 
     public static FamilyMember Load(JsonObject data)
     {
         FamilyMember member = new FamilyMember();
         member.uid = Convert.ToInt64(data["uid"]);
-        member.Name = Convert.ToString(data["nick"]);
         member.role = (FamilyRole)Convert.ToInt32(data["role"]);
         return member;
     }

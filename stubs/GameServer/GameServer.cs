@@ -96,11 +96,6 @@ namespace GameServer
             foreach (var connection in Connections()) connection.Send(line);
         }
 
-        public int ConnectionCount
-        {
-            get { lock (connections) return connections.Count; }
-        }
-
         public void Start()
         {
             StartHttp();

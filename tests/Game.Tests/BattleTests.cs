@@ -190,7 +190,7 @@ namespace Game.Tests
 
             game.Tap("PreBattleUI.ButtonSweepOnClick");
             game.Until(() => Count(ResourceId.SweepCard) == 2);
-            Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(RewardDialog)).Cast<RewardDialog>(), d => d.gameObject.activeInHierarchy);
+            Assert.Single(Engine.SceneObjects(), g => g.activeInHierarchy && g.GetComponent<RewardDialog>() != null);
             Assert.Equal(stone + 200, Count(ResourceId.Stone));
             Assert.Equal(card + 1, Count((ResourceId)101));
             Assert.Equal("2", relic.winEnemyLabel.text);

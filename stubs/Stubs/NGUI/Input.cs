@@ -21,9 +21,6 @@ public class EventDelegate
     public EventDelegate(Callback call) { Set(call); }
     public EventDelegate(MonoBehaviour target, string methodName) { Set(target, methodName); }
 
-    public MonoBehaviour target { get { return mTarget; } }
-    public string methodName { get { return mMethodName; } }
-
     public bool isValid
     {
         get { return mRawDelegate ? mCachedCallback != null : mTarget != null && !string.IsNullOrEmpty(mMethodName); }
@@ -120,28 +117,6 @@ public class EventDelegate
         }
     }
 
-    public static bool IsValid(List<EventDelegate> list)
-    {
-        if (list != null) foreach (var del in list) if (del != null && del.isValid) return true;
-        return false;
-    }
-
-    public static EventDelegate Set(List<EventDelegate> list, Callback callback)
-    {
-        if (list == null) return null;
-        var del = new EventDelegate(callback);
-        list.Clear();
-        list.Add(del);
-        return del;
-    }
-
-    public static void Set(List<EventDelegate> list, EventDelegate del)
-    {
-        if (list == null) return;
-        list.Clear();
-        list.Add(del);
-    }
-
     public static EventDelegate Add(List<EventDelegate> list, Callback callback) { return Add(list, callback, false); }
 
     /// <summary>Adds the callback unless the list already holds it; returns the list's delegate for it.</summary>
@@ -159,8 +134,6 @@ public class EventDelegate
         return del;
     }
 
-    public static void Add(List<EventDelegate> list, EventDelegate ev) { Add(list, ev, ev.oneShot); }
-
     public static void Add(List<EventDelegate> list, EventDelegate ev, bool oneShot)
     {
         if (ev.mRawDelegate || ev.mTarget == null || string.IsNullOrEmpty(ev.mMethodName))
@@ -176,30 +149,6 @@ public class EventDelegate
         foreach (var existing in list)
             if (existing != null && existing.Equals(ev)) return;
         list.Add(new EventDelegate(ev.mTarget, ev.mMethodName) { oneShot = oneShot });
-    }
-
-    public static bool Remove(List<EventDelegate> list, Callback callback)
-    {
-        if (list == null) return false;
-        for (int i = 0; i < list.Count; i++)
-            if (list[i] != null && list[i].Equals(callback))
-            {
-                list.RemoveAt(i);
-                return true;
-            }
-        return false;
-    }
-
-    public static bool Remove(List<EventDelegate> list, EventDelegate ev)
-    {
-        if (list == null) return false;
-        for (int i = 0; i < list.Count; i++)
-            if (list[i] != null && list[i].Equals(ev))
-            {
-                list.RemoveAt(i);
-                return true;
-            }
-        return false;
     }
 }
 
@@ -294,13 +243,12 @@ public class UISlider : MonoBehaviour
 
 public class UIInput : MonoBehaviour
 {
-    /// <summary>The input whose onChange or onSubmit is running.</summary>
+    /// <summary>The input whose onChange is running.</summary>
     public static UIInput current;
 
     /// <summary>Shows the value, or the default text when the value is empty.</summary>
     public UILabel label;
     public List<EventDelegate> onChange = new List<EventDelegate>();
-    public List<EventDelegate> onSubmit = new List<EventDelegate>();
 
     string mValue = "";
     string mDefaultText = "";
@@ -321,29 +269,17 @@ public class UIInput : MonoBehaviour
         }
     }
 
-    public string defaultText { get { return mDefaultText; } set { mDefaultText = value ?? ""; UpdateLabel(); } }
-
     void UpdateLabel()
     {
         if (label != null) label.text = mValue.Length == 0 ? mDefaultText : mValue;
-    }
-
-    /// <summary>The keyboard's return: runs onSubmit.</summary>
-    public void Submit()
-    {
-        if (current != null || !NGUITools.GetActive(this)) return;
-        current = this;
-        EventDelegate.Execute(onSubmit);
-        current = null;
     }
 }
 
 public class UICamera : MonoBehaviour
 {
-    /// <summary>A touch (or the mouse): where it is and how far it moved.</summary>
+    /// <summary>A touch (or the mouse): how far it moved.</summary>
     public class MouseOrTouch
     {
-        public Vector2 pos;
         public Vector2 delta;
         public Vector2 totalDelta;
     }

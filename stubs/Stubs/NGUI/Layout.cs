@@ -62,7 +62,7 @@ public class UIGrid : MonoBehaviour
 public class UITable : MonoBehaviour
 {
     public enum Direction { Down, Up }
-    public enum Sorting { None, Alphabetic, Horizontal, Vertical, Custom }
+    public enum Sorting { Alphabetic, Horizontal, Vertical, Custom }
     public delegate void OnReposition();
 
     public int columns;
@@ -204,7 +204,6 @@ public class UIWrapContent : MonoBehaviour
         Vector4 clip = mPanel.finalClipRegion;
         Vector3 center = transform.InverseTransformPoint(mPanel.transform.TransformPoint(new Vector3(clip.x, clip.y)));
         float extents = itemSize * mChildren.Count * 0.5f, ext2 = extents * 2f;
-        bool allWithinRange = true;
         for (int i = 0; i < mChildren.Count; i++)
         {
             var t = mChildren[i];
@@ -220,11 +219,9 @@ public class UIWrapContent : MonoBehaviour
                     t.localPosition = pos;
                     UpdateItem(t, i);
                 }
-                else allWithinRange = false;
             }
             else if (mFirstTime) UpdateItem(t, i);
         }
-        mScroll.restrictWithinPanel = !allWithinRange;
     }
 
     protected virtual void UpdateItem(Transform item, int index)

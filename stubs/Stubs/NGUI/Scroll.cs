@@ -3,11 +3,10 @@ using UnityEngine;
 
 public class UIScrollView : MonoBehaviour
 {
-    public enum Movement { Horizontal, Vertical, Unrestricted, Custom }
+    public enum Movement { Horizontal, Vertical, Unrestricted }
     public delegate void OnDragNotification();
 
     public Movement movement = Movement.Horizontal;
-    public bool restrictWithinPanel = true;
     public bool disableDragIfFits;
     /// <summary>Called when a drag starts and when it ends (UICamera.currentTouch holds the touch).</summary>
     public OnDragNotification onDragStarted;
@@ -114,7 +113,6 @@ public class SpringPanel : MonoBehaviour
 {
     public delegate void OnFinished();
 
-    public static SpringPanel current;
     public Vector3 target = Vector3.zero;
     public float strength = 10f;
     public OnFinished onFinished;
@@ -153,9 +151,7 @@ public class SpringPanel : MonoBehaviour
         }
         if (arrived && onFinished != null)
         {
-            current = this;
             onFinished();
-            current = null;
         }
     }
 }

@@ -33,24 +33,6 @@ public static class NGUITools
     public static bool GetActive(GameObject go) { return go != null && go.activeInHierarchy; }
     public static bool GetActive(Behaviour mb) { return mb != null && mb.enabled && mb.gameObject.activeInHierarchy; }
 
-    public static void SetActive(GameObject go, bool state)
-    {
-        if (go != null) go.SetActive(state);
-    }
-
-    /// <summary>Takes the object out of its parent at once (so layouts stop counting it), then destroys it.</summary>
-    public static void Destroy(Object obj)
-    {
-        if (obj == null) return;
-        GameObject go = obj as GameObject ?? (obj is Transform t ? t.gameObject : null);
-        if (go != null)
-        {
-            go.transform.parent = null;
-            Object.Destroy(go);
-        }
-        else Object.Destroy(obj);
-    }
-
     /// <summary>Plays a clip on the UI's audio source; there is no audio device here, so nothing is heard.</summary>
     public static void PlaySound(AudioClip clip) { }
 }

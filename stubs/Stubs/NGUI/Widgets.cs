@@ -13,7 +13,6 @@ public class UIWidget : UIRect
     protected Color mColor = Color.white;
     protected int mWidth = 100;
     protected int mHeight = 100;
-    protected int mDepth;
 
     public Color color
     {
@@ -27,7 +26,6 @@ public class UIWidget : UIRect
         set { Color c = mColor; c.a = value; color = c; }
     }
 
-    public int depth { get { return mDepth; } set { if (mDepth != value) { mDepth = value; MarkAsChanged(); } } }
     public int width { get { return mWidth; } set { if (mWidth != value) { mWidth = value; MarkAsChanged(); } } }
     public int height { get { return mHeight; } set { if (mHeight != value) { mHeight = value; MarkAsChanged(); } } }
 
@@ -37,7 +35,7 @@ public class UIWidget : UIRect
 
 public class UILabel : UIWidget
 {
-    public enum Effect { None, Shadow, Outline, Outline8 }
+    public enum Effect { None, Outline8 }
 
     string mText = "";
     int mFontSize = 16;
@@ -85,14 +83,12 @@ public class UITexture : UIWidget
 public class UISpriteData
 {
     public string name = "Sprite";
-    public int x, y, width, height;
+    public int width, height;
 }
 
 public class UIAtlas : MonoBehaviour
 {
     List<UISpriteData> mSprites = new List<UISpriteData>();
-
-    public List<UISpriteData> spriteList { get { return mSprites; } set { mSprites = value ?? new List<UISpriteData>(); } }
 
     public UISpriteData GetSprite(string name)
     {

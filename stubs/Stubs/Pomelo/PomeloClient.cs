@@ -51,11 +51,6 @@ namespace Pomelo.DotNetClient
             Send(id, route, msg);
         }
 
-        public void notify(string route, JsonObject msg)
-        {
-            Send(0, route, msg);
-        }
-
         public void on(string eventName, Action<JsonObject> action)
         {
             lock (sync)

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (not rebuilt): Application (paths and platform from the Engine settings),
 // Time, Debug with the log callback, Resources (prefabs and text assets under Assets/Resources), PlayerPrefs
-// (kept in the persistent folder), Screen and the immediate-mode GUI (draws nothing).
+// (kept in the persistent folder) and the immediate-mode GUI (draws nothing).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -11,10 +11,10 @@ namespace UnityEngine
 {
     public enum RuntimePlatform
     {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13
+        IPhonePlayer = 8, Android = 11, LinuxPlayer = 13
     }
 
-    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+    public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
 
     public static class Application
     {
@@ -24,11 +24,6 @@ namespace UnityEngine
 
         public static RuntimePlatform platform { get { return Engine.Platform; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
-        public static string version { get { return "1.0.0"; } }
-        public static int targetFrameRate { get; set; }
-        public static bool runInBackground { get; set; }
-        public static string loadedLevelName { get; private set; }
 
         public static string persistentDataPath
         {
@@ -55,7 +50,6 @@ namespace UnityEngine
         public static void LoadLevelAdditive(string name)
         {
             Engine.LoadScene(name);
-            loadedLevelName = name;
         }
 
         public static void RegisterLogCallback(LogCallback handler) { registered = handler; }
@@ -65,9 +59,6 @@ namespace UnityEngine
             registered?.Invoke(condition, stackTrace, type);
             logMessageReceived?.Invoke(condition, stackTrace, type);
         }
-
-        public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
-        public static void Quit() { Debug.Log("Application.Quit"); }
     }
 
     public static class Time
@@ -82,8 +73,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
-
         static void Write(LogType type, object message, string stackTrace)
         {
             string text = message == null ? "Null" : message.ToString();
@@ -92,15 +81,9 @@ namespace UnityEngine
         }
 
         public static void Log(object message) { Write(LogType.Log, message, null); }
-        public static void Log(object message, Object context) { Write(LogType.Log, message, null); }
         public static void LogWarning(object message) { Write(LogType.Warning, message, null); }
-        public static void LogWarning(object message, Object context) { Write(LogType.Warning, message, null); }
         public static void LogError(object message) { Write(LogType.Error, message, null); }
-        public static void LogError(object message, Object context) { Write(LogType.Error, message, null); }
         public static void LogException(Exception e) { Write(LogType.Exception, e.GetType().Name + ": " + e.Message, e.StackTrace); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
     }
 
     public static class Resources
@@ -134,8 +117,6 @@ namespace UnityEngine
             return Directory.GetFiles(folder).Select(f => Load(Path.Combine(path, Path.GetFileNameWithoutExtension(f))))
                 .Where(o => o != null && type.IsInstanceOfType(o)).Distinct().ToArray();
         }
-        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
-        public static void UnloadAsset(Object asset) { }
     }
 
     public static class PlayerPrefs
@@ -171,32 +152,14 @@ namespace UnityEngine
         static string Get(string key) { string v; return Values.TryGetValue(key, out v) ? v : null; }
 
         public static void SetInt(string key, int value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
-        public static void SetFloat(string key, float value) { Set(key, value.ToString("R", CultureInfo.InvariantCulture)); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
         public static int GetInt(string key, int defaultValue = 0) { int v; return int.TryParse(Get(key), NumberStyles.Integer, CultureInfo.InvariantCulture, out v) ? v : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { float v; return float.TryParse(Get(key), NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return Get(key) ?? defaultValue; }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
 
         public static void Save()
         {
             File.WriteAllLines(FilePath, Values.Select(p => Uri.EscapeDataString(p.Key) + "\t" + Uri.EscapeDataString(p.Value)));
         }
-    }
-
-    public static class Screen
-    {
-        public static int width { get { return 1136; } }
-        public static int height { get { return 640; } }
-        public static int sleepTimeout { get; set; }
-    }
-
-    public static class SleepTimeout
-    {
-        public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class GUI

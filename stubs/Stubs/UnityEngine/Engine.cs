@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (not rebuilt): the frame loop and life cycle (Awake, OnEnable, Start, Update,
-// LateUpdate, OnDisable, OnDestroy, OnApplicationPause), coroutines, Invoke, Destroy, Instantiate, scenes as
+// LateUpdate, OnDisable, OnDestroy, OnApplicationPause), coroutines, Destroy, Instantiate, scenes as
 // lists of root scripts, and the inspector's replacement that fills the serialized fields of the game's scripts.
 using System;
 using System.Collections;
@@ -33,14 +33,11 @@ namespace UnityEngine
         static List<GameObject> roots = new List<GameObject>();
         static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static List<Coroutine> coroutines = new List<Coroutine>();
-        static List<InvokeItem> invokes = new List<InvokeItem>();
         static List<Object> pendingDestroy = new List<Object>();
         static Dictionary<string, Type[]> scenes = new Dictionary<string, Type[]>();
         static Dictionary<string, GameObject> templates = new Dictionary<string, GameObject>();
         static Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
         static int suspend;
-
-        class InvokeItem { public MonoBehaviour owner; public string method; public float at; public float repeat; }
 
         static RuntimePlatform ParsePlatform(string text)
         {
@@ -101,7 +98,7 @@ namespace UnityEngine
             foreach (var go in built) Activate(go);
         }
 
-        /// <summary>Runs one frame: Start of new scripts, Update, Invoke, coroutines, LateUpdate, then destruction.</summary>
+        /// <summary>Runs one frame: Start of new scripts, Update, coroutines, LateUpdate, then destruction.</summary>
         public static void Frame()
         {
             Time.frameCount++;
@@ -118,13 +115,6 @@ namespace UnityEngine
                 if (result is IEnumerator routine) StartCoroutine(b, routine);
             }
             RunPhase("Update");
-            foreach (var item in invokes.ToArray())
-            {
-                if (item.owner.destroyed) { invokes.Remove(item); continue; }
-                if (Time.time < item.at) continue;
-                if (item.repeat < 0) invokes.Remove(item); else item.at += Math.Max(item.repeat, FrameTime);
-                Invoke(item.owner, item.method, null);
-            }
             foreach (var c in coroutines.ToArray())
             {
                 if (c.done || c.owner.destroyed || !c.owner.gameObject.activeInHierarchy) { c.done = true; coroutines.Remove(c); continue; }
@@ -289,7 +279,7 @@ namespace UnityEngine
             return true;
         }
 
-        // ---------------------------------------------------------------- coroutines and Invoke
+        // ---------------------------------------------------------------- coroutines
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
@@ -330,21 +320,6 @@ namespace UnityEngine
                 c.done = true;
                 coroutines.Remove(c);
             }
-        }
-
-        internal static void ScheduleInvoke(MonoBehaviour owner, string method, float time, float repeat)
-        {
-            invokes.Add(new InvokeItem { owner = owner, method = method, at = Time.time + time, repeat = repeat });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Any(i => i.owner == owner && i.method == method);
         }
 
         // ---------------------------------------------------------------- destruction
@@ -389,7 +364,6 @@ namespace UnityEngine
         {
             Sleep(b);
             StopCoroutines(b, c => true);
-            CancelInvoke(b, null);
             if (b.awoken) Call(b, "OnDestroy");
             behaviours.Remove(b);
             b.destroyed = true;
@@ -715,19 +689,15 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal string methodName;
         internal bool done;
         internal object wait;
         internal float resumeAt;
         internal int lastFrame;
 
-        internal bool Runs(IEnumerator r) { return ReferenceEquals(routine, r); }
-
         internal bool Ready()
         {
             if (wait is WWW www) return www.isDone;
             if (wait is Coroutine other) return other.done;
-            if (wait is AsyncOperation op) return op.isDone;
             if (Time.frameCount <= lastFrame) return false;
             if (wait is WaitForSeconds) return Time.time >= resumeAt;
             return true;
@@ -738,13 +708,5 @@ namespace UnityEngine
     {
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0f; } }
     }
 }

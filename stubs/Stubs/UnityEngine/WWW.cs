@@ -19,16 +19,12 @@ namespace UnityEngine
         byte[] data;
         AssetBundle bundle;
 
-        public string url { get; private set; }
         public string error { get; private set; }
         public bool isDone { get { return done; } }
-        public float progress { get { return done ? 1f : 0f; } }
-        public byte[] bytes { get { return data; } }
         public string text { get { return data == null ? "" : Encoding.UTF8.GetString(data); } }
 
         public WWW(string url)
         {
-            this.url = url;
             if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
             {
                 Task.Run(async () =>
@@ -87,10 +83,6 @@ namespace UnityEngine
             }
         }
 
-        public bool Contains(string name) { return assets.ContainsKey(name); }
-
-        public Object mainAsset { get { return assets.Count == 0 ? null : Load(assets.Keys.First()); } }
-
         /// <summary>Builds the named asset: an object of the class its "type" names, with the other keys as fields.</summary>
         public Object Load(string name)
         {
@@ -112,8 +104,6 @@ namespace UnityEngine
             return asset != null && type.IsInstanceOfType(asset) ? asset : null;
         }
 
-        public Object[] LoadAll() { return assets.Keys.Select(k => Load(k)).ToArray(); }
-
         public void Unload(bool unloadAllLoadedObjects) { }
 
         static readonly JsonSerializerOptions options = new JsonSerializerOptions
@@ -132,14 +122,6 @@ namespace UnityEngine
         public AndroidJavaClass(string className) { this.className = className; }
 
         public void CallStatic(string methodName, params object[] args) { Record(methodName, args); }
-
-        public T CallStatic<T>(string methodName, params object[] args)
-        {
-            Record(methodName, args);
-            return default(T);
-        }
-
-        public T GetStatic<T>(string fieldName) { return default(T); }
 
         void Record(string methodName, object[] args)
         {
