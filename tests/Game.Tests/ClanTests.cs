@@ -96,7 +96,7 @@ namespace Game.Tests
         {
             using var game = LoggedIn("FamilyUI");
             var grid = UISystem.Instance.familyUI.familyArenaContent.resultGrid;
-            game.Until(() => grid.transform.Cast<Transform>().Count() == 3);
+            game.Until(() => grid.transform.Cast<object>().Count() == 3);
             var item = grid.GetComponentsInChildren<FamilyArenaBattleResultItem>()[1];
 
             Assert.Equal(new[] { "2", "Wei", "Lose", "Peach Garden", "Win" }, new[] { item.indexLabel, item.attackerLabel, item.attackerWinLabel, item.defencerLabel, item.defencerWinLabel }.Select(l => l.text));

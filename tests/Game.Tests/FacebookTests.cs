@@ -137,7 +137,7 @@ namespace Game.Tests
             var friends = FacebookSdk.Friends.ToList();
             FacebookSdk.Friends.RemoveRange(2, 3);
             game.Tap("FacebookUI.TabInviteFriendOnClick");
-            Assert.Equal(2, Page.wrapContent.transform.Cast<Transform>().Count());
+            Assert.Equal(2, Page.wrapContent.transform.Cast<object>().Count());
 
             FacebookSdk.Friends = friends;
             game.Tap("FacebookUI.TabInviteFriendOnClick");
