@@ -326,9 +326,7 @@ public class BuildingItem : MonoBehaviour
 			}
 			else
 			{
-				// Only one blank here while the built case passes two arguments; DescriptionText
-				// must not use {1} when the level is 0 or Format throws.
-				str = string.Format(Building.DescriptionText , string.Empty );
+				str = string.Format(Building.DescriptionText , string.Empty , string.Empty );
 			}
 		}
 		else
@@ -363,7 +361,7 @@ public class BuildingItem : MonoBehaviour
 			}
 			else
 			{
-				str = string.Format(Building.DescriptionText , string.Empty );
+				str = string.Format(Building.DescriptionText , string.Empty , string.Empty );
 			}
 		}
 		else if (Building.BuildingLevelData.Effect == 1)
@@ -399,7 +397,7 @@ public class BuildingItem : MonoBehaviour
 			}
 			else
 			{
-				str = string.Format(Building.DescriptionText , string.Empty );
+				str = string.Format(Building.DescriptionText , string.Empty , string.Empty );
 			}
 		}
 		else if (Building.BuildingLevelData.Effect == 6)
@@ -433,7 +431,7 @@ public class BuildingItem : MonoBehaviour
 			}
 			else
 			{
-				str = string.Format(Building.DescriptionText , string.Empty );
+				str = string.Format(Building.DescriptionText , string.Empty , string.Empty );
 			}
 		}
 		else if (Building.Id == BuildingId.ArmyTrainHouse)

@@ -72,29 +72,30 @@ public class GameSystem : MonoBehaviour
     }
 
     /// <summary>
-    /// Fills the player's state from the login reply.
+    /// Fills the player's state from the login reply. A login after a lost connection updates the
+    /// objects loaded before, to which the pages are bound.
     /// </summary>
     public static void LoadPlayerData(JsonObject data)
     {
         Instance.enabled = true;
+        bool first = Resources == null;
         resourceDatas = DataManager.GetResourceDatas();
         JsonObject player = (JsonObject)data["player"];
         Player.Load(player);
         City.Load(player);
 
-        Resources = new Dictionary<ResourceId, Resource>();
+        Resources = Resources ?? new Dictionary<ResourceId, Resource>();
         foreach (JsonObject item in (JsonArray)data["resources"])
         {
-            Resource resource = new Resource((ResourceId)Convert.ToInt32(item["id"]));
+            Resource resource = Loaded(Resources, (ResourceId)Convert.ToInt32(item["id"]), id => new Resource(id));
             resource.ResourceCount = Convert.ToInt32(item["num"]);
             resource.ProduceRate = Convert.ToInt32(item["rate"]);
-            Resources[resource.Id] = resource;
         }
 
-        Buildings = new Dictionary<BuildingId, Building>();
+        Buildings = Buildings ?? new Dictionary<BuildingId, Building>();
         foreach (BuildingId id in Enum.GetValues(typeof(BuildingId)))
         {
-            Buildings[id] = new Building(id) { BuildState = BuildState.Built };
+            Loaded(Buildings, id, b => new Building(b) { BuildState = BuildState.Built });
         }
         foreach (JsonObject item in (JsonArray)data["buildings"])
         {
@@ -104,30 +105,27 @@ public class GameSystem : MonoBehaviour
             building.BuildingRemainingTime = Convert.ToSingle(item["remain"]);
         }
 
-        Soldiers = new Dictionary<SoldierId, Soldier>();
+        Soldiers = Soldiers ?? new Dictionary<SoldierId, Soldier>();
         foreach (JsonObject item in (JsonArray)data["soldiers"])
         {
-            Soldier soldier = new Soldier((SoldierId)Convert.ToInt32(item["id"]));
+            Soldier soldier = Loaded(Soldiers, (SoldierId)Convert.ToInt32(item["id"]), id => new Soldier(id));
             soldier.PopulationCount = Convert.ToInt32(item["num"]);
             soldier.Level = Convert.ToInt32(item["level"]);
-            Soldiers[soldier.Id] = soldier;
         }
 
-        Heros = new Dictionary<HeroId, Hero>();
+        Heros = Heros ?? new Dictionary<HeroId, Hero>();
         foreach (JsonObject item in (JsonArray)data["heros"])
         {
-            Hero hero = new Hero((HeroId)Convert.ToInt32(item["id"]));
+            Hero hero = Loaded(Heros, (HeroId)Convert.ToInt32(item["id"]), id => new Hero(id));
             hero.Level = Convert.ToInt32(item["level"]);
             hero.Gained = Convert.ToBoolean(item["gained"]);
-            Heros[hero.Id] = hero;
         }
 
-        Workers = new Dictionary<WorkerId, Worker>();
+        Workers = Workers ?? new Dictionary<WorkerId, Worker>();
         foreach (JsonObject item in (JsonArray)data["workers"])
         {
-            Worker worker = new Worker((WorkerId)Convert.ToInt32(item["id"]));
+            Worker worker = Loaded(Workers, (WorkerId)Convert.ToInt32(item["id"]), id => new Worker(id));
             worker.PopulationCount = Convert.ToInt32(item["num"]);
-            Workers[worker.Id] = worker;
         }
 
         Props = new Dictionary<PropId, Prop>();
@@ -144,7 +142,23 @@ public class GameSystem : MonoBehaviour
             HeroSouls[soul.Id] = soul;
         }
         LoadHeroPosts((JsonArray)data["heros"]);
-        WatchTotals();
+        if (first)
+        {
+            WatchTotals();
+        }
+    }
+
+    /// <summary>
+    /// The object of that id loaded before, else a new one.
+    /// </summary>
+    private static T Loaded<K, T>(Dictionary<K, T> loaded, K id, Func<K, T> create)
+    {
+        T value;
+        if (!loaded.TryGetValue(id, out value))
+        {
+            loaded[id] = value = create(id);
+        }
+        return value;
     }
 
     /// <summary>

@@ -4,7 +4,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The pages' initialisation, prepared at start-up and run one step a frame once the player's
-/// data has arrived; the loading page shows its progress.
+/// data has arrived; the loading page shows its progress. It runs once: a later login updates the
+/// state the pages are bound to.
 /// </summary>
 public class InitHelper
 {
@@ -29,6 +30,7 @@ public class InitHelper
             CurrentProgress++;
             yield return null;
         }
+        steps = new List<Action>();
         onFinish();
     }
 }

@@ -271,11 +271,12 @@ public class UISystem : MonoBehaviour
     }
 
     /// <summary>
-    /// Asks to spend diamonds: the confirm button carries the cost.
+    /// Asks to spend diamonds: the confirm button carries the cost; a dialog with only a confirm
+    /// button also gets a No, so the player can decline.
     /// </summary>
     public static void ShowDiamondCostDialog(string content, string title, int diamondCost, ConfirmStyle style, Action<bool> onResult)
     {
-        ShowDialog(content, title, style, XiaoChanStyle.normal, onResult,
+        ShowDialog(content, title, style == ConfirmStyle.Yes ? ConfirmStyle.YesNo : style, XiaoChanStyle.normal, onResult,
                    null, string.Format(TextManager.GetText("diamond_cost_"), diamondCost));
     }
 

@@ -74,8 +74,13 @@ public class WorldChatUI : BaseUI
         }
     }
 
+    /// <summary>
+    /// Opens the page with everyone as the target.
+    /// </summary>
     public void SetToPageShowState()
     {
+        ChatToUid = 0;
+        chatTargetLabel.text = string.Empty;
         SetPageVisible(true);
     }
 

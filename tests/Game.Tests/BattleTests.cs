@@ -53,6 +53,7 @@ namespace Game.Tests
 
             game.Tap("PreBattleUI.ButtonAttackOnClick");
             Assert.False(Pre.IsVisible);
+            Assert.DoesNotContain("resultLabel", game.Screen);
             Assert.Equal("Infantry 150 (Zhang Bao), Archer 60", Battle.peerArmyLabel.text);
             Fight(game);
 
@@ -74,6 +75,12 @@ namespace Game.Tests
             game.Tap("PreBattleUI.ButtonSearchOnClick");
             CloseTip(game);
             game.Until(() => Pre.enemyNameLabel.text == "Zhang Bao");
+
+            game.Tap("PreBattleUI.ButtonAttackOnClick");
+            Assert.True(game.Dialog.noButton.activeSelf);
+            game.Tap("DialogUI.NoButtonOnClick");
+            Assert.Equal(500, Count(ResourceId.Diamond));
+            Assert.Equal(5, Player.AP);
 
             game.Tap("PreBattleUI.ButtonAttackOnClick");
             Assert.Equal("Buy action points?\nYou can buy 3 more times today", game.Dialog.contentLabel.text);
@@ -247,7 +254,7 @@ namespace Game.Tests
             Assert.Equal(42, Player.AP);
             Assert.Equal(TutorialManager.Index_EndBattle, TutorialManager.CurrentIndex);
             Assert.Equal(TextManager.GetText("tutorial_23"), UISystem.Instance.tutorialUI.contentLabel.text);
-            game.Until(() => "23;2;0".Equals(game.Server.State["tutorial"]));
+            game.Until(() => { lock (game.Server.StateLock) return "23;2;0".Equals(game.Server.State["tutorial"]); });
         }
 
         [Fact]

@@ -25,9 +25,9 @@ namespace Game.Tests
         [Fact]
         public void BuildingTilesShowTheirEffectWithTheHeroBonusAndOpenTheirPages()
         {
-            using var game = new TestGame();
-            game.Login();
-            Assert.Contains("buildingItems5/descriptionLabel: Population limit 300, VIP x1 ([6699fa]+50[-])", game.Screen);
+            // Guan Yu at level 10 has his store house skill, and is posted there.
+            using var game = TestGame.LoggedIn(state => ((JsonArray)state["heros"])[0] = new JsonObject { ["id"] = 1, ["level"] = 10, ["gained"] = true, ["state"] = 1, ["sid"] = 5 });
+            Assert.Contains("buildingItems4/descriptionLabel: Stores 10000 of each resource ([6699fa]+1000[-])", game.Screen);
             Assert.Contains("buildingItems10/descriptionLabel: Trains soldiers. Training time -[6699fa]10%[-]", game.Screen);
             Assert.Contains("buildingItems13/descriptionLabel: Marches  faster", game.Screen);
 

@@ -118,6 +118,7 @@ namespace Game.Tests
             var left = field.leftArmys[0];
             var right = field.rightArmys[0];
             game.Until(() => left.soldierSprite.spriteName.StartsWith("soldier_"));
+            Assert.Equal(10, game.Screen.Split("soldierSprite").Length - 1);
             game.Until(() => field.warSmokes[0].isPlaying);
             Assert.InRange(left.transform.localPosition.x, -150f, -100f);
             game.Until(() => !left.gameObject.activeSelf || !right.gameObject.activeSelf);
@@ -135,6 +136,7 @@ namespace Game.Tests
             game.Until(() => row.TrickNumber == 2);
             Assert.Equal("Inspire Bag", row.trickNameLabel.text);
             Assert.False(FactionBattleBattleFieldPage.instance.armyContainers[0].activeSelf);
+            Assert.DoesNotContain("soldierSprite", game.Screen);
 
             row.adjustNumberControl.PlusButtonOnClick();
             row.adjustNumberControl.PlusButtonOnClick();

@@ -72,12 +72,18 @@ namespace Game.Tests
             game.Tap("WorkshopUI.SetPageVisible true");
             game.Tap("AdjustNumberControl.PlusButtonOnClick");
             Assert.True(UISystem.Instance.saveDialog.pageGameObject.activeInHierarchy);
+            var grid = UISystem.Instance.workshopUI.equipmentGrid;
+            int rows = grid.GetChildList().Count;
 
             game.Server.StopGameServer();
             game.Server.StartGameServer();
             game.Until(() => WorkShop.Instance.newEquips.Count == 0 && UISystem.CurrentPage == UISystem.Instance.cityUI);
             Assert.False(UISystem.Instance.saveDialog.pageGameObject.activeInHierarchy);
             Assert.Equal(20, GameSystem.GetResourceCount(ResourceId.Brick));
+            game.Tap("WorkshopUI.SetPageVisible true");
+            Assert.Equal(rows, grid.GetChildList().Count);
+            Assert.Contains("numberLabel: Stock: 20", game.Screen);
+            Assert.DoesNotContain("Stock: 22", game.Screen);
         }
 
         [Fact]

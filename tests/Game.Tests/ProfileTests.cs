@@ -271,6 +271,13 @@ namespace Game.Tests
             Assert.Equal(new[] { "myWorld Hello all", "myWorld Hi", "world Welcome" }, chat.chatAgentItems.Take(3).Select(a => a.CommonChatItem.Kind + " " + a.CommonChatItem.contentLabel.text));
             Assert.Contains("nameLabel: Guan Yu", game.Screen);
             Assert.False(chat.chatAgentItems[3].gameObject.activeSelf);
+
+            game.Tap("WorldChatUI.SetToPageShowState");
+            Assert.Equal("", chat.chatTargetLabel.text);
+            game.Tap("WorldChatUI.chatInput Back");
+            game.Tap("WorldChatUI.ButtonSendOnClick");
+            game.Until(() => chat.chatInput.value == "");
+            lock (game.Server.StateLock) Assert.Equal(0L, Convert.ToInt64(((JsonObject)((JsonArray)game.Server.State["chat"])[2])["toUid"]));
         }
 
         [Fact]

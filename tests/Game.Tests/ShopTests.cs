@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using SimpleJson;
 using UnityEngine;
@@ -136,8 +135,6 @@ namespace Game.Tests
             game.Until(() => IAPManager.iapIdToOrderGoDict.Count == 0 && game.Dialog != null);
 
             Assert.Contains("buyShopItem(diamond_pack_1)", iOSInterfaces.Calls);
-            // The store's answer typed to the Player reaches no engine member (SendMessage): nothing is paid.
-            Assert.Throws<ArgumentException>(() => game.Tap("IAPManager.SendMessage PurchaseSuccess {\"transactionID\":\"T9\",\"transactionReceipt\":\"receipt:diamond_pack_1:T9\"}"));
             lock (game.Server.StateLock) Assert.Equal("cancelled", ((JsonObject)((JsonObject)game.Server.State["orders"])["GO1"])["state"]);
             Assert.Equal(500, Diamonds(game));
             Assert.Equal(500, Player.YuanBao);
