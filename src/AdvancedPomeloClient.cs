@@ -11,10 +11,12 @@ public class AdvancedPomeloClient : PomeloClient {
 	private Action<string> onLoseConnectAction;
 
 	/// <summary>
-	/// loseConnAct is accepted but not stored in onLoseConnectAction.
+	/// loseConnAct, when given, is called once the connection closes.
 	/// </summary>
 	public AdvancedPomeloClient(string host, int port, Action<string> unableConnAct, Action<string> loseConnAct) : base(host, port) {
 		onUnableConnectAction = unableConnAct;
+		onLoseConnectAction = loseConnAct;
+		on("disconnect", data => { if (onLoseConnectAction != null) onLoseConnectAction("disconnect"); });
 	}
 	
 	/// <summary>

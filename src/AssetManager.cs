@@ -85,12 +85,16 @@ public class AssetManager
         return 0;
     }
 	
-	private static void ExtractZipFile(string archiveFilenameIn, string password, string outFolder)
+	/// <summary>
+	/// False when the archive could not be read or written out whole.
+	/// </summary>
+	private static bool ExtractZipFile(string archiveFilenameIn, string password, string outFolder)
     {
         ZipFile zf = null;
+		FileStream fs = null;
 		
 		try {
-			FileStream fs = File.OpenRead(archiveFilenameIn);
+			fs = File.OpenRead(archiveFilenameIn);
 			zf = new ZipFile(fs);
 			if (!String.IsNullOrEmpty(password))
 			{
@@ -127,12 +131,17 @@ public class AssetManager
 		} catch (Exception aex) {
 			Debug.LogError(string.Format("解包数据出错！-{0}", aex.ToString()));
 			DataEyeTools.ReportSystemErrorEvent("err_art_zip_extract", "err_art_zip_extract", aex.ToString());
+			return false;
 		} finally {
 			if (zf != null) {
 				zf.IsStreamOwner = true;
 				zf.Close();
 			}
+			if (fs != null) {
+				fs.Close();
+			}
 		}
+		return true;
     }
 	
 	private static bool IsPathInsideFolder(string folder, string path)
@@ -225,6 +234,7 @@ public class AssetManager
 			DataEyeTools.ReportSystemErrorEvent("err_LoadPackedData1", "err_LoadPackedData1", ex.ToString());
 			UISystem.ShowDialog("LoadPackedData WWW Exception, game will restart", string.Empty, ConfirmStyle.Yes, 
 				XiaoChanStyle.normal, ExceptionConfirmCallback, null, "OK", string.Empty, true);
+			yield break;
 		}
 		
 		yield return www;
@@ -246,6 +256,7 @@ public class AssetManager
 			}
 			onFinish(www.error, loadObject);
 		}
+		www.Dispose();
 	}
 
 	public static void ExceptionConfirmCallback(bool result)
@@ -350,6 +361,8 @@ public class AssetManager
 				verifyArtZipFinish = true;
 			}
 		} else {
+			// Keeps GameManager from verifying again, and so from showing this dialog every frame.
+			verifyArtZipStart = true;
 			UISystem.ShowDialog(LocalizationTool.GetText("verify_art_file_failed"), string.Empty, ConfirmStyle.NoButton, 
             	XiaoChanStyle.naughty, null, null, string.Empty, string.Empty, true);
 		}
@@ -462,7 +475,13 @@ public class AssetManager
 		string artZipFilePath = PERSISTENT_DATA_PATH + "/ArtBundles.zip";
 		string artUnzipPath = PERSISTENT_DATA_PATH;
 		Debug.Log("artZipFilePath : " + artZipFilePath);
-		ExtractZipFile(artZipFilePath, null, artUnzipPath);
+		// A failed unpacking leaves neither the zip nor the art version, so the art is verified as
+		// missing and unpacked again.
+		if (!ExtractZipFile(artZipFilePath, null, artUnzipPath))
+		{
+			DeleteArtZipFile();
+			RemoveArtVersionFile();
+		}
 		zipExtracted = true;
 		Debug.Log("解包美术资源完成");
 	}
@@ -533,11 +552,11 @@ public class AssetManager
 		string fullFilePath = PERSISTENT_DATA_PATH + "/" + fileName;
 		string unzipPath = PERSISTENT_DATA_PATH + "/unzip";
 		
-		AssetManager.ExtractZipFile(fullFilePath, null, unzipPath);
+		// A failed unpacking fails the verification.
+		bool verifyPassed = AssetManager.ExtractZipFile(fullFilePath, null, unzipPath);
 		
-		string[] downloadedFiles = Directory.GetFiles(unzipPath, "*.unity3d", SearchOption.AllDirectories);
+		string[] downloadedFiles = verifyPassed ? Directory.GetFiles(unzipPath, "*.unity3d", SearchOption.AllDirectories) : new string[0];
 		MD5 md5Hasher = MD5.Create();
-		bool verifyPassed = true;
 		foreach (string dldFile in downloadedFiles) {
 			byte[] fileData = System.IO.File.ReadAllBytes(dldFile);
 			string md5Value = System.BitConverter.ToString(md5Hasher.ComputeHash(fileData)).Replace("-",string.Empty).ToLower();
@@ -547,7 +566,7 @@ public class AssetManager
 				string verify = verifyInfo[dldFilePath].ToString();
 				verifyPassed = md5Value.Equals(verify);
 				if (verifyPassed) {
-					string destPath = dldFile.Replace("unzip", "DataClass");
+					string destPath = PERSISTENT_DATA_PATH + "/DataClass/" + dldFilePath;
 					try {
 						string destDir = Path.GetDirectoryName(destPath);
 						if (! Directory.Exists(destDir))
@@ -557,6 +576,8 @@ public class AssetManager
 						File.Copy(dldFile, destPath, true);
 					} catch (Exception aex) {
 						Debug.LogError(aex);
+						verifyPassed = false;
+						break;
 					}
 				} else {
 					break;
@@ -570,7 +591,9 @@ public class AssetManager
 		}
 		
 		File.Delete(fullFilePath);
-		Directory.Delete(unzipPath, true);
+		if (Directory.Exists(unzipPath)) {
+			Directory.Delete(unzipPath, true);
+		}
 		if (verifyPassed) {
 			string dataVersionFilePath = PERSISTENT_DATA_PATH + "/" + DATA_VERSION_FILE_NAME;
 			File.WriteAllText(dataVersionFilePath, SERVER_DATA_VERSION.ToString());

@@ -458,7 +458,7 @@ public class Constant
                 else
                     eventWelcomeNotFound = true;
             }
-            // The loop breaks early once the families in this test have all hit a gap.
+            // The loop breaks early once every family has hit a gap.
             if (eventHero1notFound && eventHero2notFound != false
                 && eventHero3notFound != false && eventResource1notFound != false
                 && eventResource2notFound != false && eventRobber1notFound != false
@@ -466,7 +466,8 @@ public class Constant
                 && eventComplete1notFound != false && eventTask1notFound != false
                 && eventDiscount1notFound != false && eventKillRobber1notFound != false
                 && eventTaxNote1notFound != false && eventTaxNote2notFound != false
-                && eventWelcomeNotFound != false)
+                && eventWelcomeNotFound != false && eventProp1notFound != false
+                && eventSecretShopnotFound != false)
             {
 
                 break;

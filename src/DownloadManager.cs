@@ -23,6 +23,7 @@ public class DownloadManager
 	
 	bool verifyFileDownloaded;
 	bool fileDownloaded;
+	bool fileDownloadFailed;
 	
 	Action<JsonObject> verifyFileDownloadCallback;
 	Action<string> fileDownloadCallback;
@@ -30,7 +31,7 @@ public class DownloadManager
 	
 	/// <summary>
 	/// Callbacks are raised here, from the caller's update loop, rather than from the download code
-	/// that sets the flags.
+	/// that sets the flags; a failed data file download is started again here too.
 	/// </summary>
 	public void Update()
 	{
@@ -43,6 +44,11 @@ public class DownloadManager
 		{
 			fileDownloaded = false;
 			if(fileDownloadCallback!=null) fileDownloadCallback(dataFile);
+		}
+		if(fileDownloadFailed)
+		{
+			fileDownloadFailed = false;
+			DownloadDataFile(fileDownloadCallback);
 		}
 	}
 	
@@ -77,8 +83,8 @@ public class DownloadManager
 	{
 		fileDownloadCallback = callback;
 		
-		// Counts attempts; every call after the first only shows an error dialog, the wording
-		// changing from the seventh attempt.
+		// Counts attempts; every call after the first shows an error dialog and downloads again,
+		// up to the seventh, which only shows that updating failed.
 		AssetManager.DOWNLOAD_SERVER_DATA_COUNT ++;
 		if(AssetManager.DOWNLOAD_SERVER_DATA_COUNT > 1)
 		{
@@ -89,8 +95,8 @@ public class DownloadManager
 			else
 			{
 				UISystem.ShowDialog(TextManager.GetText("sync_server_data_error"));
+				return;
 			}
-			return;
 		}
         GameManager.Phase = GamePhase.DownloadServerData;
 		
@@ -100,12 +106,16 @@ public class DownloadManager
 		
 		WebClient client = new WebClient();
 		// Completion arrives off the main thread, so only a flag is set and Update raises the
-		// callback; a failed download sets nothing.
+		// callback, or downloads again after a failure.
 		client.DownloadFileCompleted += (object sender, AsyncCompletedEventArgs e) => {
 			UnityEngine.Debug.Log(sender.ToString());
 			if(e.Error==null)
 			{
 				fileDownloaded = true;
+			}
+			else
+			{
+				fileDownloadFailed = true;
 			}
 		};		
 		client.DownloadFileAsync(new System.Uri(address), AssetManager.PERSISTENT_DATA_PATH + "/" + dataFile);

@@ -455,6 +455,13 @@ public class GameManager : MonoBehaviour
             serverInfoReceived = true;
             NetworkManager.Instance.ActiveGame(1);
         }
+        else
+        {
+            // As after a failed address query: the query is sent again in 2 seconds, and this
+            // request after it.
+            queryServerAddressFailed = true;
+            queryServerAddressTimer = 2f;
+        }
     }
 
     /// <summary>

@@ -59,6 +59,7 @@ public class NotificationManager
             if (androidPlugin != null)
             {
                 androidPlugin.CallStatic("CancelAll");
+                androidPlugin.Dispose();
             }
         }
 
@@ -198,6 +199,7 @@ public class NotificationManager
                     }
 
                     PlayerProfile.SaveAndroidNotificationID(notificationID);
+                    androidPlugin.Dispose();
                 }
             }
             else
@@ -224,6 +226,7 @@ public class NotificationManager
                     {
                         Debug.LogWarning(e.ToString());
                     }
+                    androidPlugin.Dispose();
                 }
             }
         } 

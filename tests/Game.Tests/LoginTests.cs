@@ -87,6 +87,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheGameServerClientTellsOfALostConnection()
+        {
+            using var game = new TestGame(start: false);
+            string lost = null;
+            var client = new AdvancedPomeloClient(game.Server.Host, game.Server.TcpPort, error => { }, error => lost = error);
+            Assert.True(client.connect(new SimpleJson.JsonObject(), data => { }));
+
+            game.Server.StopGameServer();
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => lost != null, 5000));
+        }
+
+        [Fact]
         public void GlobalSettingsReachConstantAndTurnOnTheOutLog()
         {
             using var game = new TestGame(start: false);

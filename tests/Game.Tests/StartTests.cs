@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
@@ -25,6 +26,18 @@ namespace Game.Tests
             Assert.True(GameManager.Instance.gameLaunchUI.pageObject.activeInHierarchy);
             Assert.Contains("Server 1 open", game.Screen);
             Assert.Contains("Server 2 busy", game.Screen);
+        }
+
+        [Fact]
+        public void OnIPhoneAFailedDeviceIdReplaceIsAskedAgain()
+        {
+            using var game = new TestGame(start: false);
+            int asked = 0;
+            game.Server.OnHttp("/idfa", query => ++asked == 1 ? GameServer.GameServer.Fail("busy") : GameServer.GameServer.Ok());
+            game.Start(RuntimePlatform.IPhonePlayer);
+
+            game.Until(() => GameManager.Instance.ServerListReceived);
+            Assert.Equal(2, asked);
         }
 
         [Fact]
@@ -56,6 +69,35 @@ namespace Game.Tests
                 game.Start();
                 game.UntilLoginPage();
                 Assert.Equal(copied, File.GetLastWriteTimeUtc(Path.Combine(game.Persistent, "ArtBundles.zip")));
+            }
+            finally
+            {
+                File.WriteAllBytes(packaged, placeholder);
+            }
+        }
+
+        [Fact]
+        public void AnArtZipThatFailsToUnpackEndsInTheReinstallDialog()
+        {
+            string packaged = Path.Combine(TestGame.projectRoot, "Assets", "StreamingAssets", "ArtBundles.zip");
+            byte[] placeholder = File.ReadAllBytes(packaged);
+            using (var zip = ZipFile.Open(packaged, ZipArchiveMode.Update))
+            using (var writer = new StreamWriter(zip.CreateEntry("UI/Zz.unity3d").Open())) writer.Write(new string('a', 1000));
+            // The last entry's data starts with a block type that deflate does not have: an empty file is written.
+            byte[] bytes = File.ReadAllBytes(packaged);
+            int name = bytes.AsSpan().IndexOf("UI/Zz.unity3d"u8);
+            bytes[name + 13 + BitConverter.ToUInt16(bytes, name - 2)] |= 6;
+            File.WriteAllBytes(packaged, bytes);
+            try
+            {
+                using var game = new TestGame();
+                game.UntilLoginPage();
+                game.Tap("InitialUI.StartButtonOnClick");
+                game.Until(() => game.Dialog != null || UISystem.CurrentPage == UISystem.Instance.cityUI);
+                game.Runner.Frame();
+
+                Assert.Equal(TextManager.GetText("verify_art_file_failed"), game.Dialog.contentLabel.text);
+                Assert.Single(Engine.SceneObjects(), g => g.activeInHierarchy && g.GetComponent<DialogUI>() != null);
             }
             finally
             {
@@ -97,11 +139,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void HotDataWithAWrongMd5IsNotInstalled()
+        public void HotDataWithAWrongMd5IsNotInstalledButDownloadedAgain()
         {
             using var game = new TestGame(start: false);
             game.Server.DataFolder = Directory.CreateTempSubdirectory("game-data").FullName;
             string bundle = HotTextBundle(game.Server.DataFolder, 2);
+            string good = File.ReadAllText(bundle);
             game.Server.SetDataVersion(2);
             game.Start();
 
@@ -113,6 +156,29 @@ namespace Game.Tests
             Assert.Equal(TextManager.GetText("verify_server_data_failed"), game.Dialog.contentLabel.text);
             Assert.False(File.Exists(Path.Combine(game.Persistent, "AssetBundleVersion.txt")));
             Assert.DoesNotContain("Level {0}", File.ReadAllText(Path.Combine(game.Persistent, "DataClass", "TextDatas.unity3d")));
+
+            File.WriteAllText(bundle, good);
+            game.Until(() => File.Exists(Path.Combine(game.Persistent, "AssetBundleVersion.txt")));
+            Assert.Equal(good, File.ReadAllText(Path.Combine(game.Persistent, "DataClass", "TextDatas.unity3d")));
+        }
+
+        [Fact]
+        public void AFailedHotDataDownloadIsTriedAgain()
+        {
+            using var game = new TestGame(start: false);
+            game.Server.DataFolder = Directory.CreateTempSubdirectory("game-data").FullName;
+            string folder = Path.GetDirectoryName(HotTextBundle(game.Server.DataFolder, 2));
+            game.Server.SetDataVersion(2);
+            game.Start();
+
+            // Without its folder the data server answers the zip with "not found".
+            game.Until(() => AssetManager.SERVER_DATA_VERSION == 2);
+            Directory.Move(folder, folder + "-away");
+            game.Until(() => game.Dialog != null);
+            Directory.Move(folder + "-away", folder);
+
+            game.Login();
+            Assert.Contains("cityLevelLabel: Level 3", game.Screen);
         }
     }
 }
