@@ -32,6 +32,11 @@ public class BuildingItem : MonoBehaviour
 					Player.Instance.Event_VipLevelChanged -= Vipchanged;
 				}
 			}
+			// The previous building's training button goes, so buttons and click handlers do not
+			// stack on this tile.
+			if (trainingButton != null) {
+				Destroy(trainingButton);
+			}
 			// Refresh runs before the null check, so assigning null throws; callers must always
 			// assign a building.
 			building = value;
@@ -53,9 +58,9 @@ public class BuildingItem : MonoBehaviour
 					building.Event_ProduceImpact_Changed += OnImpactChanged;
 				}
 				if (building.Id == BuildingId.ArmyTrainHouse) {
-					// A new UIButton is added on every assignment of a matching building, so
-					// reassigning stacks buttons and click handlers on this object.
-					UIButton _uiButton = gameObject.AddComponent<UIButton>();
+					// A new UIButton is added on every assignment of a matching building; the
+					// previous one was destroyed above.
+					UIButton _uiButton = trainingButton = gameObject.AddComponent<UIButton>();
 					_uiButton.tweenTarget = image.gameObject;
 					EventDelegate.Add(_uiButton.onClick, delegate() {
 						// The lambda reads the Building property at click time, so it follows
@@ -73,7 +78,7 @@ public class BuildingItem : MonoBehaviour
 					});
 				}
 				else if (building.Id == BuildingId.HeroTrainHouse) {
-					UIButton _uiButton = gameObject.AddComponent<UIButton>();
+					UIButton _uiButton = trainingButton = gameObject.AddComponent<UIButton>();
 					_uiButton.tweenTarget = image.gameObject;
 					EventDelegate.Add(_uiButton.onClick, delegate() {
 						if (Building.Level > 0 && Building.BuildState != BuildState.Building) {
@@ -88,7 +93,7 @@ public class BuildingItem : MonoBehaviour
 					});
 				}
 				else if (building.Id == BuildingId.ArmyAcademy) {
-					UIButton _uiButton = gameObject.AddComponent<UIButton>();
+					UIButton _uiButton = trainingButton = gameObject.AddComponent<UIButton>();
 					_uiButton.tweenTarget = image.gameObject;
 					EventDelegate.Add(_uiButton.onClick, delegate() {
 						if (Building.Level > 0 && Building.BuildState != BuildState.Building) {
@@ -103,7 +108,7 @@ public class BuildingItem : MonoBehaviour
 					});
 				}
 				else if (building.Id == BuildingId.Altar) {
-					UIButton _uiButton = gameObject.AddComponent<UIButton>();
+					UIButton _uiButton = trainingButton = gameObject.AddComponent<UIButton>();
 					_uiButton.tweenTarget = image.gameObject;
 					EventDelegate.Add(_uiButton.onClick, delegate() {
 						if (Building.Level > 0 && Building.BuildState != BuildState.Building) {
@@ -122,6 +127,7 @@ public class BuildingItem : MonoBehaviour
 	}
 	
 	private List<Hero> heroForEventList = new List<Hero>();
+	private UIButton trainingButton;
 
 	private void Start()
 	{

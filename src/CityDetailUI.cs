@@ -300,6 +300,8 @@ public class CityDetailUI : BaseUI
         {
             cityDetailItem.RepositionChild();
         }
+        // Cleared in the frame it was used, so a section queued before the next stage is kept.
+        needRepositionItemPrior1.Clear();
         StartCoroutine(RepositionPrior2Item());
     }
 
@@ -310,12 +312,11 @@ public class CityDetailUI : BaseUI
     IEnumerator RepositionPrior2Item()
     {
         yield return new WaitForSeconds(0.0f);
-        // Prior1 is cleared one stage late, after the frame in which it was used.
-        needRepositionItemPrior1.Clear();
         foreach (var cityDetailItem in needRepositionItemPrior2)
         {
             cityDetailItem.RepositionChild();
         }
+        needRepositionItemPrior2.Clear();
         StartCoroutine(RepositionPrior3Item());
     }
 
@@ -326,7 +327,6 @@ public class CityDetailUI : BaseUI
     IEnumerator RepositionPrior3Item()
     {
         yield return new WaitForSeconds(0.0f);
-        needRepositionItemPrior2.Clear();
         cityDetailItemTable.Reposition();
     }
 

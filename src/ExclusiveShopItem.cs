@@ -152,6 +152,15 @@ public class ExclusiveShopItem : MonoBehaviour {
     /// This overload matches the resource event's signature and only forwards to the parameterless
     /// one.
     /// </summary>
+    void OnDestroy()
+    {
+        // A destroyed item leaves the diamond event it joined in Reset.
+        if (mTraderData != null)
+        {
+            GameSystem.Resources[ResourceId.Diamond].Event_CountChanged -= UpdateCostLabelColor;
+        }
+    }
+
     void UpdateCostLabelColor(Resource whichResource)
     {
         UpdateCostLabelColor();

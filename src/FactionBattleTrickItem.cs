@@ -165,17 +165,18 @@ public class FactionBattleTrickItem : MonoBehaviour
     {
         if (FactionBattleUI.CurrentPhase == FactionBattlePhase.Join)
         {
+            int oldTempNumber = trickTempNumber;
             if (GameSystem.Props[(PropId)trickPropId].PropCount>0)
             {
                 // Item 3005 is limited: once either the pending or the committed count is above 1,
-                // further changes are refused with a dialog and the count is left as it was.
+                // further increases are refused with a dialog and the count is left as it was.
                 if (trickPropId != 3005)
                 {
                     this.trickTempNumber += count;
                 }
                 else
                 {
-                    if (this.trickTempNumber > 1 || this.trickNumber > 1)
+                    if (count > 0 && (this.trickTempNumber > 1 || this.trickNumber > 1))
                     {
                         UISystem.ShowDialog(TextManager.GetText("fb_add_out_of_place"), string.Empty, ConfirmStyle.Yes, XiaoChanStyle.normal, null, null, string.Empty, string.Empty, true);
                     }
@@ -190,9 +191,8 @@ public class FactionBattleTrickItem : MonoBehaviour
             // 5.
             trickNumberLabel.text=string.Format("{0}",TrickNumber+trickTempNumber);
 
-            // This is reported even when the stock check above skipped the change, so the page
-            // total can move while trickTempNumber does not.
-            FactionBattleUI.instance.teamApplyPage.FactionBattleTrickPropCountChange(count);
+            // Only the change the pending count took is reported, so the page total stays with it.
+            FactionBattleUI.instance.teamApplyPage.FactionBattleTrickPropCountChange(trickTempNumber - oldTempNumber);
 
             if (count!=0)
             {

@@ -80,9 +80,9 @@ public class HeroDetailUI : BaseUI {
 			int pageIndex = heroList.IndexOf(initHero);
 			UnityEngine.Vector3 pos = scrollView.transform.localPosition;
 			// Scrolls so that the initial hero's page is shown. For example, with pageIndex 2 and
-			// pos.x 0, pos.x becomes -1440.
+			// pos.x 0, the view moves by -1440; only x moves.
 			pos.x = -(pageIndex * 720 - UnityEngine.Mathf.Abs(pos.x));
-			scrollView.MoveRelative(pos);
+			scrollView.MoveRelative(new UnityEngine.Vector3(pos.x, 0f, 0f));
 			// With a single hero, the item is filled directly here.
 			if(heroList.Count == 1) {
 				heroDetailItemList[0].Hero = initHero;

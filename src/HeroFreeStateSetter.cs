@@ -141,10 +141,17 @@ public class HeroFreeStateSetter
 			SetHeroInFamilyTeamFree();
 		}
 
-		// Success is reported once the chain finishes; the list passed to this lambda is ignored,
-		// and Event_SetFailed is not called here.
+		// Once the chain finishes, heroes that could not be freed are reported as a failure, else
+		// success.
 		mTaskChain.Run ((failedHeroList)=>{
-			if (Event_SetSuccess != null)
+			if (failedHeroList.Count > 0)
+			{
+				if (Event_SetFailed != null)
+				{
+					Event_SetFailed (failedHeroList);
+				}
+			}
+			else if (Event_SetSuccess != null)
 			{
 				Event_SetSuccess ();
 			}

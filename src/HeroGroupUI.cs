@@ -379,7 +379,9 @@ public class HeroGroupUI : BaseUI {
                     // from their own start, so with MAX_HERO_GROUP_COUNT = 5, lineid 6 becomes
                     // building preset 2.
                     if (string.IsNullOrEmpty(heroGroupName)) {
-                        heroGroupName = string.Format(LocalizationTool.GetText("default_hero_group_name_"), lineid + 1);
+                        heroGroupName = lineid < Constant.MAX_HERO_GROUP_COUNT
+                            ? string.Format(LocalizationTool.GetText("default_hero_group_name_"), lineid + 1)
+                            : string.Format(LocalizationTool.GetText("default_building_hero_group_name_"), lineid + 1 - Constant.MAX_HERO_GROUP_COUNT);
                     }
                 } else {
                     if (lineid < Constant.MAX_HERO_GROUP_COUNT) {

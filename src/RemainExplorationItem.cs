@@ -82,9 +82,8 @@ public class RemainExplorationItem : MonoBehaviour {
 			}
 			
 			
-			// The top panel always takes the first reward, but resAtlas is only refreshed above
-			// when this is not the current step.
-			UISystem.Instance.remainExplorationUI.targetResAtlas = resAtlas;
+			// The top panel always takes the first reward with its own atlas.
+			UISystem.Instance.remainExplorationUI.targetResAtlas = resList[0].SpriteAtlas;
 			UISystem.Instance.remainExplorationUI.targetResSprite.spriteName	= resList[0].SpriteNameText;
 		}
 	}

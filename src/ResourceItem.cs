@@ -29,6 +29,13 @@ public class ResourceItem : MonoBehaviour
         get { return resource; }
         set
         {
+            // The previous resource's handlers go, so it no longer rewrites this label.
+            if (resource != null)
+            {
+                resource.Event_CountChanged -= ResourceCountChanged;
+                resource.Event_CountChanged -= ResourceCountChangedForRate;
+                resource.Event_ProduceRateChanged -= ResourceProduceRateChanged;
+            }
             resource = value;
 
             sprite.spriteName = resource.SpriteNameText;
@@ -64,8 +71,8 @@ public class ResourceItem : MonoBehaviour
 
             RefreshTextColor();
 
-            // Each mode unhooks the other mode's handlers before hooking its own, so a resource
-            // never updates the label twice.
+            // Each mode unhooks the other mode's handlers and its own before hooking its own, so a
+            // resource never updates the label twice.
             switch (resourceNumberType)
             {
                 case ResourceNumberType.SyncCount:
@@ -73,6 +80,7 @@ public class ResourceItem : MonoBehaviour
                     {
                         resource.Event_ProduceRateChanged -= ResourceProduceRateChanged;
                         resource.Event_CountChanged -= ResourceCountChangedForRate;
+                        resource.Event_CountChanged -= ResourceCountChanged;
 
                         resource.Event_CountChanged += ResourceCountChanged;
                         NumberText = resource.ResourceCount.ToString();
@@ -82,6 +90,8 @@ public class ResourceItem : MonoBehaviour
                     if (resource != null)
                     {
                         resource.Event_CountChanged -= ResourceCountChanged;
+                        resource.Event_CountChanged -= ResourceCountChangedForRate;
+                        resource.Event_ProduceRateChanged -= ResourceProduceRateChanged;
                         // In rate mode a count change also redraws, since the rate is reread then
                         // too.
                         resource.Event_CountChanged += ResourceCountChangedForRate;
@@ -148,6 +158,22 @@ public class ResourceItem : MonoBehaviour
     {
         GameSystem.Buildings[BuildingId.StoreHouse].Event_LevelChanged += HandleStoreHouseLevelChanged;
         GameSystem.Buildings[BuildingId.StoreHouse].Event_ProduceImpact_Changed += HandleStoreHouseProduceImpactChanged;
+    }
+
+    /// <summary>
+    /// Releases what Init and the number type hooked (both after the resource is set), so nothing
+    /// calls into a destroyed item.
+    /// </summary>
+    void OnDestroy()
+    {
+        if (resource != null)
+        {
+            GameSystem.Buildings[BuildingId.StoreHouse].Event_LevelChanged -= HandleStoreHouseLevelChanged;
+            GameSystem.Buildings[BuildingId.StoreHouse].Event_ProduceImpact_Changed -= HandleStoreHouseProduceImpactChanged;
+            resource.Event_CountChanged -= ResourceCountChanged;
+            resource.Event_CountChanged -= ResourceCountChangedForRate;
+            resource.Event_ProduceRateChanged -= ResourceProduceRateChanged;
+        }
     }
 
     void ResourceCountChanged(Resource resource)

@@ -151,6 +151,13 @@ namespace Game.Tests
             game.Until(() => row.TrickNumber == 3);
             Assert.Equal(0, row.TrickTempNumber);
             Assert.Equal(1, GameSystem.Props[(PropId)3002].PropCount);
+
+            // With none left in stock a minus changes nothing, the page total neither.
+            row.adjustNumberControl.PlusButtonOnClick();
+            game.Tap("FactionBattleTeamApplyPage.ConfirmTrickOnClick");
+            game.Until(() => row.TrickNumber == 4);
+            row.adjustNumberControl.MinusButtonOnClick();
+            Assert.Equal("4 0", row.trickNumberLabel.text + " " + FactionBattleUI.instance.teamApplyPage.trickTotalLabel.text);
         }
 
         [Fact]

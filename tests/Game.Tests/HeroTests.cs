@@ -21,8 +21,10 @@ namespace Game.Tests
             game.Login();
             game.Tap("HeroUI.SetPageVisible true");
             Assert.Contains("herosLabel: Guan Yu, Zhang Fei", game.Screen);
-            game.Tap("HeroUI.HeroOnClick 1");
             var ui = UISystem.Instance.heroDetailUI;
+            ui.scrollView.transform.localPosition = new Vector3(0, -40, 0);
+            game.Tap("HeroUI.HeroOnClick 1");
+            Assert.Equal(-40f, ui.scrollView.transform.localPosition.y);
             game.Until(() => ui.HeroDetailItemList.All(i => i.Hero != null));
             Func<string> shown = () => ui.HeroDetailItemList.Single(i => Mathf.RoundToInt(i.transform.localPosition.x) == Mathf.RoundToInt(ui.scrollView.panel.clipOffset.x)).nameLabel.text;
             Assert.Equal("Guan Yu", shown());
@@ -118,6 +120,24 @@ namespace Game.Tests
             Assert.Equal(string.Format(TextManager.GetText("dispatch_success_but_hero_failed_"), "Zhao Yun"), game.Dialog.contentLabel.text);
             Assert.Equal(HeroState.Free, GameSystem.Heros[(HeroId)3].State);
             Assert.Equal(HeroState.InArmy, GameSystem.Heros[(HeroId)1].State);
+        }
+
+        [Fact]
+        public void AHeroTheServerDoesNotFreeStopsThePreset()
+        {
+            using var game = new TestGame(start: false);
+            game.ServerRow("heros", 2)["state"] = (int)HeroState.InArmy;
+            game.ServerRow("heros", 2)["sid"] = (int)SoldierId.Infantry;
+            game.Server.On("DispatchBuildingHeros", body => GameServer.GameServer.Fail("busy"));
+            game.Start();
+            game.Login();
+            game.Tap("HeroGroupUI.EnterMeFormInvadePage");
+            game.Tap("HeroGroupUI.ButtonApplyCurrentHeroGroups");
+            game.Until(() => game.Dialog != null);
+
+            Assert.Equal(string.Format(TextManager.GetText("dispatch_success_but_hero_failed_"), "Guan Yu"), game.Dialog.contentLabel.text);
+            Assert.Equal(HeroState.Free, GameSystem.Heros[(HeroId)2].State);
+            Assert.Equal(HeroState.InBuilding, GameSystem.Heros[(HeroId)1].State);
         }
 
         [Fact]
