@@ -148,10 +148,6 @@ public class ExclusiveShopItem : MonoBehaviour {
         mItemData.ShowInfoDialog();
     }
 
-    /// <summary>
-    /// This overload matches the resource event's signature and only forwards to the parameterless
-    /// one.
-    /// </summary>
     void OnDestroy()
     {
         // A destroyed item leaves the diamond event it joined in Reset.
@@ -161,6 +157,10 @@ public class ExclusiveShopItem : MonoBehaviour {
         }
     }
 
+    /// <summary>
+    /// This overload matches the resource event's signature and only forwards to the parameterless
+    /// one.
+    /// </summary>
     void UpdateCostLabelColor(Resource whichResource)
     {
         UpdateCostLabelColor();
