@@ -148,6 +148,15 @@ public class ExclusiveShopItem : MonoBehaviour {
         mItemData.ShowInfoDialog();
     }
 
+    void OnDestroy()
+    {
+        // A destroyed item leaves the diamond event it joined in Reset.
+        if (mTraderData != null)
+        {
+            GameSystem.Resources[ResourceId.Diamond].Event_CountChanged -= UpdateCostLabelColor;
+        }
+    }
+
     /// <summary>
     /// This overload matches the resource event's signature and only forwards to the parameterless
     /// one.
