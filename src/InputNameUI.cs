@@ -32,10 +32,10 @@ public class InputNameUI : BaseUI
     }
 
     /// <summary>
-    /// Defaults to the rename prop. The success handler updates the count of RenamingProp
-    /// regardless of this value.
+    /// Defaults to the rename prop. The success handler updates the count of this prop.
     /// </summary>
     private PropId mPropId = PropId.RenamingProp;
+    private string mNewName;//the name the pending Rename request sent
     public PropId PropId
     {
         set { mPropId = value; }
@@ -96,7 +96,8 @@ public class InputNameUI : BaseUI
             switch (mRenameType)
             {
                 case RenameType.NewName:
-                    NetworkManager.Rename(playerNameInput.value, RenameFinish);
+                    mNewName = playerNameInput.value;
+                    NetworkManager.Rename(mNewName, RenameFinish);
                     break;
                 case RenameType.UseRenameCard:
                     NetworkManager.UseRenameCard(mPropId, playerNameInput.value, UseRenameCardFinish);
@@ -136,9 +137,9 @@ public class InputNameUI : BaseUI
 
         if (NetworkManager.CODE_OK == code)
         {
-            // The name is taken from the input at reply time, so edits made while the request was
-            // pending are what get stored.
-            Player.PlayerName = playerNameInput.value;
+            // The name is the one sent, so edits made while the request was pending are not
+            // stored.
+            Player.PlayerName = mNewName;
             SetPageVisible(false, 0, 0);
 
             // Advances the tutorial only when it is waiting on the name step, so later renames
@@ -166,9 +167,9 @@ public class InputNameUI : BaseUI
         if (NetworkManager.CODE_OK == code)
         {
             // Here the name comes from the server reply rather than the input, along with the
-            // remaining card count. A non-OK code is ignored silently.
+            // remaining card count. A non-OK code shows the server's message, as RenameFinish does.
             Player.PlayerName = Convert.ToString(data["newNick"]);
-            GameSystem.Props[PropId.RenamingProp].PropCount = Convert.ToInt32(data["propNum"]);
+            GameSystem.Props[mPropId].PropCount = Convert.ToInt32(data["propNum"]);
             SetPageVisible(false, 0, 0);
 
             UISystem.ShowDialog(LocalizationTool.GetText("rename_success"),
@@ -176,8 +177,13 @@ public class InputNameUI : BaseUI
                                 ConfirmStyle.NoButton,
                                 XiaoChanStyle.normal);
         }
-
-
+        else
+        {
+            UISystem.ShowDialog(data["msg"].ToString(),
+                                string.Empty,
+                                ConfirmStyle.Yes,
+                                XiaoChanStyle.normal);
+        }
     }
 
     void GetRandomNameFinish(JsonObject data)

@@ -492,7 +492,8 @@ public class MailUI : BaseUI
         if (currentMailItem != null)
         {
             //战报情况下直接跳回放
-            if (currentMailItem.MailData.type == 2)
+            // An unclaimed attachment goes first: the button offers gain, as RefreshMailDetail set it.
+            if (currentMailItem.MailData.type == 2 && (currentMailItem.MailData.read || !currentMailItem.MailData.hasAttachment))
             {
                 NetworkManager.PvpReplay(currentMailItem.MailData.pkLogId,
                                         currentMailItem.MailData.Id, 
@@ -616,6 +617,8 @@ public class MailUI : BaseUI
 
         if (NetworkManager.CODE_OK == code)
         {
+            // Only a report that was unread lowers the unread count below.
+            bool wasRead = currentMailItem.MailData.read;
             currentMailItem.MailData.read = true;
             currentMailItem.RefreshReadState();
 
@@ -627,7 +630,10 @@ public class MailUI : BaseUI
             UISystem.Instance.preBattleUI.BattleType = BattleType.Invade;
             UISystem.Instance.preBattleUI.FightCallback(data);
             UISystem.Instance.battleUI.SetPageVisible(true, 0, 0);
-            UnreadCount = UnreadCount - 1;
+            if (!wasRead)
+            {
+                UnreadCount = UnreadCount - 1;
+            }
             if (UnreadCount <= 0 && Event_HasUnreadMail != null)
             {
                 Event_HasUnreadMail(false);
@@ -712,7 +718,7 @@ public class MailUI : BaseUI
     {
         // Newer time adds 100 and unread adds 1000, so unread always outranks time. Example: an
         // old unread mail scores 1000 against 100 for a new read mail, so the unread one sorts
-        // first. Equal times give the bonus to b.
+        // first. Equal times give no bonus, so equal mails compare as 0.
         int priority1 = 0;
         int priority2 = 0;
 
@@ -722,7 +728,7 @@ public class MailUI : BaseUI
         {
             priority1 += 100;
         }
-        else
+        else if (timeB > timeA)
         {
             priority2 += 100; 
         }
@@ -753,9 +759,9 @@ public class MailUI : BaseUI
         MailData mailData = currentMailItem.MailData;
    
 
-        // Skips mails without attachments downwards. If it reaches index 0 without one, it ends
-        // the run and sends nothing.
-        while(!mailData.hasAttachment)
+        // Skips mails without an unclaimed attachment downwards. If it reaches index 0 without
+        // one, it ends the run and sends nothing.
+        while(!mailData.hasAttachment || mailData.read)
         {
             if (readAllAttachmentMailIndex==0)
             {
@@ -767,7 +773,7 @@ public class MailUI : BaseUI
             mailData = currentMailItem.MailData;
         }
         
-        if (mailData.hasAttachment)
+        if (mailData.hasAttachment && !mailData.read)
         {
             NetworkManager.ReadMail(mailData.Id, ReadMailFinish);
         }

@@ -112,7 +112,8 @@ public class PlayerInfoUI : BaseUI
 			// Without a vassal no server request is made, but the page still closes.
 			if (currentVassal != null)
 			{
-				NetworkManager.BootOutSubCity(mPlayerInfo.playerId, currentVassal.tBid, this.BootOutSubCityCallback);
+				Vassal vassal = currentVassal;
+				NetworkManager.BootOutSubCity(mPlayerInfo.playerId, vassal.tBid, data => this.BootOutSubCityCallback(data, vassal));
 			}
 
 			ButtonCloseOnClick();
@@ -876,15 +877,15 @@ public class PlayerInfoUI : BaseUI
 		}
 	}
 
-	public void BootOutSubCityCallback(JsonObject data)
+	public void BootOutSubCityCallback(JsonObject data, Vassal vassal)
 	{
 		int code = Convert.ToInt32(data["code"]);
 		Debug.Log(string.Format("BootOutSubCityCallback --------------- with code:{0} data:{1}", code, data));
 		if (code == NetworkManager.CODE_OK)
 		{
-			// currentVassal is read when the reply arrives, so opening the page for another city
-			// before that could act on a different vassal.
-			UISystem.Instance.vassalsUI.BootOutVassal(currentVassal);
+			// The vassal is the one the request named, so opening the page for another city before
+			// the reply arrives does not change it.
+			UISystem.Instance.vassalsUI.BootOutVassal(vassal);
 		}
 	}
 

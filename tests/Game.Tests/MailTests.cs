@@ -122,6 +122,31 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ReportsOfOneSecondKeepTheirOrderAndAReportsAttachmentIsClaimedOnce()
+        {
+            using var game = OpenMailbox();
+            MailUI mail = UISystem.Instance.mailUI;
+            lock (game.Server.StateLock) ((JsonArray)game.Server.State["mails"]).Add(new JsonObject { ["mid"] = 6, ["title"] = "Xu Huang raided your city", ["content"] = "",
+                ["from"] = "Battle report", ["type"] = 2, ["begin"] = 1700000500, ["state"] = 0, ["hasAttach"] = 1, ["reward"] = new JsonObject { ["type"] = new JsonArray { 1 }, ["id"] = new JsonArray { 1 }, ["num"] = new JsonArray { 500 } } });
+            game.Tap("MailUI.SetPageVisible true");
+            game.Until(() => mail.UnreadCount == 5);
+            int food = Count(ResourceId.Food);
+
+            game.Tap("MailUI.TabBattleInfoOnClick");
+            Assert.Equal(new[] { "Cao Ren raided your city", "Xu Huang raided your city" }, Titles());
+            Item("Xu Huang raided your city").OnClick();
+            Assert.Equal("Claim", mail.confirmButtonLabel.text);
+            game.Tap("MailUI.ConfirmButtonOnClick");
+            game.Until(() => Count(ResourceId.Food) == food + 500);
+            Assert.Equal(2, System.Convert.ToInt32(ServerMail(game, 6)["state"]));
+            game.Until(() => mail.mailListPage.activeSelf);
+
+            game.Tap("MailUI.ButtonReadAllAttachmentMailOnClick");
+            game.Until(() => game.Dialog != null);
+            Assert.Equal(4, mail.UnreadCount);
+        }
+
+        [Fact]
         public void ABattleReportReplaysItsLogOnTheBattlePageChangingNothing()
         {
             using var game = OpenMailbox();

@@ -122,8 +122,8 @@ namespace GameServer
                     if (Convert.ToInt32(prop["id"]) == Convert.ToInt32(body["propId"]))
                         foreach (JsonObject resource in (JsonArray)state["resources"])
                             if (Convert.ToInt32(resource["id"]) == Convert.ToInt32(prop["rid"])) card = resource;
-                if (card == null || Convert.ToInt32(card["num"]) < 1) return GameServer.Fail("no rename card");
-                if (Taken(state, nick)) return GameServer.Fail("name taken");
+                if (card == null || Convert.ToInt32(card["num"]) < 1) return Refused("no rename card", "You have no rename card.");
+                if (Taken(state, nick)) return Refused("name taken", "This name is already taken.");
                 card["num"] = Convert.ToInt32(card["num"]) - 1;
                 Rename(state, nick);
                 var reply = GameServer.Ok();
@@ -192,6 +192,14 @@ namespace GameServer
             foreach (var formation in (JsonObject)state["formations"])
                 if (Convert.ToString(((JsonObject)formation.Value)["nick"]) == nick) return true;
             return false;
+        }
+
+        /// <summary>A refusal carrying the message the game shows.</summary>
+        static JsonObject Refused(string error, string msg)
+        {
+            var fail = GameServer.Fail(error);
+            fail["msg"] = msg;
+            return fail;
         }
 
         /// <summary>The player's name, also as the clan knows it.</summary>
