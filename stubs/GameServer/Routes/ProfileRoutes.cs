@@ -103,12 +103,7 @@ namespace GameServer
             server.On("Rename", body =>
             {
                 string nick = Convert.ToString(body["nick"]);
-                if (Taken(state, nick))
-                {
-                    var fail = GameServer.Fail("name taken");
-                    fail["msg"] = "This name is already taken.";
-                    return fail;
-                }
+                if (Taken(state, nick)) return Refused("name taken", "This name is already taken.");
                 Rename(state, nick);
                 return GameServer.Ok();
             });
