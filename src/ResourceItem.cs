@@ -32,9 +32,7 @@ public class ResourceItem : MonoBehaviour
             // The previous resource's handlers go, so it no longer rewrites this label.
             if (resource != null)
             {
-                resource.Event_CountChanged -= ResourceCountChanged;
-                resource.Event_CountChanged -= ResourceCountChangedForRate;
-                resource.Event_ProduceRateChanged -= ResourceProduceRateChanged;
+                UnhookResource();
             }
             resource = value;
 
@@ -78,9 +76,7 @@ public class ResourceItem : MonoBehaviour
                 case ResourceNumberType.SyncCount:
                     if (resource != null)
                     {
-                        resource.Event_ProduceRateChanged -= ResourceProduceRateChanged;
-                        resource.Event_CountChanged -= ResourceCountChangedForRate;
-                        resource.Event_CountChanged -= ResourceCountChanged;
+                        UnhookResource();
 
                         resource.Event_CountChanged += ResourceCountChanged;
                         NumberText = resource.ResourceCount.ToString();
@@ -89,9 +85,7 @@ public class ResourceItem : MonoBehaviour
                 case ResourceNumberType.SyncProduceRate:
                     if (resource != null)
                     {
-                        resource.Event_CountChanged -= ResourceCountChanged;
-                        resource.Event_CountChanged -= ResourceCountChangedForRate;
-                        resource.Event_ProduceRateChanged -= ResourceProduceRateChanged;
+                        UnhookResource();
                         // In rate mode a count change also redraws, since the rate is reread then
                         // too.
                         resource.Event_CountChanged += ResourceCountChangedForRate;
@@ -102,9 +96,7 @@ public class ResourceItem : MonoBehaviour
                 case ResourceNumberType.Custom:
                     if (resource != null)
                     {
-                        resource.Event_CountChanged -= ResourceCountChanged;
-                        resource.Event_CountChanged -= ResourceCountChangedForRate;
-                        resource.Event_ProduceRateChanged -= ResourceProduceRateChanged;
+                        UnhookResource();
                     }
                     break;
             }
@@ -170,10 +162,18 @@ public class ResourceItem : MonoBehaviour
         {
             GameSystem.Buildings[BuildingId.StoreHouse].Event_LevelChanged -= HandleStoreHouseLevelChanged;
             GameSystem.Buildings[BuildingId.StoreHouse].Event_ProduceImpact_Changed -= HandleStoreHouseProduceImpactChanged;
-            resource.Event_CountChanged -= ResourceCountChanged;
-            resource.Event_CountChanged -= ResourceCountChangedForRate;
-            resource.Event_ProduceRateChanged -= ResourceProduceRateChanged;
+            UnhookResource();
         }
+    }
+
+    /// <summary>
+    /// Takes every number handler of either mode off the resource.
+    /// </summary>
+    void UnhookResource()
+    {
+        resource.Event_CountChanged -= ResourceCountChanged;
+        resource.Event_CountChanged -= ResourceCountChangedForRate;
+        resource.Event_ProduceRateChanged -= ResourceProduceRateChanged;
     }
 
     void ResourceCountChanged(Resource resource)
