@@ -114,6 +114,7 @@ public class AssetManager
 				if (!IsPathInsideFolder(outFolder, fullZipToPath))
 				{
 					Debug.LogError("Zip entry outside target folder skipped: " + entryFileName);
+					zipStream.Close();
 					continue;
 				}
 				string directoryName = Path.GetDirectoryName(fullZipToPath);
@@ -126,6 +127,7 @@ public class AssetManager
 				{
 					StreamUtils.Copy(zipStream, streamWriter, buffer);
 				}
+				zipStream.Close();
 				extractNumber++;
 			}
 		} catch (Exception aex) {

@@ -61,11 +61,14 @@ public class DownloadManager
 		string address = string.Format(NetworkManager.Instance.dataServerAddress, AssetManager.SERVER_DATA_VERSION, version, dataVerifyFile);
 		
 		// Blocking read; the JSON is parsed on the calling thread and, if it fails to parse, no
-		// callback is raised.
-		WebClient client = new WebClient();
-		System.IO.Stream s = client.OpenRead(address);
-		StreamReader reader = new StreamReader(s);
-		string result = reader.ReadToEnd();
+		// callback is raised and the player is told that updating failed.
+		string result;
+		using (WebClient client = new WebClient())
+		using (System.IO.Stream s = client.OpenRead(address))
+		using (StreamReader reader = new StreamReader(s))
+		{
+			result = reader.ReadToEnd();
+		}
 		UnityEngine.Debug.Log(result);
 		
 		try{
@@ -73,10 +76,8 @@ public class DownloadManager
 			verifyFileDownloaded = true;				
 		}catch{
 			UnityEngine.Debug.LogWarning("Parse verify data error : " + result);
+			UISystem.ShowDialog(TextManager.GetText("sync_server_data_error"));
 		}
-
-		s.Close();
-		reader.Close();
 	}
 
 	public void DownloadDataFile(Action<string> callback)
@@ -117,6 +118,7 @@ public class DownloadManager
 			{
 				fileDownloadFailed = true;
 			}
+			client.Dispose();
 		};		
 		client.DownloadFileAsync(new System.Uri(address), AssetManager.PERSISTENT_DATA_PATH + "/" + dataFile);
 	}

@@ -111,8 +111,7 @@ public class InputNameUI : BaseUI
 
     public void ButtonRandomNameOnClick()
     {
-        // The reply only fills the input. For NewName it also writes Player.PlayerName before the
-        // player confirms.
+        // The reply only fills the input; the name is stored when the rename succeeds.
         NetworkManager.RandomName(GetRandomNameFinish);
     }
 
@@ -194,10 +193,6 @@ public class InputNameUI : BaseUI
 
         if (NetworkManager.CODE_OK == code)
         {
-            if (mRenameType == RenameType.NewName)
-            {
-                Player.PlayerName = data["name"].ToString();
-            }
             playerNameInput.value = data["name"].ToString();
         }
     }
