@@ -322,138 +322,138 @@ public class Constant
         // The counters are only added to, so calling this more than once doubles them.
         for (int i = 1; i < 999; i++)
         {
-            string str1 = string.Format("event_hero_get_{0}", i);
-            string str2 = string.Format("event_hero_own_{0}", i);
-            string str3 = string.Format("event_hero_upgrade_{0}", i);
-            string str4 = string.Format("event_resource_get_{0}", i);
-            string str5 = string.Format("event_resource_get_double_{0}", i);
-            string str6 = string.Format("event_prop_get_{0}", i);
-            string str7 = string.Format("event_bandit_{0}", i);
-            string str8 = string.Format("event_nothing_{0}", i);
-            string str9 = string.Format("event_collection_{0}", i);
-            string str10 = string.Format("event_complete_{0}", i);
-            string str11 = string.Format("event_task_{0}", i);
-            string str12 = string.Format("event_market_{0}", i);
-            string str13 = string.Format("event_knighterrant_{0}", i);
-            string str14 = string.Format("tax_note3_{0}", i);
-            string str15 = string.Format("tax_note4_{0}", i);
-            string str16 = string.Format("welcome_content_{0}", i);
-            string str17 = string.Format("event_secret_shop_{0}", i);
+            string heroGetKey = string.Format("event_hero_get_{0}", i);
+            string heroOwnKey = string.Format("event_hero_own_{0}", i);
+            string heroUpgradeKey = string.Format("event_hero_upgrade_{0}", i);
+            string resourceGetKey = string.Format("event_resource_get_{0}", i);
+            string resourceGetDoubleKey = string.Format("event_resource_get_double_{0}", i);
+            string propGetKey = string.Format("event_prop_get_{0}", i);
+            string banditKey = string.Format("event_bandit_{0}", i);
+            string nothingKey = string.Format("event_nothing_{0}", i);
+            string collectionKey = string.Format("event_collection_{0}", i);
+            string completeKey = string.Format("event_complete_{0}", i);
+            string taskKey = string.Format("event_task_{0}", i);
+            string marketKey = string.Format("event_market_{0}", i);
+            string knightErrantKey = string.Format("event_knighterrant_{0}", i);
+            string taxNote3Key = string.Format("tax_note3_{0}", i);
+            string taxNote4Key = string.Format("tax_note4_{0}", i);
+            string welcomeContentKey = string.Format("welcome_content_{0}", i);
+            string secretShopKey = string.Format("event_secret_shop_{0}", i);
             if (!eventHero1notFound)
             {
-                if (LocalizationTool.HasKey(str1))
+                if (LocalizationTool.HasKey(heroGetKey))
                     LOC_EVENT_HERO_GET_MAX_NUMBER++;
                 else
                     eventHero1notFound = true;
             }
             if (!eventHero2notFound)
             {
-                if (LocalizationTool.HasKey(str2))
+                if (LocalizationTool.HasKey(heroOwnKey))
                     LOC_EVENT_HERO_OWN_MAX_NUMBER++;
                 else
                     eventHero2notFound = true;
             }
             if (!eventHero3notFound)
             {
-                if (LocalizationTool.HasKey(str3))
+                if (LocalizationTool.HasKey(heroUpgradeKey))
                     LOC_EVENT_HERO_UPGRADE_MAX_NUMBER++;
                 else
                     eventHero3notFound = true;
             }
             if (!eventResource1notFound)
             {
-                if (LocalizationTool.HasKey(str4))
+                if (LocalizationTool.HasKey(resourceGetKey))
                     LOC_EVENT_RESOURCE_GET_MAX_NUMBER++;
                 else
                     eventResource1notFound = true;
             }
             if (!eventResource2notFound)
             {
-                if (LocalizationTool.HasKey(str5))
+                if (LocalizationTool.HasKey(resourceGetDoubleKey))
                     LOC_EVENT_RESOURCE_GET2_MAX_NUMBER++;
                 else
                     eventResource2notFound = true;
             }
             if (!eventProp1notFound)
             {
-                if (LocalizationTool.HasKey(str6))
+                if (LocalizationTool.HasKey(propGetKey))
                     LOC_EVENT_PROP_GET_MAX_NUMBER++;
                 else
                     eventProp1notFound = true;
             }
             if (!eventRobber1notFound)
             {
-                if (LocalizationTool.HasKey(str7))
+                if (LocalizationTool.HasKey(banditKey))
                     LOC_EVENT_ROBBER_MAX_NUMBER++;
                 else
                     eventRobber1notFound = true;
             }
             if (!eventSecretShopnotFound)
             {
-                if (LocalizationTool.HasKey(str17))
+                if (LocalizationTool.HasKey(secretShopKey))
                     LOC_EVENT_SECRET_SHOP_MAX_NUMBER++;
                 else
                     eventSecretShopnotFound = true;
             }
             if (!eventNothing1notFound)
             {
-                if (LocalizationTool.HasKey(str8))
+                if (LocalizationTool.HasKey(nothingKey))
                     LOC_EVENT_NOTHING_MAX_NUMBER++;
                 else
                     eventNothing1notFound = true;
             }
             if (!eventCollection1notFound)
             {
-                if (LocalizationTool.HasKey(str9))
+                if (LocalizationTool.HasKey(collectionKey))
                     LOC_EVENT_COLLECTION_MAX_NUMBER++;
                 else
                     eventCollection1notFound = true;
             }
             if (!eventComplete1notFound)
             {
-                if (LocalizationTool.HasKey(str10))
+                if (LocalizationTool.HasKey(completeKey))
                     LOC_EVENT_COMPLETE_MAX_NUMBER++;
                 else
                     eventComplete1notFound = true;
             }
             if (!eventTask1notFound)
             {
-                if (LocalizationTool.HasKey(str11))
+                if (LocalizationTool.HasKey(taskKey))
                     LOC_EVENT_GOT_TASK_MAX_NUMBER++;
                 else
                     eventTask1notFound = true;
             }
             if (!eventDiscount1notFound)
             {
-                if (LocalizationTool.HasKey(str12))
+                if (LocalizationTool.HasKey(marketKey))
                     LOC_EVENT_DISCOUNT_MAX_NUMBER++;
                 else
                     eventDiscount1notFound = true;
             }
             if (!eventKillRobber1notFound)
             {
-                if (LocalizationTool.HasKey(str13))
+                if (LocalizationTool.HasKey(knightErrantKey))
                     LOC_EVENT_KILL_ROBBER_MAX_NUMBER++;
                 else
                     eventKillRobber1notFound = true;
             }
             if (!eventTaxNote1notFound)
             {
-                if (LocalizationTool.HasKey(str14))
+                if (LocalizationTool.HasKey(taxNote3Key))
                     LOC_TAX_NOTE3_MAX_NUMBER++;
                 else
                     eventTaxNote1notFound = true;
             }
             if (!eventTaxNote2notFound)
             {
-                if (LocalizationTool.HasKey(str15))
+                if (LocalizationTool.HasKey(taxNote4Key))
                     LOC_TAX_NOTE4_MAX_NUMBER++;
                 else
                     eventTaxNote2notFound = true;
             }
             if (!eventWelcomeNotFound)
             {
-                if (LocalizationTool.HasKey(str16))
+                if (LocalizationTool.HasKey(welcomeContentKey))
                     LOC_WELCOME_MAX_NUMBER++;
                 else
                     eventWelcomeNotFound = true;
