@@ -871,22 +871,19 @@ public class Constant
     /// </summary>
     public static int TranslateTimeStampToFamilyTeamStartHour(long time)
     {
-        DateTime targetHour = StampToDateTime(time);
-        int h = targetHour.Hour;
-        return familyTeamStartHourList[h];
+        DateTime localTime = StampToDateTime(time);
+        return familyTeamStartHourList[localTime.Hour];
     }
     public static int TranslateTimeStampToFamilyTeamEndHour(long time)
     {
-        DateTime targetHour = StampToDateTime(time);
-        int h = targetHour.Hour;
-        return familyTeamEndHourList[h];
+        DateTime localTime = StampToDateTime(time);
+        return familyTeamEndHourList[localTime.Hour];
     }
 
     public static int TranslateTimeStampToFamilyFightTeamStartHour(long time)
     {
-        DateTime targetHour = StampToDateTime(time);
-        int h = targetHour.Hour;
-        return familyFightTeamStartHourList[h];
+        DateTime localTime = StampToDateTime(time);
+        return familyFightTeamStartHourList[localTime.Hour];
     }
     /// <summary>
     /// Returns the epoch milliseconds of the next fight-team start. If the current local hour is
@@ -895,26 +892,25 @@ public class Constant
     /// </summary>
     public static long TranslateTimeStampToFamilyFightTeamStartTimeStamp(long time)
     {
-        DateTime targetHour = StampToDateTime(time);
-        int h = TranslateTimeStampToFamilyFightTeamStartHour(time);
-        if (targetHour.Hour < h)
+        DateTime localTime = StampToDateTime(time);
+        int startHour = TranslateTimeStampToFamilyFightTeamStartHour(time);
+        if (localTime.Hour < startHour)
         {
             // Subtracting the local-time epoch makes the result line up with StampToDateTime, so
             // converting back gives the same local hour.
-            TimeSpan ts = new DateTime(targetHour.Year, targetHour.Month, targetHour.Day, h, 0, 0) - TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
+            TimeSpan ts = new DateTime(localTime.Year, localTime.Month, localTime.Day, startHour, 0, 0) - TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
             return Convert.ToInt64(ts.TotalMilliseconds);
         }
         else
         {
-            return (Convert.ToInt64((new DateTime(targetHour.Year, targetHour.Month, targetHour.Day, h, 0, 0) - TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1))).TotalMilliseconds) + 86400000);
+            return (Convert.ToInt64((new DateTime(localTime.Year, localTime.Month, localTime.Day, startHour, 0, 0) - TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1))).TotalMilliseconds) + 86400000);
         }
     }
 
     public static int TranslateTimeStampToFamilyFightTeamEndHour(long time)
     {
-        DateTime targetHour = StampToDateTime(time);
-        int h = targetHour.Hour;
-        return familyFightTeamEndHourList[h];
+        DateTime localTime = StampToDateTime(time);
+        return familyFightTeamEndHourList[localTime.Hour];
     }
 
     /// <summary>
@@ -922,16 +918,16 @@ public class Constant
     /// </summary>
     public static long TranslateTimeStampToFamilyFightTeamEndTimeStamp(long time)
     {
-        DateTime targetHour = StampToDateTime(time);
-        int h = TranslateTimeStampToFamilyFightTeamEndHour(time);
-        if (targetHour.Hour < h)
+        DateTime localTime = StampToDateTime(time);
+        int endHour = TranslateTimeStampToFamilyFightTeamEndHour(time);
+        if (localTime.Hour < endHour)
         {
-            TimeSpan ts = new DateTime(targetHour.Year, targetHour.Month, targetHour.Day, h, 0, 0) - TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
+            TimeSpan ts = new DateTime(localTime.Year, localTime.Month, localTime.Day, endHour, 0, 0) - TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
             return Convert.ToInt64(ts.TotalMilliseconds);
         }
         else
         {
-            return (Convert.ToInt64((new DateTime(targetHour.Year, targetHour.Month, targetHour.Day, h, 0, 0) - TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1))).TotalMilliseconds) + 86400000);
+            return (Convert.ToInt64((new DateTime(localTime.Year, localTime.Month, localTime.Day, endHour, 0, 0) - TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1))).TotalMilliseconds) + 86400000);
         }
     }
 
@@ -943,9 +939,7 @@ public class Constant
     public static DateTime StampToDateTime(long timeStamp)
     {
         DateTime dateTimeStart = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
-        long lTime = timeStamp * 10000;
-        System.TimeSpan toN = new System.TimeSpan(lTime);
-        return dateTimeStart.Add(toN);
+        return dateTimeStart.Add(new System.TimeSpan(timeStamp * 10000));
     }
 
     /// <summary>
