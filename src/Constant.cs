@@ -1059,11 +1059,10 @@ public class Constant
         for (int i = 19; i < 23; i++) { familyTeamStartHourList.Add(23); }
         familyTeamStartHourList.Add(13);
 
-        // The constant holds 15 here, so these entries end the window at 15:00.
-        for (int i = 0; i < 13; i++) { familyTeamEndHourList.Add(PRE_BATTLE_AUTO_START_TIME); }
+        for (int i = 0; i < 13; i++) { familyTeamEndHourList.Add(15); }
         for (int i = 13; i < 19; i++) { familyTeamEndHourList.Add(21); }
         for (int i = 19; i < 23; i++) { familyTeamEndHourList.Add(1); }
-        familyTeamEndHourList.Add(PRE_BATTLE_AUTO_START_TIME);
+        familyTeamEndHourList.Add(15);
         #endregion
 
     }
@@ -1081,9 +1080,9 @@ public class Constant
         for (int i = 13; i < 19; i++) { familyFightTeamStartHourList.Add(19); }
         for (int i = 19; i < 24; i++) { familyFightTeamStartHourList.Add(13); }
 
-        for (int i = 0; i < 13; i++) { familyFightTeamEndHourList.Add(PRE_BATTLE_AUTO_START_TIME); }
+        for (int i = 0; i < 13; i++) { familyFightTeamEndHourList.Add(15); }
         for (int i = 13; i < 19; i++) { familyFightTeamEndHourList.Add(21); }
-        for (int i = 19; i < 24; i++) { familyFightTeamEndHourList.Add(PRE_BATTLE_AUTO_START_TIME); }
+        for (int i = 19; i < 24; i++) { familyFightTeamEndHourList.Add(15); }
         #endregion
     }
 
