@@ -56,9 +56,9 @@ public class DownloadManager
 	{
 		verifyFileDownloadCallback = callback;
 		
-		string version = "android";
+		string platform = "android";
 		
-		string address = string.Format(NetworkManager.Instance.dataServerAddress, AssetManager.SERVER_DATA_VERSION, version, dataVerifyFile);
+		string address = string.Format(NetworkManager.Instance.dataServerAddress, AssetManager.SERVER_DATA_VERSION, platform, dataVerifyFile);
 		
 		// Blocking read; the JSON is parsed on the calling thread and, if it fails to parse, no
 		// callback is raised and the player is told that updating failed.
@@ -101,9 +101,9 @@ public class DownloadManager
 		}
         GameManager.Phase = GamePhase.DownloadServerData;
 		
-		string version = "android";
+		string platform = "android";
 				
-		string address = string.Format(NetworkManager.Instance.dataServerAddress, AssetManager.SERVER_DATA_VERSION, version, dataFile);
+		string address = string.Format(NetworkManager.Instance.dataServerAddress, AssetManager.SERVER_DATA_VERSION, platform, dataFile);
 		
 		WebClient client = new WebClient();
 		// Completion arrives off the main thread, so only a flag is set and Update raises the
