@@ -107,14 +107,14 @@ public class NotificationManager
         if (!NetworkManager.Instance.neverEnterGame && Player.AP < Constant.AP_MAX + DataManager.GetVipData(Player.Vip).ApPlus)
         {
             float time;
-            float smallTime = (Constant.AP_MAX + DataManager.GetVipData(Player.Vip).ApPlus) - Player.APFloat;
+            float missingAP = (Constant.AP_MAX + DataManager.GetVipData(Player.Vip).ApPlus) - Player.APFloat;
             // Missing AP times the recovery interval: cap 100, APFloat 95.5 and interval 300 give
             // 4.5 × 300 = 1350 seconds.
-            time = smallTime * Constant.AP_RECOVER_INTERVAL;
+            time = missingAP * Constant.AP_RECOVER_INTERVAL;
             
-            DateTime buildFinishTime = DateTime.Now.AddSeconds(time);
+            DateTime apFullTime = DateTime.Now.AddSeconds(time);
 
-            NotificationMessage(message, buildFinishTime, false);
+            NotificationMessage(message, apFullTime, false);
         }
     }
 
