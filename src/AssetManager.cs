@@ -315,25 +315,25 @@ public class AssetManager
 		if (verifyArtZipCount < 3) {
 			bool test = false;
 	        if ( File.Exists(PERSISTENT_DATA_PATH + "/ArtBundles.zip") ) {
-				long localArtZipFile = 0;
-				long packageArtZipFile = 0;
+				long localArtZipSize = 0;
+				long packageArtZipSize = 0;
 				System.IO.FileInfo localZipFile =  new System.IO.FileInfo( PERSISTENT_DATA_PATH + "/ArtBundles.zip" );
-				localArtZipFile = localZipFile.Length;
+				localArtZipSize = localZipFile.Length;
 				Debug.Log(">>>PERSISTENT_DATA_PATH : " + PERSISTENT_DATA_PATH);
-				Debug.Log(">>>localArtZipFile: " + localArtZipFile);
+				Debug.Log(">>>localArtZipFile: " + localArtZipSize);
 				
 				if(Application.platform == RuntimePlatform.Android)
 				{
-					packageArtZipFile = AndroidInterfaces.CallGetAssetsFileSize("ArtBundles.zip");
+					packageArtZipSize = AndroidInterfaces.CallGetAssetsFileSize("ArtBundles.zip");
 				}
 				else
 				{
 					System.IO.FileInfo packageZipFile =  new System.IO.FileInfo( STREAMING_ASSETS_PATH + "/ArtBundles.zip" );
-					packageArtZipFile = packageZipFile.Length;
+					packageArtZipSize = packageZipFile.Length;
 				}
 				Debug.Log(">>>STREAMING_ASSETS_PATH : " + STREAMING_ASSETS_PATH);
-				Debug.Log(">>>packageArtZipFile: " + packageArtZipFile);
-				if(localArtZipFile != packageArtZipFile)
+				Debug.Log(">>>packageArtZipFile: " + packageArtZipSize);
+				if(localArtZipSize != packageArtZipSize)
 				{
 					test = false;
 				}
@@ -389,10 +389,10 @@ public class AssetManager
 	//撕裂bug修复：解包之前预先删除 unity embeded 版本号。
 	public static void RemoveArtVersionFile()
 	{
-		string assetBundleVersionFilePath = PERSISTENT_DATA_PATH + "/ArtAssetsVersion.txt";
-		if (File.Exists(assetBundleVersionFilePath))
+		string artVersionFilePath = PERSISTENT_DATA_PATH + "/ArtAssetsVersion.txt";
+		if (File.Exists(artVersionFilePath))
         {
-			File.Delete(assetBundleVersionFilePath);
+			File.Delete(artVersionFilePath);
 		}
 	}
 	
@@ -430,10 +430,10 @@ public class AssetManager
 	
 	private static void DeleteArtZipFile()
 	{
-		string assetBundleVersionFilePath = PERSISTENT_DATA_PATH + "/ArtBundles.zip";
-		if (File.Exists(assetBundleVersionFilePath))
+		string artZipFilePath = PERSISTENT_DATA_PATH + "/ArtBundles.zip";
+		if (File.Exists(artZipFilePath))
         {
-			File.Delete(assetBundleVersionFilePath);
+			File.Delete(artZipFilePath);
 		}
 	}
 	
