@@ -85,8 +85,8 @@ namespace Game.Tests
             using (var writer = new StreamWriter(zip.CreateEntry("UI/Zz.unity3d").Open())) writer.Write(new string('a', 1000));
             // The last entry's data starts with a block type that deflate does not have: an empty file is written.
             byte[] bytes = File.ReadAllBytes(packaged);
-            int name = bytes.AsSpan().IndexOf("UI/Zz.unity3d"u8);
-            bytes[name + 13 + BitConverter.ToUInt16(bytes, name - 2)] |= 6;
+            int nameOffset = bytes.AsSpan().IndexOf("UI/Zz.unity3d"u8);
+            bytes[nameOffset + 13 + BitConverter.ToUInt16(bytes, nameOffset - 2)] |= 6;
             File.WriteAllBytes(packaged, bytes);
             try
             {
