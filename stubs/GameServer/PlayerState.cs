@@ -8,6 +8,9 @@ namespace GameServer
 {
     public static class PlayerState
     {
+        /// <summary>The diamonds' resource id.</summary>
+        public const long Diamond = 5;
+
         /// <summary>The row of that id in a section of the state (resources, heros, soldiers, …), or null.</summary>
         public static JsonObject Row(JsonObject state, string section, long id)
         {
@@ -49,7 +52,7 @@ namespace GameServer
                 case 3: var soldier = Row(state, "soldiers", id); soldier["num"] = Convert.ToInt64(soldier["num"]) + num; break;
                 case 4: Add(state, Convert.ToInt64(Row(state, "heroSouls", id)["rid"]), num); break;
                 case 5: player["ap"] = Convert.ToInt64(player["ap"]) + num; break;
-                case 8: Add(state, 5, num); break;
+                case 8: Add(state, Diamond, num); break;
                 case 9: Add(state, Convert.ToInt64(Row(state, "props", id)["rid"]), num); break;
                 default: throw new NotSupportedException("item type " + type);
             }

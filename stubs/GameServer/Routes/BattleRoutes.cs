@@ -148,13 +148,13 @@ namespace GameServer
                 int vip = Convert.ToInt32(player["vip"]);
                 if (times >= vip + 1) return GameServer.Fail("no purchase left today");
                 int cost = Global(state, "apPriceParam") * (times + 1);
-                if (Count(state, 5) < cost) return GameServer.Fail("not enough diamonds");
-                Add(state, 5, -cost);
+                if (Count(state, Diamond) < cost) return GameServer.Fail("not enough diamonds");
+                Add(state, Diamond, -cost);
                 player["apBuyTimes"] = times + 1;
                 player["ap"] = Convert.ToInt32(player["ap"]) + Global(state, "apMax");
                 var reply = GameServer.Ok();
                 reply["ap"] = player["ap"];
-                reply["diamond"] = Count(state, 5);
+                reply["diamond"] = Count(state, Diamond);
                 reply["apBuyTimes"] = player["apBuyTimes"];
                 return reply;
             });

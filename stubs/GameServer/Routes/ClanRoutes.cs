@@ -91,11 +91,11 @@ namespace GameServer
                 long cost = count * Convert.ToInt64(global()["factionBuffPrice"]);
                 long buff = Convert.ToInt64(battle()["buff"]) + count;
                 if (count <= 0 || buff > Convert.ToInt64(global()["factionBuffTotal"])) return GameServer.Fail("beyond the buff's limit");
-                if (Count(server.State, 5) < cost) return GameServer.Fail("not enough diamonds");
+                if (Count(server.State, Diamond) < cost) return GameServer.Fail("not enough diamonds");
                 battle()["buff"] = buff;
                 var reply = GameServer.Ok();
                 reply["buff"] = buff;
-                reply["leftDiamond"] = Add(server.State, 5, -cost);
+                reply["leftDiamond"] = Add(server.State, Diamond, -cost);
                 return reply;
             });
 

@@ -9,8 +9,6 @@ namespace GameServer
 {
     public static class ShopRoutes
     {
-        const long Diamond = 5;
-
         public static void Register(GameServer server)
         {
             var state = server.State;
