@@ -14,7 +14,7 @@ public static class NGUITools
     /// <summary>A copy of the prefab under the parent, at its origin with unit scale, on its layer.</summary>
     public static GameObject AddChild(GameObject parent, GameObject prefab)
     {
-        var go = Object.Instantiate(prefab) as GameObject;
+        var go = Object.Instantiate(prefab);
         if (go != null) Attach(go, parent);
         return go;
     }
