@@ -355,8 +355,7 @@ public class PreBattleUI : BaseUI
 		NetworkManager.GetRobberInfo(GetRobberInfoFinish);
 		// The sweep card label is recoloured whenever the card count changes, even while the page
 		// is hidden.
-		Resource c = GameSystem.Resources[ResourceId.SweepCard];
-		c.Event_CountChanged += RefreshSweepCardCostLabel;
+		GameSystem.Resources[ResourceId.SweepCard].Event_CountChanged += RefreshSweepCardCostLabel;
 	}
 	
 	/// <summary>
@@ -490,12 +489,12 @@ public class PreBattleUI : BaseUI
 				case ItemType.Prop:
 					// Prop rewards are credited to the resource behind the prop, not to the prop
 					// id itself.
-					GameSystem.ChangeResourceCount(GameSystem.Props[(PropId)id].Resource.Id, Convert.ToInt32(num));
-					rewardPair.Add(new Pair<int, Pair<int, int>>(9, new Pair<int, int>((int)id, (int)num)));
+					GameSystem.ChangeResourceCount(GameSystem.Props[(PropId)id].Resource.Id, num);
+					rewardPair.Add(new Pair<int, Pair<int, int>>(9, new Pair<int, int>(id, num)));
 					break;
 				case ItemType.Resource:
-					GameSystem.ChangeResourceCount((ResourceId)id, Convert.ToInt32(num));
-					rewardPair.Add(new Pair<int, Pair<int, int>>(1, new Pair<int, int>((int)id, (int)num)));
+					GameSystem.ChangeResourceCount((ResourceId)id, num);
+					rewardPair.Add(new Pair<int, Pair<int, int>>(1, new Pair<int, int>(id, num)));
 					break;
 				case ItemType.HeroSoul:
 					break;
@@ -531,7 +530,7 @@ public class PreBattleUI : BaseUI
 				foreach (JsonObject resourceData in resourceDatas)
 				{
 					GameSystem.ChangeResourceCount((ResourceId)Convert.ToInt32(resourceData["rid"]), Convert.ToInt32(resourceData["num"]));
-					rewardPair.Add(new Pair<int, Pair<int, int>>(1, new Pair<int, int>((int)Convert.ToInt32(resourceData["rid"]), (int)Convert.ToInt32(resourceData["num"]))));
+					rewardPair.Add(new Pair<int, Pair<int, int>>(1, new Pair<int, int>(Convert.ToInt32(resourceData["rid"]), Convert.ToInt32(resourceData["num"]))));
 				}
 			}
 			if( data.TryGetValue("reward", out rewardObj) )
@@ -543,7 +542,7 @@ public class PreBattleUI : BaseUI
 					int resourceNum = Convert.ToInt32(rewardDatasItem["num"]);
 					
 					GameSystem.ChangeResourceCount(resourceid, resourceNum);
-					rewardPair.Add(new Pair<int, Pair<int, int>>(1, new Pair<int, int>((int)resourceid, (int)resourceNum)));
+					rewardPair.Add(new Pair<int, Pair<int, int>>(1, new Pair<int, int>((int)resourceid, resourceNum)));
 				}
 				UISystem.ShowRewardDialog(LocalizationTool.GetText("receive"), LocalizationTool.GetText("confirm"), ItemHelper.ConvertPairDataToRewardData(rewardPair), false, string.Empty, SweepConfirmFinish, null);
 			}
@@ -1452,24 +1451,24 @@ public class PreBattleUI : BaseUI
 						if (i == 0)
 						{
 							robber.rewardId1 = GameSystem.Props[(PropId)id].Resource.Id;
-							robber.rewardCount1 = Convert.ToInt32(num);
+							robber.rewardCount1 = num;
 						}
 						else
 						{
-							robber.rewardId2 = (ResourceId)Convert.ToInt32(id);
-							robber.rewardCount2 = Convert.ToInt32(num);
+							robber.rewardId2 = (ResourceId)id;
+							robber.rewardCount2 = num;
 						}
 						break;
 					case ItemType.Resource:
 						if (i == 0)
 						{
-							robber.rewardId1 = (ResourceId)Convert.ToInt32(id);
-							robber.rewardCount1 = Convert.ToInt32(num);
+							robber.rewardId1 = (ResourceId)id;
+							robber.rewardCount1 = num;
 						}
 						else
 						{
-							robber.rewardId2 = (ResourceId)Convert.ToInt32(id);
-							robber.rewardCount2 = Convert.ToInt32(num);
+							robber.rewardId2 = (ResourceId)id;
+							robber.rewardCount2 = num;
 						}
 						break;
 					case ItemType.HeroSoul:
