@@ -474,8 +474,8 @@ public class PreBattleUI : BaseUI
 			JsonArray ids = reward["id"] as JsonArray;
 			JsonArray nums = reward["num"] as JsonArray;
 			
-			// Each reward is stored as (category, (id, count)); category 9 is used for props and 1
-			// for resources. HeroSoul and Hero rewards are skipped.
+			// Each reward is stored as (item type, (id, count)), for props and resources only.
+			// HeroSoul and Hero rewards are skipped.
 			List<Pair<int, Pair<int, int>>> rewardPair = new List<Pair<int, Pair<int, int>>>();
 			
 			for (int i = 0; i < types.Count; i++)
@@ -490,11 +490,11 @@ public class PreBattleUI : BaseUI
 					// Prop rewards are credited to the resource behind the prop, not to the prop
 					// id itself.
 					GameSystem.ChangeResourceCount(GameSystem.Props[(PropId)id].Resource.Id, num);
-					rewardPair.Add(new Pair<int, Pair<int, int>>(9, new Pair<int, int>(id, num)));
+					rewardPair.Add(new Pair<int, Pair<int, int>>((int)ItemType.Prop, new Pair<int, int>(id, num)));
 					break;
 				case ItemType.Resource:
 					GameSystem.ChangeResourceCount((ResourceId)id, num);
-					rewardPair.Add(new Pair<int, Pair<int, int>>(1, new Pair<int, int>(id, num)));
+					rewardPair.Add(new Pair<int, Pair<int, int>>((int)ItemType.Resource, new Pair<int, int>(id, num)));
 					break;
 				case ItemType.HeroSoul:
 					break;
@@ -530,7 +530,7 @@ public class PreBattleUI : BaseUI
 				foreach (JsonObject resourceData in resourceDatas)
 				{
 					GameSystem.ChangeResourceCount((ResourceId)Convert.ToInt32(resourceData["rid"]), Convert.ToInt32(resourceData["num"]));
-					rewardPair.Add(new Pair<int, Pair<int, int>>(1, new Pair<int, int>(Convert.ToInt32(resourceData["rid"]), Convert.ToInt32(resourceData["num"]))));
+					rewardPair.Add(new Pair<int, Pair<int, int>>((int)ItemType.Resource, new Pair<int, int>(Convert.ToInt32(resourceData["rid"]), Convert.ToInt32(resourceData["num"]))));
 				}
 			}
 			if( data.TryGetValue("reward", out rewardObj) )
@@ -542,7 +542,7 @@ public class PreBattleUI : BaseUI
 					int resourceNum = Convert.ToInt32(rewardDatasItem["num"]);
 					
 					GameSystem.ChangeResourceCount(resourceid, resourceNum);
-					rewardPair.Add(new Pair<int, Pair<int, int>>(1, new Pair<int, int>((int)resourceid, resourceNum)));
+					rewardPair.Add(new Pair<int, Pair<int, int>>((int)ItemType.Resource, new Pair<int, int>((int)resourceid, resourceNum)));
 				}
 				UISystem.ShowRewardDialog(LocalizationTool.GetText("receive"), LocalizationTool.GetText("confirm"), ItemHelper.ConvertPairDataToRewardData(rewardPair), false, string.Empty, SweepConfirmFinish, null);
 			}
