@@ -1429,17 +1429,17 @@ public class PreBattleUI : BaseUI
 			{
 				JsonObject rewardData = robberData["rewardBoss"] as JsonObject;
 				
-				JsonArray type = rewardData["type"] as JsonArray;
+				JsonArray types = rewardData["type"] as JsonArray;
 				JsonArray ids = rewardData["id"] as JsonArray;
 				JsonArray nums = rewardData["num"] as JsonArray;
 				
-				for (int i = 0; i < type.Count; i++)
+				for (int i = 0; i < types.Count; i++)
 				{
-					int _type = Convert.ToInt32(type[i]);
+					int type = Convert.ToInt32(types[i]);
 					int id = Convert.ToInt32(ids[i]);
 					int num = Convert.ToInt32(nums[i]);
 					
-					switch ((ItemType)_type)
+					switch ((ItemType)type)
 					{
 					case ItemType.AP:
 						break;
@@ -2019,28 +2019,28 @@ public class PreBattleUI : BaseUI
 		                                           subCityClassName, 
 		                                           City.GetCityLevelNameText(subCityLevel));
 
-		int tmpLevel = 0;
+		int buildingLevel = 0;
 		towerValueLabel.text = LocalizationTool.GetText("defender_attack") + "0%";
 		wallValueLabel.text = LocalizationTool.GetText("defender_defence") + "0%";
 		
 		for (int i = 0; i < buildingArray.Count; i++)
 		{
-			JsonObject tmpObj = buildingArray[i] as JsonObject;
+			JsonObject buildingData = buildingArray[i] as JsonObject;
 			
-			switch ((BuildingId)Convert.ToInt32(tmpObj["bid"]))
+			switch ((BuildingId)Convert.ToInt32(buildingData["bid"]))
 			{
 			case BuildingId.Tower:
 			{
-				tmpLevel = Convert.ToInt32(tmpObj["Level"]);
+				buildingLevel = Convert.ToInt32(buildingData["Level"]);
 				// EffectValue is a fraction shown as a whole percent, e.g. 0.15 shows "15%". A
 				// level missing from the table throws.
-				towerValueLabel.text = LocalizationTool.GetText("defender_attack") + Convert.ToInt32(DataManager.GetBuildingLevelDatas(Convert.ToInt32(BuildingId.Tower)).dict[tmpLevel].EffectValue * 100).ToString() + "%";
+				towerValueLabel.text = LocalizationTool.GetText("defender_attack") + Convert.ToInt32(DataManager.GetBuildingLevelDatas(Convert.ToInt32(BuildingId.Tower)).dict[buildingLevel].EffectValue * 100).ToString() + "%";
 			}
 				break;
 			case BuildingId.Wall:
 			{
-				tmpLevel = Convert.ToInt32(tmpObj["Level"]);
-				wallValueLabel.text = LocalizationTool.GetText("defender_defence") + Convert.ToInt32(DataManager.GetBuildingLevelDatas(Convert.ToInt32(BuildingId.Wall)).dict[tmpLevel].EffectValue *100).ToString() + "%";
+				buildingLevel = Convert.ToInt32(buildingData["Level"]);
+				wallValueLabel.text = LocalizationTool.GetText("defender_defence") + Convert.ToInt32(DataManager.GetBuildingLevelDatas(Convert.ToInt32(BuildingId.Wall)).dict[buildingLevel].EffectValue *100).ToString() + "%";
 			}
 				break;
 			}
