@@ -202,12 +202,12 @@ public class HeroDetailUI : BaseUI {
 			if(UnityEngine.Mathf.Abs(UICamera.currentTouch.totalDelta.x) > 100f) {
 				float sqrMagnitude = (scrollView.panel.clipOffset - dragStartPos).sqrMagnitude;
 				if (sqrMagnitude > 10f) {
-					float num2 = scrollView.panel.clipOffset.x / 720f;
-					float num3 = num2 - dragStartPageIndex;
+					float targetPageIndexF = scrollView.panel.clipOffset.x / 720f;
+					float delta = targetPageIndexF - dragStartPageIndex;
 					// The page changes by exactly one in the drag direction. For example, a start
 					// page of 1 and a clip x of 800 gives 800/720 = 1.11, a difference of 0.11, so
 					// the target is page 2.
-					if(num3 > 0.01f) {
+					if(delta > 0.01f) {
 						targetPageIndex = dragStartPageIndex + 1;
 					} else {
 						targetPageIndex = dragStartPageIndex - 1;
@@ -224,9 +224,9 @@ public class HeroDetailUI : BaseUI {
 			heroList[targetPageIndex].HasNofity = false;
 			// The offset between the current clip position and the target page, used to spring the
 			// view into alignment with it.
-			float num4 = scrollView.panel.clipOffset.x - targetPageIndex * 720;
+			float offsetDelta = scrollView.panel.clipOffset.x - targetPageIndex * 720;
 			UnityEngine.Vector3 pos = scrollView.transform.localPosition;
-			pos.x += num4;
+			pos.x += offsetDelta;
 			SpringPanel.Begin(scrollView.gameObject, pos, 10f);
 
 
