@@ -534,7 +534,7 @@ public class CityDetailUI : BaseUI
         SoundSystem.Instance.PlayUISFX(sfxClipName.sfx_button_press);
         // Only an upper id above 10000 opens the player info page. The same threshold picks the
         // player wording in PlayerUpperChanged.
-        if (Player.UpperId > 10000)
+        if (Player.UpperId > Constant.PLAYER_UID_START)
         {
             UISystem.Instance.playerInfoUI.EnterMeWithPlayerInfoTypeAndPlayerId(PlayerInfoType.upperCity, Player.UpperId, PKType.FromRanking);
         }
@@ -750,7 +750,7 @@ public class CityDetailUI : BaseUI
 
     private void PlayerUpperChanged()
     {
-        if (Player.UpperId > 10000)
+        if (Player.UpperId > Constant.PLAYER_UID_START)
         {
             //玩家
             cityBelongInfoLabel.text = string.Format(LocalizationTool.GetText("city_details_belong_upper_is_player"), 

@@ -1972,7 +1972,7 @@ public class PreBattleUI : BaseUI
 		PeerUid = Convert.ToInt32(playerData["peerUid"]);
 		
 		// Peer uids below 10000 are treated as NPCs, whose head icon comes from their name.
-		if (peerUid < 10000)
+		if (peerUid < Constant.PLAYER_UID_START)
 		{
 			PeerHeadIconId = HeadIconChoosingUI.TranslateNPCNameToHeadiconId(PeerName);
 		}
