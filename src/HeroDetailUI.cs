@@ -81,7 +81,7 @@ public class HeroDetailUI : BaseUI {
 			UnityEngine.Vector3 pos = scrollView.transform.localPosition;
 			// Scrolls so that the initial hero's page is shown. For example, with pageIndex 2 and
 			// pos.x 0, the view moves by -1440; only x moves.
-			pos.x = -(pageIndex * 720 - UnityEngine.Mathf.Abs(pos.x));
+			pos.x = -(pageIndex * Constant.SCREEN_WIDTH - UnityEngine.Mathf.Abs(pos.x));
 			scrollView.MoveRelative(new UnityEngine.Vector3(pos.x, 0f, 0f));
 			// With a single hero, the item is filled directly here.
 			if(heroList.Count == 1) {
@@ -156,20 +156,20 @@ public class HeroDetailUI : BaseUI {
 						if(indexOffset + i - heroDetailItemList.Count >= 0) {
 							UnityEngine.Vector3 pos = heroDetailItemList[i].transform.localPosition;
 							int lastIndex = indexOffset + i - heroDetailItemList.Count;
-							pos.x = System.Convert.ToSingle(lastIndex * 720);
+							pos.x = System.Convert.ToSingle(lastIndex * Constant.SCREEN_WIDTH);
 							heroDetailItemList[i].transform.localPosition = pos;
 							heroDetailItemList[i].gameObject.SetActive(true);
 							OnInitializaItem(heroDetailItemList[i].gameObject, 0, lastIndex);
 						} else {
 							UnityEngine.Vector3 pos = heroDetailItemList[i].transform.localPosition;
-							pos.x = System.Convert.ToSingle((indexOffset + i - heroDetailItemList.Count) * 720);
+							pos.x = System.Convert.ToSingle((indexOffset + i - heroDetailItemList.Count) * Constant.SCREEN_WIDTH);
 							heroDetailItemList[i].transform.localPosition = pos;
 							heroDetailItemList[i].gameObject.SetActive(true);
 						}
 						continue;
 					}
 					UnityEngine.Vector3 pos2 = heroDetailItemList[i].transform.localPosition;
-					pos2.x = System.Convert.ToSingle((indexOffset + i) * 720);
+					pos2.x = System.Convert.ToSingle((indexOffset + i) * Constant.SCREEN_WIDTH);
 					heroDetailItemList[i].transform.localPosition = pos2;
 					heroDetailItemList[i].gameObject.SetActive(true);
 					OnInitializaItem(heroDetailItemList[i].gameObject, 0, indexOffset + i);
@@ -193,7 +193,7 @@ public class HeroDetailUI : BaseUI {
 		
 		private void HandleOnDragStarted() {
 			// Records the page where the drag started, rounded from the clip offset.
-			dragStartPageIndex = UnityEngine.Mathf.RoundToInt(scrollView.panel.clipOffset.x / 720f);
+			dragStartPageIndex = UnityEngine.Mathf.RoundToInt(scrollView.panel.clipOffset.x / Constant.SCREEN_WIDTH);
 			dragStartPos = scrollView.panel.clipOffset;
 		}
 		private void HandleOnDragFinished() {
@@ -202,7 +202,7 @@ public class HeroDetailUI : BaseUI {
 			if(UnityEngine.Mathf.Abs(UICamera.currentTouch.totalDelta.x) > 100f) {
 				float sqrMagnitude = (scrollView.panel.clipOffset - dragStartPos).sqrMagnitude;
 				if (sqrMagnitude > 10f) {
-					float targetPageIndexF = scrollView.panel.clipOffset.x / 720f;
+					float targetPageIndexF = scrollView.panel.clipOffset.x / Constant.SCREEN_WIDTH;
 					float delta = targetPageIndexF - dragStartPageIndex;
 					// The page changes by exactly one in the drag direction. For example, a start
 					// page of 1 and a clip x of 800 gives 800/720 = 1.11, a difference of 0.11, so
@@ -224,7 +224,7 @@ public class HeroDetailUI : BaseUI {
 			heroList[targetPageIndex].HasNofity = false;
 			// The offset between the current clip position and the target page, used to spring the
 			// view into alignment with it.
-			float offsetDelta = scrollView.panel.clipOffset.x - targetPageIndex * 720;
+			float offsetDelta = scrollView.panel.clipOffset.x - targetPageIndex * Constant.SCREEN_WIDTH;
 			UnityEngine.Vector3 pos = scrollView.transform.localPosition;
 			pos.x += offsetDelta;
 			SpringPanel.Begin(scrollView.gameObject, pos, 10f);

@@ -1809,7 +1809,7 @@ public class PreBattleUI : BaseUI
 	private void HandleOnDragStarted()
 	{
 		// Each robber page is 720 units wide, so clip offset 1440 gives page 2.
-		dragStartPageIndex = Mathf.RoundToInt(robberDetailScrollView.panel.clipOffset.x / 720f);
+		dragStartPageIndex = Mathf.RoundToInt(robberDetailScrollView.panel.clipOffset.x / Constant.SCREEN_WIDTH);
 		dragStartPos = robberDetailScrollView.panel.clipOffset;
 	}
 	
@@ -1823,7 +1823,7 @@ public class PreBattleUI : BaseUI
 			// A squared panel movement of 10 or less counts as no movement, so the page stays.
 			if (dragLength > 10)
 			{
-				float targetPageIndexF = robberDetailScrollView.panel.clipOffset.x / 720f;
+				float targetPageIndexF = robberDetailScrollView.panel.clipOffset.x / Constant.SCREEN_WIDTH;
 				float delta = targetPageIndexF - dragStartPageIndex;
 				if (delta > 0.01f)
 				{
@@ -1848,7 +1848,7 @@ public class PreBattleUI : BaseUI
 		
 		// The panel is sprung by how far it is off the target page, e.g. clip offset 800 on page 1
 		// gives 80.
-		float offsetDelta = robberDetailScrollView.panel.clipOffset.x - targetPageIndex * 720;
+		float offsetDelta = robberDetailScrollView.panel.clipOffset.x - targetPageIndex * Constant.SCREEN_WIDTH;
 		Vector3 realignPosition = robberDetailScrollView.transform.localPosition;
 		realignPosition.x = realignPosition.x + offsetDelta;
 		SpringPanel.Begin(robberDetailScrollView.gameObject, realignPosition, 10f);
