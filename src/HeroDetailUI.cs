@@ -199,7 +199,7 @@ public class HeroDetailUI : BaseUI {
 		private void HandleOnDragFinished() {
 			// A drag must move the touch more than 100 and the panel at least sqrt(10) to turn the
 			// page. Otherwise the view springs back to the start page.
-			if(UnityEngine.Mathf.Abs(UICamera.currentTouch.totalDelta.x) > 100f) {
+			if(UnityEngine.Mathf.Abs(UICamera.currentTouch.totalDelta.x) > Constant.HERO_DETAIL_PAGE_SCROLL_THRESHOLD) {
 				float sqrMagnitude = (scrollView.panel.clipOffset - dragStartPos).sqrMagnitude;
 				if (sqrMagnitude > 10f) {
 					float targetPageIndexF = scrollView.panel.clipOffset.x / Constant.SCREEN_WIDTH;
