@@ -191,7 +191,7 @@ public class CityDetailUI : BaseUI
 
         // Any expand or collapse tween inside the table ends by marking every panel dirty, so
         // clipped children redraw at their new size.
-        UIPlayTween[] uiPlayTweens = (UIPlayTween[])(cityDetailItemTable.GetComponentsInChildren<UIPlayTween>(true));
+        UIPlayTween[] uiPlayTweens = cityDetailItemTable.GetComponentsInChildren<UIPlayTween>(true);
         foreach (var item in uiPlayTweens)
         {
             EventDelegate.Add(item.onFinished, PlayTweenOnFinished);
@@ -208,7 +208,7 @@ public class CityDetailUI : BaseUI
 
     private void PlayTweenOnFinished()
     {
-        UIPanel[] uiPanels = (UIPanel[])cityDetailItemTable.GetComponentsInChildren<UIPanel>(true);
+        UIPanel[] uiPanels = cityDetailItemTable.GetComponentsInChildren<UIPanel>(true);
         foreach (var item in uiPanels)
         {
             item.SetDirty();
