@@ -46,8 +46,8 @@ public class FactionBattleBattleFieldPage : MonoBehaviour
         {
             // Night only dims the sky and land tints. Day restores white, which shows the sprites'
             // own colours.
-            instance.blueSky.color = new UnityEngine.Color32((byte)60, (byte)60, (byte)60, (byte)255);
-            instance.land.color = new UnityEngine.Color32((byte)150, (byte)150, (byte)150, (byte)255);
+            instance.blueSky.color = new UnityEngine.Color32(60, 60, 60, 255);
+            instance.land.color = new UnityEngine.Color32(150, 150, 150, 255);
         }
         else
         {
