@@ -61,14 +61,14 @@ public class FactionBattleBattleFieldPage : MonoBehaviour
     {
         // If the dictionary is empty, or the drawn index is never reached, the soldier returned is
         // null.
-        int a = RandomTool.Int(0, GameSystem.Soldiers.Values.Count);
+        int randomIndex = RandomTool.Int(0, GameSystem.Soldiers.Values.Count);
         int i = 0;
         Soldier result = null;
-        foreach (Soldier v in GameSystem.Soldiers.Values)
+        foreach (Soldier soldier in GameSystem.Soldiers.Values)
         {
-            if (i >= a)
+            if (i >= randomIndex)
             {
-                result = v;
+                result = soldier;
                 break;
             }
             i++;
@@ -161,15 +161,15 @@ public class FactionBattleBattleFieldPage : MonoBehaviour
 
     private void UpdatePosition(int i, bool enter)
     {
-        float v = ARMY_MOVE_SPEED_X * UnityEngine.Time.deltaTime;
+        float distance = ARMY_MOVE_SPEED_X * UnityEngine.Time.deltaTime;
         // These shared fields are reused here and in ShowArmys. The y and z values carry over from
         // the last soldier read.
         leftArmyPos = leftArmys[i].transform.localPosition;
         rightArmyPos = rightArmys[i].transform.localPosition;
         if (enter)
         {
-            leftArmyPos.x += v;
-            rightArmyPos.x -= v;
+            leftArmyPos.x += distance;
+            rightArmyPos.x -= distance;
             // Both sides close in at the same speed from ±500. They cross after about 3.3 seconds,
             // and both snap to exactly 0 so they overlap.
             if (leftArmyPos.x >= rightArmyPos.x)
@@ -183,8 +183,8 @@ public class FactionBattleBattleFieldPage : MonoBehaviour
         }
         else
         {
-            leftArmyPos.x -= v;
-            rightArmyPos.x += v;
+            leftArmyPos.x -= distance;
+            rightArmyPos.x += distance;
             // Only the right side is tested. The two move symmetrically, so the left reaches -500
             // on the same frame.
             if (rightArmyPos.x >= ARMY_INIT_POS_X)
