@@ -155,10 +155,10 @@ public class HeroGroupUI : BaseUI {
         HideEmptyHeroGroup(mHideEmptyHeroGroup);
     }
 
-    private void HideEmptyHeroGroup(bool flag) {
+    private void HideEmptyHeroGroup(bool hide) {
         for (int i = 0; i < mUsedItemList.Count; ++i) {
             // A row stays visible when its preset has heroes or when hiding is off.
-            mUsedItemList[i].gameObject.SetActive((mUsedItemList[i].HeroGroup.heroIdList.Count > 0) || !flag);
+            mUsedItemList[i].gameObject.SetActive((mUsedItemList[i].HeroGroup.heroIdList.Count > 0) || !hide);
         }
         table.Reposition();
     }
@@ -474,22 +474,22 @@ public class HeroGroupUI : BaseUI {
     private void InitButtonItems() {
         for (int i = 0; i < Constant.MAX_HERO_GROUP_COUNT; ++i) {
             GameObject go = NGUITools.AddChild(buttonGrid.gameObject, mHeroGroupButtonPrefab);
-            HeroGroupButtonItem id = go.GetComponent<HeroGroupButtonItem>();
+            HeroGroupButtonItem buttonItem = go.GetComponent<HeroGroupButtonItem>();
             go.name = i.ToString();
-            mButtonItemList.Add(id);
+            mButtonItemList.Add(buttonItem);
 
-            id.button.Press = false;
-            id.Index = i;
+            buttonItem.button.Press = false;
+            buttonItem.Index = i;
         }
 
         for (int i = Constant.MAX_HERO_GROUP_COUNT; i < Constant.MAX_HERO_GROUP_COUNT + Constant.MAX_BUILDING_HERO_GROUP_COUNT; ++i) {
             GameObject go = NGUITools.AddChild(buttonGrid.gameObject, mHeroGroupButtonPrefab);
-            HeroGroupButtonItem id = go.GetComponent<HeroGroupButtonItem>();
+            HeroGroupButtonItem buttonItem = go.GetComponent<HeroGroupButtonItem>();
             go.name = i.ToString();
-            mButtonItemList.Add(id);
+            mButtonItemList.Add(buttonItem);
 
-            id.button.Press = false;
-            id.Index = i;
+            buttonItem.button.Press = false;
+            buttonItem.Index = i;
         }
 
         // Button order must match slot index: soldier slots first, then building slots. Both name
