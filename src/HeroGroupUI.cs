@@ -28,7 +28,7 @@ public class HeroGroupUI : BaseUI {
     /// One collection per slot, indexed like mButtonItemList. Each dict maps a storage id (soldier
     /// or building key as int) to the heroes saved for it.
     /// </summary>
-    private List<HeroGroupCollection> mTotiHeroGroupDatas = new List<HeroGroupCollection>();
+    private List<HeroGroupCollection> mAllHeroGroupDatas = new List<HeroGroupCollection>();
     /// <summary>
     /// Table rows on screen, in the same order as mCurrentHeroGroupList. Spare rows are moved to
     /// mRecycledItemList and reused instead of destroyed.
@@ -230,7 +230,7 @@ public class HeroGroupUI : BaseUI {
         if (!string.IsNullOrEmpty(newName)) {
             List<HeroGroup> currentHeroGroupList = new List<HeroGroup>();
 
-            currentHeroGroupList.AddRange(mTotiHeroGroupDatas[mCurrentIndex].dict.Values);
+            currentHeroGroupList.AddRange(mAllHeroGroupDatas[mCurrentIndex].dict.Values);
 
             SaveHeroGroupData(mCurrentIndex, newName, currentHeroGroupList);
         }
@@ -258,7 +258,7 @@ public class HeroGroupUI : BaseUI {
 					if (pHeroGroupStorage.Id != System.Convert.ToInt32 (itemSoldier.Key)) {
 						// Looking up the key directly assumes the slot's dict already holds this
 						// soldier. Init seeding and the unlock handlers are what add such entries.
-						heroGroup.heroIdList.AddRange (mTotiHeroGroupDatas [mCurrentIndex].dict [System.Convert.ToInt32 (itemSoldier.Key)].heroIdList);
+						heroGroup.heroIdList.AddRange (mAllHeroGroupDatas [mCurrentIndex].dict [System.Convert.ToInt32 (itemSoldier.Key)].heroIdList);
 					} else {
 						for (int i = 0; i < pHeroList.Count; ++i) {
 							heroGroup.heroIdList.Add (pHeroList [i].Id);
@@ -273,7 +273,7 @@ public class HeroGroupUI : BaseUI {
 					HeroGroup heroGroup = new HeroGroup ();
 					heroGroup.storageId = System.Convert.ToInt32 (itemBuilding.Key);
 					if (pHeroGroupStorage.Id != System.Convert.ToInt32 (itemBuilding.Key)) {
-						heroGroup.heroIdList.AddRange (mTotiHeroGroupDatas [mCurrentIndex].dict [System.Convert.ToInt32 (itemBuilding.Key)].heroIdList);
+						heroGroup.heroIdList.AddRange (mAllHeroGroupDatas [mCurrentIndex].dict [System.Convert.ToInt32 (itemBuilding.Key)].heroIdList);
 					} else {
 						for (int i = 0; i < pHeroList.Count; ++i) {
 							heroGroup.heroIdList.Add (pHeroList [i].Id);
@@ -292,7 +292,7 @@ public class HeroGroupUI : BaseUI {
 
         // Turns each stored id list into Hero objects and pairs it with the live storage for the
         // current mode, then dispatches them all in one call.
-        foreach(var itemHeroGroup in mTotiHeroGroupDatas[mCurrentIndex].dict){
+        foreach(var itemHeroGroup in mAllHeroGroupDatas[mCurrentIndex].dict){
             List<Hero> itemHeroList = new List<Hero>();
             for (int i = 0; i < itemHeroGroup.Value.heroIdList.Count; ++i) {
                 // Every saved hero id must still exist in GameSystem.Heros, or the indexer throws.
@@ -359,11 +359,11 @@ public class HeroGroupUI : BaseUI {
             for (int i = 0; i < list.Count; ++i) {
                 JsonObject item = list[i] as JsonObject;
                 int lineid = System.Convert.ToInt32(item["lineid"]);
-                if (lineid < 0 || lineid >= mTotiHeroGroupDatas.Count) {
+                if (lineid < 0 || lineid >= mAllHeroGroupDatas.Count) {
                     continue;
                 }
 
-                Dictionary<int, HeroGroup> itemDict = mTotiHeroGroupDatas[lineid].dict;
+                Dictionary<int, HeroGroup> itemDict = mAllHeroGroupDatas[lineid].dict;
                 JsonObject heroGroupObj = item["data"] as JsonObject;
 
 				// An entry without gtype is read as a soldier preset.
@@ -419,7 +419,7 @@ public class HeroGroupUI : BaseUI {
     /// the shown list are updated. On any other code the local state stays as it was.
     /// </summary>
     private void SaveHeroGroupData(int index, string groupName, List<HeroGroup> newHeroGroupList, bool resetPosition = true) {
-        if (index < 0 || index >= mTotiHeroGroupDatas.Count) {
+        if (index < 0 || index >= mAllHeroGroupDatas.Count) {
             return;
         }
 
@@ -448,7 +448,7 @@ public class HeroGroupUI : BaseUI {
             int code = System.Convert.ToInt32(jsonData["code"]);
             Debug.Log(string.Format("SaveHeroGroupDataCallback --------------- with code:{0} data:{1}", code, jsonData));
             if (NetworkManager.CODE_OK == code) {
-                var itemDict = mTotiHeroGroupDatas[index].dict;
+                var itemDict = mAllHeroGroupDatas[index].dict;
                 for (int i = 0; i < newHeroGroupList.Count; ++i) {
                     if (!itemDict.ContainsKey(newHeroGroupList[i].storageId)) {
                         itemDict.Add(newHeroGroupList[i].storageId, newHeroGroupList[i]);
@@ -514,7 +514,7 @@ public class HeroGroupUI : BaseUI {
             var data = new HeroGroupCollection();
             data.dict = dict;
             data.saveType = HeroGroupSaveType.ForInvade;
-            mTotiHeroGroupDatas.Add(data);
+            mAllHeroGroupDatas.Add(data);
         }
 
         for (int i = Constant.MAX_HERO_GROUP_COUNT; i < Constant.MAX_HERO_GROUP_COUNT + Constant.MAX_BUILDING_HERO_GROUP_COUNT; ++i) {
@@ -532,18 +532,18 @@ public class HeroGroupUI : BaseUI {
             var data = new HeroGroupCollection();
             data.dict = dict;
             data.saveType = HeroGroupSaveType.ForBuilding;
-            mTotiHeroGroupDatas.Add(data);
+            mAllHeroGroupDatas.Add(data);
         }
     }
 
     public void SwitchToHeroGroup(int index, bool resetPosition = true) {
-        Debug.Log("index: " + index + " count: " + mTotiHeroGroupDatas.Count);
+        Debug.Log("index: " + index + " count: " + mAllHeroGroupDatas.Count);
 
         // An index outside the slot range is ignored, and the current slot stays unchanged.
-        if (index >= 0 && index < mTotiHeroGroupDatas.Count) {
+        if (index >= 0 && index < mAllHeroGroupDatas.Count) {
             mCurrentIndex = index;
             mCurrentHeroGroupList.Clear();
-            mCurrentHeroGroupList.AddRange(mTotiHeroGroupDatas[index].dict.Values);
+            mCurrentHeroGroupList.AddRange(mAllHeroGroupDatas[index].dict.Values);
             // Rows are shown in ascending storage id, so the order stays the same whatever order
             // the dict holds.
             mCurrentHeroGroupList.Sort(SortByIdInc);
@@ -631,13 +631,13 @@ public class HeroGroupUI : BaseUI {
         var soldier = population as Soldier;
         if (soldier != null) {
             if (soldier.EnableShow) {
-                for (int i = 0; i < mTotiHeroGroupDatas.Count; ++i) {
-                    if ( mTotiHeroGroupDatas[i].saveType == HeroGroupSaveType.ForInvade || mTotiHeroGroupDatas[i].saveType == HeroGroupSaveType.ForAttackCity ) {
-                        if (!mTotiHeroGroupDatas[i].dict.ContainsKey(System.Convert.ToInt32(soldier.Id))) {
+                for (int i = 0; i < mAllHeroGroupDatas.Count; ++i) {
+                    if ( mAllHeroGroupDatas[i].saveType == HeroGroupSaveType.ForInvade || mAllHeroGroupDatas[i].saveType == HeroGroupSaveType.ForAttackCity ) {
+                        if (!mAllHeroGroupDatas[i].dict.ContainsKey(System.Convert.ToInt32(soldier.Id))) {
                             var group = new HeroGroup();
                             group.storageId = System.Convert.ToInt32(soldier.Id);
                             group.heroStorageType = HeroStorageType.invadeSoldier;
-                            mTotiHeroGroupDatas[i].dict.Add(System.Convert.ToInt32(soldier.Id), group);
+                            mAllHeroGroupDatas[i].dict.Add(System.Convert.ToInt32(soldier.Id), group);
                         }
                     }
                 }
@@ -647,14 +647,14 @@ public class HeroGroupUI : BaseUI {
 
     private void OnBuildingUnlock(Building building) {
         if (building.Unlocked) {
-            for (int i = 0; i < mTotiHeroGroupDatas.Count; ++i) {
+            for (int i = 0; i < mAllHeroGroupDatas.Count; ++i) {
                 // Adds the newly unlocked building with an empty group to every building preset
                 // that lacks it.
-                if (mTotiHeroGroupDatas[i].saveType == HeroGroupSaveType.ForBuilding && !mTotiHeroGroupDatas[i].dict.ContainsKey(System.Convert.ToInt32(building.Id))) {
+                if (mAllHeroGroupDatas[i].saveType == HeroGroupSaveType.ForBuilding && !mAllHeroGroupDatas[i].dict.ContainsKey(System.Convert.ToInt32(building.Id))) {
                     var group = new HeroGroup();
                     group.storageId = System.Convert.ToInt32(building.Id);
                     group.heroStorageType = HeroStorageType.building;
-                    mTotiHeroGroupDatas[i].dict.Add(group.storageId, group);
+                    mAllHeroGroupDatas[i].dict.Add(group.storageId, group);
                 }
             }
         }
