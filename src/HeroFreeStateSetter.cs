@@ -36,7 +36,7 @@ public class HeroFreeStateSetter
 		Event_SetFailed = failedCalback;
 
 		// Stays true only while every hero is in one of the four releasable states below.
-		bool isDestroyed = true;
+		bool allHerosReleasable = true;
 		
 		for (int heroIndex = 0; heroIndex < mHeroList.Count; heroIndex++)
 		{
@@ -106,14 +106,14 @@ public class HeroFreeStateSetter
 				}
 				default:
 				{
-					isDestroyed = false;
+					allHerosReleasable = false;
 					break;
 				}
 			}
 		}
 		// A single hero in any other state aborts the whole request, with no tasks run and no
 		// callback fired.
-		if (!isDestroyed)
+		if (!allHerosReleasable)
 		{
 			return;
 		}
@@ -185,16 +185,16 @@ public class HeroFreeStateSetter
 	{
 		var buildingToHerosEnum = mBuildingToHeros.GetEnumerator();
 		while(buildingToHerosEnum.MoveNext()) {			
-			var building = buildingToHerosEnum.Current.Key;
+			var buildingId = buildingToHerosEnum.Current.Key;
 			System.Collections.Generic.List<Hero> heroList = new System.Collections.Generic.List<Hero>();
-			if(GameSystem.Buildings[building].Heros != null) {
-				heroList.AddRange(GameSystem.Buildings[building].Heros);
+			if(GameSystem.Buildings[buildingId].Heros != null) {
+				heroList.AddRange(GameSystem.Buildings[buildingId].Heros);
 			}
 			for(int i = 0; i < buildingToHerosEnum.Current.Value.Count; i++)
 			{
 				heroList.Remove(GameSystem.Heros[buildingToHerosEnum.Current.Value[i]]);
 			}
-			mTaskChain.AddDispatchTask( new SingleBuildingDisptachTask(building, heroList));
+			mTaskChain.AddDispatchTask( new SingleBuildingDisptachTask(buildingId, heroList));
 		}
 	}
 
