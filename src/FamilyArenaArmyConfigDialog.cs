@@ -106,15 +106,14 @@ public class FamilyArenaArmyConfigDialog : BaseUI
         }
 
         SoundSystem.Instance.PlayUISFX(sfxClipName.sfx_button_press);
-        // Despite its name, this is true only when every troop has a position above 0, and only
-        // then is the lineup sent.
-        bool containEmpty = true;
+        // True only when every troop has a position above 0, and only then is the lineup sent.
+        bool allPlaced = true;
         for (int i = 0; i < mSoldierList.Count; i++)
         {
-            containEmpty &= armyGroupItemList[i].Pos > 0;
+            allPlaced &= armyGroupItemList[i].Pos > 0;
         }
 
-        if (containEmpty)
+        if (allPlaced)
         {
             NetworkManager.SetFamilyArenaArmyConfig(mSoldierList, SetFamilyArenaArmyConfigCallback);
         }
