@@ -141,10 +141,10 @@ public class FamilyArenaArmyGroupItem : MonoBehaviour
     public void SoldierImageUpdate()
     {
         //重置图集
-        int num;
-        for (num = 0; num < soldierImageSprites.Length; num++)
+        int i;
+        for (i = 0; i < soldierImageSprites.Length; i++)
         {
-            soldierImageSprites[num].spriteName = Soldier.SpriteNameText;
+            soldierImageSprites[i].spriteName = Soldier.SpriteNameText;
         }
 
         UISpriteData spriteData = soldierImageSprites[0].GetAtlasSprite();
@@ -153,7 +153,7 @@ public class FamilyArenaArmyGroupItem : MonoBehaviour
             int height = 53;
             // Scales every figure to a height of 53 and keeps the aspect ratio, for example a
             // 40x80 sprite becomes 26x53.
-            int width = spriteData.width * 53 / spriteData.height;
+            int width = spriteData.width * height / spriteData.height;
 
             for (int j = 0; j < soldierImageSprites.Length; j++)
             {
