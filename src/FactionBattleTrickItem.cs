@@ -101,12 +101,12 @@ public class FactionBattleTrickItem : MonoBehaviour
 
         if (this != null)
         {
-            AdjustUnit unitA = new AdjustUnit();
+            AdjustUnit inputUnit = new AdjustUnit();
 
 
-            unitA.unitObject = this;
+            inputUnit.unitObject = this;
 
-            unitA.getCurrentAmount = delegate(System.Object obj)
+            inputUnit.getCurrentAmount = delegate(System.Object obj)
             {
                 // The stock left once the pending count is added, so pending stays within the stock.
                 return GameSystem.Props[(PropId)trickPropId].PropCount - trickTempNumber;
@@ -114,18 +114,18 @@ public class FactionBattleTrickItem : MonoBehaviour
 
            
 
-            unitA.getLowerLimit = delegate(System.Object obj)
+            inputUnit.getLowerLimit = delegate(System.Object obj)
             {
                 return 0; 
               
             };
 
-            adjustNumberControl.inputList.Add(unitA);
+            adjustNumberControl.inputList.Add(inputUnit);
 
 
-            AdjustUnit unitB = new AdjustUnit();
-            unitB.unitObject = this;
-            unitB.getCurrentAmount = delegate(System.Object obj)
+            AdjustUnit outputUnit = new AdjustUnit();
+            outputUnit.unitObject = this;
+            outputUnit.getCurrentAmount = delegate(System.Object obj)
             {
                 // The output amount includes the pending change, so the control's limits apply to
                 // the total the leader would end up with, not to the committed count alone.
@@ -133,17 +133,17 @@ public class FactionBattleTrickItem : MonoBehaviour
             };
 
 
-            unitB.getLowerLimit = delegate(System.Object obj)
+            outputUnit.getLowerLimit = delegate(System.Object obj)
             {
                 return 0; 
             };
 
-            unitB.getUpperLimit = delegate(System.Object obj)
+            outputUnit.getUpperLimit = delegate(System.Object obj)
             {
                 return 10000;
             };
 
-            adjustNumberControl.outputList.Add(unitB);
+            adjustNumberControl.outputList.Add(outputUnit);
             
             adjustNumberControl.Event_Transformed += TrickAmountChangeHandler;
            
@@ -359,9 +359,9 @@ public class FactionBattleTrickItem : MonoBehaviour
 
             if (data.ContainsKey("team"))
             {
-                JsonObject arrTeam = data["team"] as JsonObject;
+                JsonObject team = data["team"] as JsonObject;
                 // Any value other than 1 counts as not used.
-                FactionBattleUI.FBMyInfo.isSneakPropUsed = Convert.ToInt32(arrTeam["nSneakPropUsed"]) == 1?true:false;
+                FactionBattleUI.FBMyInfo.isSneakPropUsed = Convert.ToInt32(team["nSneakPropUsed"]) == 1?true:false;
             }
 
            
