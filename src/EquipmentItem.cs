@@ -94,18 +94,18 @@ public class EquipmentItem : MonoBehaviour {
         CountChanged(null);
         descriptionLabel.text = equipment.DescriptionText;
 
-        var temp = Equipment.ResourceData.Quality - 1;
-        if (temp < 0)
+        var qualityIndex = Equipment.ResourceData.Quality - 1;
+        if (qualityIndex < 0)
         {
-            temp = 0;
+            qualityIndex = 0;
         }
-        else if (temp >= UISystem.Instance.workshopUI.qualityColorList.Count)
+        else if (qualityIndex >= UISystem.Instance.workshopUI.qualityColorList.Count)
         {
-            temp = UISystem.Instance.workshopUI.qualityColorList.Count - 1;
+            qualityIndex = UISystem.Instance.workshopUI.qualityColorList.Count - 1;
         }
-        outlineSprite.spriteName = UISystem.Instance.heroUI.outlineSpriteList[temp].spriteName;
-        iconBackgroundSprite.TopColor = Constant.propItemTopColorArray[temp];
-        iconBackgroundSprite.BottomColor = Constant.propItemBottomColorArray[temp];
+        outlineSprite.spriteName = UISystem.Instance.heroUI.outlineSpriteList[qualityIndex].spriteName;
+        iconBackgroundSprite.TopColor = Constant.propItemTopColorArray[qualityIndex];
+        iconBackgroundSprite.BottomColor = Constant.propItemBottomColorArray[qualityIndex];
 
         // The row has exactly two material slots. Any consume entry past the second is not shown,
         // and an unused slot gets a null resource.
