@@ -208,10 +208,9 @@ public class WorkShop
             foreach (JsonObject equipmentInfo in EquipmentInfoArray)
 			{
 				ResourceId _resourceId = (ResourceId)Convert.ToInt32(equipmentInfo["eid"]);
-				Resource _r = GameSystem.Resources[_resourceId];
 				// Shows the amount crafted this session before the server's total replaces the
 				// local count.
-				UISystem.DisplayResourceChanged(_r, newEquips[_resourceId]);
+				UISystem.DisplayResourceChanged(GameSystem.Resources[_resourceId], newEquips[_resourceId]);
 				
 				int _totalCount = Convert.ToInt32(equipmentInfo["num"]);
 				GameSystem.SetResourceCount(_resourceId, _totalCount);
