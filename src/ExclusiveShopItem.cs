@@ -132,9 +132,9 @@ public class ExclusiveShopItem : MonoBehaviour {
         {
             // With no purchases left, the player is offered a paid reset. The reset cost is placed
             // into the text.
-            UISystem.ShowDialog(string.Format(LocalizationTool.GetText("not_enough_buy_count"), Player.TraderResetCost), null, ConfirmStyle.YesNo, XiaoChanStyle.naughty, (flag) =>
+            UISystem.ShowDialog(string.Format(LocalizationTool.GetText("not_enough_buy_count"), Player.TraderResetCost), null, ConfirmStyle.YesNo, XiaoChanStyle.naughty, (result) =>
             {
-                if (flag)
+                if (result)
                 {
                     UISystem.Instance.exclusiveShopUI.ResetBuyCountOnCLick();
                 }
