@@ -73,14 +73,14 @@ public class FamilyArenaArmySelectDialog : BaseUI
             JsonArray playerDataArr = data["troop"] as JsonArray;
             for (int i = 0; i < playerDataArr.Count; i++)
             {
-                JsonObject obj = playerDataArr[i] as JsonObject;
+                JsonObject troopData = playerDataArr[i] as JsonObject;
 
                 FamilyArenaPlayerArmy playerArmy = new FamilyArenaPlayerArmy();
-                playerArmy.fightingPower = Convert.ToInt64(obj["power"]);
-                playerArmy.headIcon = Convert.ToInt32(obj["icon"]);
-                playerArmy.uid = Convert.ToInt32(obj["uid"]);
-                playerArmy.playerName = Convert.ToString(obj["nick"]);
-                playerArmy.pos = Convert.ToInt32(obj["pos"]);
+                playerArmy.fightingPower = Convert.ToInt64(troopData["power"]);
+                playerArmy.headIcon = Convert.ToInt32(troopData["icon"]);
+                playerArmy.uid = Convert.ToInt32(troopData["uid"]);
+                playerArmy.playerName = Convert.ToString(troopData["nick"]);
+                playerArmy.pos = Convert.ToInt32(troopData["pos"]);
                 if (playerArmy.pos > 0)
                 {
                     // Any troop already holding a slot means the guild has already submitted,
