@@ -519,12 +519,12 @@ public class PreBattleUI : BaseUI
 		
 		if (NetworkManager.CODE_OK == code)
 		{
-			object rewardObj;
+			object value;
 			List<Pair<int, Pair<int, int>>> rewardPair = new List<Pair<int, Pair<int, int>>>();
 			
 			// "ress" and "reward" are both optional. The reward dialog appears only when "reward"
 			// is present, and it lists the "ress" entries too.
-			if( data.TryGetValue("ress", out rewardObj) )
+			if( data.TryGetValue("ress", out value) )
 			{
 				JsonArray resourceDatas = data["ress"] as JsonArray;
 				foreach (JsonObject resourceData in resourceDatas)
@@ -533,7 +533,7 @@ public class PreBattleUI : BaseUI
 					rewardPair.Add(new Pair<int, Pair<int, int>>((int)ItemType.Resource, new Pair<int, int>(Convert.ToInt32(resourceData["rid"]), Convert.ToInt32(resourceData["num"]))));
 				}
 			}
-			if( data.TryGetValue("reward", out rewardObj) )
+			if( data.TryGetValue("reward", out value) )
 			{
 				JsonArray rewardDatas = data["reward"] as JsonArray;
 				foreach (JsonObject rewardDatasItem in rewardDatas)
@@ -550,13 +550,13 @@ public class PreBattleUI : BaseUI
 			// The server's new AP value is applied only while none of the PK log views is open.
 			if (!UISystem.Instance.mailUI.showPkLog && !UISystem.Instance.attackCityUI.ShowPKLog && !UISystem.Instance.familyUI.ShowPkLog )
 			{
-				if(data.TryGetValue("newAPValue", out rewardObj))
+				if(data.TryGetValue("newAPValue", out value))
 				{
 					Player.APFloat = Convert.ToSingle(data["newAPValue"]);
 				}
 			}
 			
-			if(data.TryGetValue("nRobberWin", out rewardObj) )
+			if(data.TryGetValue("nRobberWin", out value) )
 			{
 				Player.RobberWinTimes = Convert.ToInt32(data["nRobberWin"]);
 			}
