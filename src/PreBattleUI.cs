@@ -355,8 +355,7 @@ public class PreBattleUI : BaseUI
 		NetworkManager.GetRobberInfo(GetRobberInfoFinish);
 		// The sweep card label is recoloured whenever the card count changes, even while the page
 		// is hidden.
-		Resource c = GameSystem.Resources[ResourceId.SweepCard];
-		c.Event_CountChanged += RefreshSweepCardCostLabel;
+		GameSystem.Resources[ResourceId.SweepCard].Event_CountChanged += RefreshSweepCardCostLabel;
 	}
 	
 	/// <summary>
@@ -475,8 +474,8 @@ public class PreBattleUI : BaseUI
 			JsonArray ids = reward["id"] as JsonArray;
 			JsonArray nums = reward["num"] as JsonArray;
 			
-			// Each reward is stored as (category, (id, count)); category 9 is used for props and 1
-			// for resources. HeroSoul and Hero rewards are skipped.
+			// Each reward is stored as (item type, (id, count)), for props and resources only.
+			// HeroSoul and Hero rewards are skipped.
 			List<Pair<int, Pair<int, int>>> rewardPair = new List<Pair<int, Pair<int, int>>>();
 			
 			for (int i = 0; i < types.Count; i++)
@@ -490,12 +489,12 @@ public class PreBattleUI : BaseUI
 				case ItemType.Prop:
 					// Prop rewards are credited to the resource behind the prop, not to the prop
 					// id itself.
-					GameSystem.ChangeResourceCount(GameSystem.Props[(PropId)id].Resource.Id, Convert.ToInt32(num));
-					rewardPair.Add(new Pair<int, Pair<int, int>>(9, new Pair<int, int>((int)id, (int)num)));
+					GameSystem.ChangeResourceCount(GameSystem.Props[(PropId)id].Resource.Id, num);
+					rewardPair.Add(new Pair<int, Pair<int, int>>((int)ItemType.Prop, new Pair<int, int>(id, num)));
 					break;
 				case ItemType.Resource:
-					GameSystem.ChangeResourceCount((ResourceId)id, Convert.ToInt32(num));
-					rewardPair.Add(new Pair<int, Pair<int, int>>(1, new Pair<int, int>((int)id, (int)num)));
+					GameSystem.ChangeResourceCount((ResourceId)id, num);
+					rewardPair.Add(new Pair<int, Pair<int, int>>((int)ItemType.Resource, new Pair<int, int>(id, num)));
 					break;
 				case ItemType.HeroSoul:
 					break;
@@ -520,21 +519,21 @@ public class PreBattleUI : BaseUI
 		
 		if (NetworkManager.CODE_OK == code)
 		{
-			object rewardObj;
+			object value;
 			List<Pair<int, Pair<int, int>>> rewardPair = new List<Pair<int, Pair<int, int>>>();
 			
 			// "ress" and "reward" are both optional. The reward dialog appears only when "reward"
 			// is present, and it lists the "ress" entries too.
-			if( data.TryGetValue("ress", out rewardObj) )
+			if( data.TryGetValue("ress", out value) )
 			{
 				JsonArray resourceDatas = data["ress"] as JsonArray;
 				foreach (JsonObject resourceData in resourceDatas)
 				{
 					GameSystem.ChangeResourceCount((ResourceId)Convert.ToInt32(resourceData["rid"]), Convert.ToInt32(resourceData["num"]));
-					rewardPair.Add(new Pair<int, Pair<int, int>>(1, new Pair<int, int>((int)Convert.ToInt32(resourceData["rid"]), (int)Convert.ToInt32(resourceData["num"]))));
+					rewardPair.Add(new Pair<int, Pair<int, int>>((int)ItemType.Resource, new Pair<int, int>(Convert.ToInt32(resourceData["rid"]), Convert.ToInt32(resourceData["num"]))));
 				}
 			}
-			if( data.TryGetValue("reward", out rewardObj) )
+			if( data.TryGetValue("reward", out value) )
 			{
 				JsonArray rewardDatas = data["reward"] as JsonArray;
 				foreach (JsonObject rewardDatasItem in rewardDatas)
@@ -543,7 +542,7 @@ public class PreBattleUI : BaseUI
 					int resourceNum = Convert.ToInt32(rewardDatasItem["num"]);
 					
 					GameSystem.ChangeResourceCount(resourceid, resourceNum);
-					rewardPair.Add(new Pair<int, Pair<int, int>>(1, new Pair<int, int>((int)resourceid, (int)resourceNum)));
+					rewardPair.Add(new Pair<int, Pair<int, int>>((int)ItemType.Resource, new Pair<int, int>((int)resourceid, resourceNum)));
 				}
 				UISystem.ShowRewardDialog(LocalizationTool.GetText("receive"), LocalizationTool.GetText("confirm"), ItemHelper.ConvertPairDataToRewardData(rewardPair), false, string.Empty, SweepConfirmFinish, null);
 			}
@@ -551,13 +550,13 @@ public class PreBattleUI : BaseUI
 			// The server's new AP value is applied only while none of the PK log views is open.
 			if (!UISystem.Instance.mailUI.showPkLog && !UISystem.Instance.attackCityUI.ShowPKLog && !UISystem.Instance.familyUI.ShowPkLog )
 			{
-				if(data.TryGetValue("newAPValue", out rewardObj))
+				if(data.TryGetValue("newAPValue", out value))
 				{
 					Player.APFloat = Convert.ToSingle(data["newAPValue"]);
 				}
 			}
 			
-			if(data.TryGetValue("nRobberWin", out rewardObj) )
+			if(data.TryGetValue("nRobberWin", out value) )
 			{
 				Player.RobberWinTimes = Convert.ToInt32(data["nRobberWin"]);
 			}
@@ -1430,17 +1429,17 @@ public class PreBattleUI : BaseUI
 			{
 				JsonObject rewardData = robberData["rewardBoss"] as JsonObject;
 				
-				JsonArray type = rewardData["type"] as JsonArray;
+				JsonArray types = rewardData["type"] as JsonArray;
 				JsonArray ids = rewardData["id"] as JsonArray;
 				JsonArray nums = rewardData["num"] as JsonArray;
 				
-				for (int i = 0; i < type.Count; i++)
+				for (int i = 0; i < types.Count; i++)
 				{
-					int _type = Convert.ToInt32(type[i]);
+					int type = Convert.ToInt32(types[i]);
 					int id = Convert.ToInt32(ids[i]);
 					int num = Convert.ToInt32(nums[i]);
 					
-					switch ((ItemType)_type)
+					switch ((ItemType)type)
 					{
 					case ItemType.AP:
 						break;
@@ -1452,24 +1451,24 @@ public class PreBattleUI : BaseUI
 						if (i == 0)
 						{
 							robber.rewardId1 = GameSystem.Props[(PropId)id].Resource.Id;
-							robber.rewardCount1 = Convert.ToInt32(num);
+							robber.rewardCount1 = num;
 						}
 						else
 						{
-							robber.rewardId2 = (ResourceId)Convert.ToInt32(id);
-							robber.rewardCount2 = Convert.ToInt32(num);
+							robber.rewardId2 = (ResourceId)id;
+							robber.rewardCount2 = num;
 						}
 						break;
 					case ItemType.Resource:
 						if (i == 0)
 						{
-							robber.rewardId1 = (ResourceId)Convert.ToInt32(id);
-							robber.rewardCount1 = Convert.ToInt32(num);
+							robber.rewardId1 = (ResourceId)id;
+							robber.rewardCount1 = num;
 						}
 						else
 						{
-							robber.rewardId2 = (ResourceId)Convert.ToInt32(id);
-							robber.rewardCount2 = Convert.ToInt32(num);
+							robber.rewardId2 = (ResourceId)id;
+							robber.rewardCount2 = num;
 						}
 						break;
 					case ItemType.HeroSoul:
@@ -1810,7 +1809,7 @@ public class PreBattleUI : BaseUI
 	private void HandleOnDragStarted()
 	{
 		// Each robber page is 720 units wide, so clip offset 1440 gives page 2.
-		dragStartPageIndex = Mathf.RoundToInt(robberDetailScrollView.panel.clipOffset.x / 720f);
+		dragStartPageIndex = Mathf.RoundToInt(robberDetailScrollView.panel.clipOffset.x / Constant.SCREEN_WIDTH);
 		dragStartPos = robberDetailScrollView.panel.clipOffset;
 	}
 	
@@ -1824,7 +1823,7 @@ public class PreBattleUI : BaseUI
 			// A squared panel movement of 10 or less counts as no movement, so the page stays.
 			if (dragLength > 10)
 			{
-				float targetPageIndexF = robberDetailScrollView.panel.clipOffset.x / 720f;
+				float targetPageIndexF = robberDetailScrollView.panel.clipOffset.x / Constant.SCREEN_WIDTH;
 				float delta = targetPageIndexF - dragStartPageIndex;
 				if (delta > 0.01f)
 				{
@@ -1849,7 +1848,7 @@ public class PreBattleUI : BaseUI
 		
 		// The panel is sprung by how far it is off the target page, e.g. clip offset 800 on page 1
 		// gives 80.
-		float offsetDelta = robberDetailScrollView.panel.clipOffset.x - targetPageIndex * 720;
+		float offsetDelta = robberDetailScrollView.panel.clipOffset.x - targetPageIndex * Constant.SCREEN_WIDTH;
 		Vector3 realignPosition = robberDetailScrollView.transform.localPosition;
 		realignPosition.x = realignPosition.x + offsetDelta;
 		SpringPanel.Begin(robberDetailScrollView.gameObject, realignPosition, 10f);
@@ -1973,7 +1972,7 @@ public class PreBattleUI : BaseUI
 		PeerUid = Convert.ToInt32(playerData["peerUid"]);
 		
 		// Peer uids below 10000 are treated as NPCs, whose head icon comes from their name.
-		if (peerUid < 10000)
+		if (peerUid < Constant.PLAYER_UID_START)
 		{
 			PeerHeadIconId = HeadIconChoosingUI.TranslateNPCNameToHeadiconId(PeerName);
 		}
@@ -2020,28 +2019,28 @@ public class PreBattleUI : BaseUI
 		                                           subCityClassName, 
 		                                           City.GetCityLevelNameText(subCityLevel));
 
-		int tmpLevel = 0;
+		int buildingLevel = 0;
 		towerValueLabel.text = LocalizationTool.GetText("defender_attack") + "0%";
 		wallValueLabel.text = LocalizationTool.GetText("defender_defence") + "0%";
 		
 		for (int i = 0; i < buildingArray.Count; i++)
 		{
-			JsonObject tmpObj = buildingArray[i] as JsonObject;
+			JsonObject buildingData = buildingArray[i] as JsonObject;
 			
-			switch ((BuildingId)Convert.ToInt32(tmpObj["bid"]))
+			switch ((BuildingId)Convert.ToInt32(buildingData["bid"]))
 			{
 			case BuildingId.Tower:
 			{
-				tmpLevel = Convert.ToInt32(tmpObj["Level"]);
+				buildingLevel = Convert.ToInt32(buildingData["Level"]);
 				// EffectValue is a fraction shown as a whole percent, e.g. 0.15 shows "15%". A
 				// level missing from the table throws.
-				towerValueLabel.text = LocalizationTool.GetText("defender_attack") + Convert.ToInt32(DataManager.GetBuildingLevelDatas(Convert.ToInt32(BuildingId.Tower)).dict[tmpLevel].EffectValue * 100).ToString() + "%";
+				towerValueLabel.text = LocalizationTool.GetText("defender_attack") + Convert.ToInt32(DataManager.GetBuildingLevelDatas(Convert.ToInt32(BuildingId.Tower)).dict[buildingLevel].EffectValue * 100).ToString() + "%";
 			}
 				break;
 			case BuildingId.Wall:
 			{
-				tmpLevel = Convert.ToInt32(tmpObj["Level"]);
-				wallValueLabel.text = LocalizationTool.GetText("defender_defence") + Convert.ToInt32(DataManager.GetBuildingLevelDatas(Convert.ToInt32(BuildingId.Wall)).dict[tmpLevel].EffectValue *100).ToString() + "%";
+				buildingLevel = Convert.ToInt32(buildingData["Level"]);
+				wallValueLabel.text = LocalizationTool.GetText("defender_defence") + Convert.ToInt32(DataManager.GetBuildingLevelDatas(Convert.ToInt32(BuildingId.Wall)).dict[buildingLevel].EffectValue *100).ToString() + "%";
 			}
 				break;
 			}
