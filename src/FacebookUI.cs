@@ -159,7 +159,7 @@ public class FacebookUI : BaseUI, IDynamicUIRes
     /// The atlas is released when this page leaves the queue, which pairs with the load done in
     /// SetPageVisible.
     /// </summary>
-    private void HandleThisQuitQueue(BaseUI cityUI)
+    private void HandleThisQuitQueue(BaseUI page)
     {
         UnLoadAtlas();
     }
@@ -203,8 +203,7 @@ public class FacebookUI : BaseUI, IDynamicUIRes
 
     private FBShareTaskItem AddShareTaskItem()
     {
-        GameObject objInst = NGUITools.AddChild(shareRewardTable.gameObject, shareTaskItemPrefab);
-        FBShareTaskItem instance = objInst.GetComponent<FBShareTaskItem>();
+        FBShareTaskItem instance = NGUITools.AddChild(shareRewardTable.gameObject, shareTaskItemPrefab).GetComponent<FBShareTaskItem>();
         MailAttachmentItem rewardItem = instance.rewards[0].GetComponentInChildren<MailAttachmentItem>();
         if (rewardItem == null)
         {
@@ -567,14 +566,14 @@ public class FacebookUI : BaseUI, IDynamicUIRes
             foreach (JsonObject taskData in shareTaskArray)
             {
                 int taskID = Convert.ToInt32(taskData["taskid"]);
-                int flag = Convert.ToInt32(taskData["flag"]);
+                int state = Convert.ToInt32(taskData["flag"]);
                 if (Facebook.ShareTaskStateDict.ContainsKey(taskID))
                 {
-                    Facebook.ShareTaskStateDict[taskID] = flag;
+                    Facebook.ShareTaskStateDict[taskID] = state;
                 }
                 else
                 {
-                    Facebook.ShareTaskStateDict.Add(taskID, flag);
+                    Facebook.ShareTaskStateDict.Add(taskID, state);
                 }
             }
 
