@@ -101,13 +101,12 @@ public class PlayerInfoUI : BaseUI
 	public void ButtonBootOutOnClick()
 	{
 		SoundSystem.Instance.PlayUISFX(sfxClipName.sfx_button_press);
-		System.Action<bool> callback = this.BootOutCityCallback;
-		UISystem.ShowDialog(LocalizationTool.GetText("boot_out_confirm"), null, ConfirmStyle.YesNo, XiaoChanStyle.naughty, callback);
+		UISystem.ShowDialog(LocalizationTool.GetText("boot_out_confirm"), null, ConfirmStyle.YesNo, XiaoChanStyle.naughty, this.BootOutCityCallback);
 	}
 
-	private void BootOutCityCallback(bool flag)
+	private void BootOutCityCallback(bool confirmed)
 	{
-		if (flag)
+		if (confirmed)
 		{
 			// Without a vassal no server request is made, but the page still closes.
 			if (currentVassal != null)
@@ -853,8 +852,7 @@ public class PlayerInfoUI : BaseUI
 			for (int i = 0; i < rank.Count; i++)
 			{
 				JsonObject one = rank[i] as JsonObject;
-				int t = Convert.ToInt32(one["rtype"]);
-				switch (t)
+				switch (Convert.ToInt32(one["rtype"]))
 				{
 					case (int)RankingClass.Battle:
 						mFamilyInfo.fightingRank = Convert.ToInt32(one["rnow"]);
