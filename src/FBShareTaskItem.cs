@@ -60,11 +60,11 @@ public class FBShareTaskItem : MonoBehaviour
         {
             // For condition 1, the tens digit is hero quality and the units digit is evolve level,
             // so 35 gives quality 3, evolve 5.
-            int q = fbTaskData.ConditionValue / 10;
-            int e = fbTaskData.ConditionValue % 10;
+            int heroQuality = fbTaskData.ConditionValue / 10;
+            int evolveLevel = fbTaskData.ConditionValue % 10;
 
-            string quality = TextManager.GetText(string.Format("hero_quality_{0}", q));
-            string evolves = TextManager.GetText(string.Format("name_prefix_evolve_{0}", e));
+            string quality = TextManager.GetText(string.Format("hero_quality_{0}", heroQuality));
+            string evolves = TextManager.GetText(string.Format("name_prefix_evolve_{0}", evolveLevel));
 
             titleLabel.text = string.Format(TextManager.GetText(string.Format("fb_share_condition_{0}", fbTaskData.Condition)), evolves, quality);
 
@@ -114,14 +114,14 @@ public class FBShareTaskItem : MonoBehaviour
             if (i < fbTaskData.RewardTypeList.Count)
             {
                 rewards[i].SetActive(true);
-                var mailAttachmentItem = rewards[i].GetComponentsInChildren<MailAttachmentItem>(true);
-                if (mailAttachmentItem[0] == null)
+                var mailAttachmentItems = rewards[i].GetComponentsInChildren<MailAttachmentItem>(true);
+                if (mailAttachmentItems[0] == null)
                 {
                     Debug.LogError("Error MailAttachmentItem:" + i);
                 }
                 else
                 {
-                    mailAttachmentItem[0].Reset(fbTaskData.RewardIdList[i], (ItemType)fbTaskData.RewardTypeList[i], fbTaskData.RewardCountList[i]);
+                    mailAttachmentItems[0].Reset(fbTaskData.RewardIdList[i], (ItemType)fbTaskData.RewardTypeList[i], fbTaskData.RewardCountList[i]);
                 }
             }
             else
