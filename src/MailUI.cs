@@ -427,8 +427,7 @@ public class MailUI : BaseUI
                 mailData.hasAttachment = Convert.ToInt32(jsonMailData["hasAttach"]) == 1;
                 if (mailData.hasAttachment)
                 {
-                    var rewards = jsonMailData["reward"] as JsonObject;
-                    mailData.mailRewards = rewards;
+                    mailData.mailRewards = jsonMailData["reward"] as JsonObject;
                 }
                 else if (mailData.type == 2)
                 {
