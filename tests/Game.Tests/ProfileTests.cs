@@ -313,5 +313,5 @@ namespace Game.Tests
             Assert.Equal("Clan: none", Info.playerFamilyLabel.text);
             Assert.True(Info.chatToHimButton.activeSelf);
         }
-}
+    }
 }
